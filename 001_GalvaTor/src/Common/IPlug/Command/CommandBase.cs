@@ -1,0 +1,30 @@
+using GalvaTor.Common.IPlug.Events;
+using GalvaTor.Common.IPlug.Interfaces;
+using GalvaTor.Common.Utils.Communicate;
+
+namespace GalvaTor.Common.IPlug.Command
+{
+    public class CommandBase
+    {
+        public CommandBase()
+        { 
+            
+        }
+
+
+
+
+        /// <summary>
+        /// Asks the page host through the event pool whether the page is the one shown. The answer
+        /// is whatever a handler leaves in args.IsCurrentPage.
+        /// </summary>
+        protected bool IsCurrentPage(IPage page)
+        {
+            IsCurrentPageEventArgs args = new IsCurrentPageEventArgs(page);
+            EventPool.Instance.DoEvent("34E568ED-29BA-4A83-B6A1-6C994118EFC8", this, args);
+
+            return args.IsCurrentPage;
+        }
+
+    }
+}

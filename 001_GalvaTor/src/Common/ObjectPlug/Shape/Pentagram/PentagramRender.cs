@@ -1,0 +1,35 @@
+using System.Windows;
+using System.Windows.Ink;
+using System.Windows.Input;
+using System.Windows.Media;
+using GalvaTor.Renders;
+using GalvaTor.Common.IPlug.Interfaces.Object;
+using GalvaTor.Common.ObjectPlug.Shape.Base;
+using GalvaTor.Common.Shape.SmartShape;
+using GalvaTor.Common.Shape.Utils;
+
+namespace GalvaTor.Common.ObjectPlug.Shape.Pentagram
+{
+    class PentagramRender : ShapeRendererBase
+    {
+        public PentagramRender(IObjectInkInfo inkInfo): base(inkInfo, true)
+        {
+        }
+        protected override void OnDraw(DrawingContext drawingContext, StylusPointCollection stylusPoints, Geometry geometry, Brush fillBrush)
+        {
+            // Must run before the initializer below, which reads m_Brush and m_Pen.
+            CreateBrushAndPen();
+            // Stroke width from the ink info is carried along with the brush and pen.
+            var cacheData = new MyInkData
+            {
+                InkBrush = m_Brush,
+                InkPen = m_Pen,
+                StrokeWidth = m_IInkInfo.StrokeWidth,
+            };
+            // Vertices are derived from the stroke points first, then drawn; the bounds come back
+            // through ref.
+            var pointCollection = DrawCore.GetPentagram(m_StylusPoints);
+            DrawCore.DrawPentagram(cacheData, drawingContext, pointCollection, ref m_BoundsRect);
+        }
+    }
+}

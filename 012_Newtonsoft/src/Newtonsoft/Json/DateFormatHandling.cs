@@ -1,0 +1,9 @@
+namespace Newtonsoft.Json
+{
+    public enum DateFormatHandling
+    {
+        IsoDateFormat,
+
+        MicrosoftDateFormat
+    }
+}

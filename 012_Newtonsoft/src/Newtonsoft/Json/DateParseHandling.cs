@@ -1,0 +1,13 @@
+using System;
+
+namespace Newtonsoft.Json
+{
+    public enum DateParseHandling
+    {
+        None,
+
+        DateTime,
+
+        DateTimeOffset
+    }
+}

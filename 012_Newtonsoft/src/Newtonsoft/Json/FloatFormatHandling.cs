@@ -1,0 +1,14 @@
+using System;
+using System.ComponentModel;
+
+namespace Newtonsoft.Json
+{
+    public enum FloatFormatHandling
+    {
+        String,
+
+        Symbol,
+
+        DefaultValue
+    }
+}

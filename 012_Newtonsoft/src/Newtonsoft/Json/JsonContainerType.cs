@@ -1,0 +1,12 @@
+using System;
+
+namespace Newtonsoft.Json
+{
+    internal enum JsonContainerType
+    {
+        None,
+        Object,
+        Array,
+        Constructor
+    }
+}

@@ -1,0 +1,9 @@
+namespace Newtonsoft.Json.Linq
+{
+    public enum CommentHandling
+    {
+        Ignore,
+
+        Load
+    }
+}

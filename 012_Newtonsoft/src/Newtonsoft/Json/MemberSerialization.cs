@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+    public enum MemberSerialization
+    {
+        OptOut,
+
+        OptIn,
+
+        Fields
+    }
+}

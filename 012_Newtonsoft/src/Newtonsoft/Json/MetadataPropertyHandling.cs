@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+    public enum MetadataPropertyHandling
+    {
+        Default,
+
+        ReadAhead,
+
+        Ignore
+    }
+}

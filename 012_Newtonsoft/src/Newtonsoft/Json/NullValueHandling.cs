@@ -1,0 +1,9 @@
+namespace Newtonsoft.Json
+{
+    public enum NullValueHandling
+    {
+        Include = 0,
+
+        Ignore = 1
+    }
+}

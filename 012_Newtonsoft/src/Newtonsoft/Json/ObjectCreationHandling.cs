@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+    public enum ObjectCreationHandling
+    {
+        Auto = 0,
+
+        Reuse = 1,
+
+        Replace = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+    public enum StringEscapeHandling
+    {
+        Default,
+
+        EscapeNonAscii,
+
+        EscapeHtml
+    }
+}

@@ -1,0 +1,9 @@
+namespace Newtonsoft.Json
+{
+    public enum TypeNameAssemblyFormatHandling
+    {
+        Simple = 0,
+
+        Full = 1
+    }
+}

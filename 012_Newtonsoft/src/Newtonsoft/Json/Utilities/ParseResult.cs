@@ -1,0 +1,10 @@
+namespace Newtonsoft.Json.Utilities
+{
+    internal enum ParseResult
+    {
+        None,
+        Success,
+        Overflow,
+        Invalid
+    }
+}

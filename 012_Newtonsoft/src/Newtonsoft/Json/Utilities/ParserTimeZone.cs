@@ -1,0 +1,10 @@
+namespace Newtonsoft.Json.Utilities
+{
+    internal enum ParserTimeZone
+    {
+        Unspecified,
+        Utc,
+        LocalWestOfUtc,
+        LocalEastOfUtc
+    }
+}

@@ -1,0 +1,7 @@
+namespace Serilog.Configuration
+{
+    public interface ILoggerSettings
+    {
+        void Configure(LoggerConfiguration loggerConfiguration);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Serilog.Core
+{
+    public static class Constants
+    {
+        public const string SourceContextPropertyName = "SourceContext";
+    }
+}

@@ -1,0 +1,10 @@
+using Serilog.Events;
+
+namespace Serilog.Core
+{
+    public interface IDestructuringPolicy
+    {
+        bool TryDestructure(object value, ILogEventPropertyValueFactory propertyValueFactory,
+            out LogEventPropertyValue result);
+    }
+}

@@ -1,0 +1,9 @@
+using Serilog.Events;
+
+namespace Serilog.Core
+{
+    public interface ILogEventFilter
+    {
+        bool IsEnabled(LogEvent logEvent);
+    }
+}

@@ -1,0 +1,9 @@
+using Serilog.Events;
+
+namespace Serilog.Core
+{
+    interface IMessageTemplateParser
+    {
+        MessageTemplate Parse(string messageTemplate);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Serilog.Parsing
+{
+    public enum AlignmentDirection
+    {
+        Left,
+        Right
+    }
+}

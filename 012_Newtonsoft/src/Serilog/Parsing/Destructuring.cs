@@ -1,0 +1,9 @@
+namespace Serilog.Parsing
+{
+    public enum Destructuring
+    {
+        Default,
+        Stringify,
+        Destructure
+    }
+}

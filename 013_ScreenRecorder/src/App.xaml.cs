@@ -1,0 +1,16 @@
+using CourseCommon.Log;
+using ScreenRecorder.Application;
+using ScreenRecorder.Crash;
+using ScreenRecorder.Log;
+using ScreenRecorder.Model;
+using System.Windows;
+
+namespace ScreenRecorder
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : System.Windows.Application
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace SpeechTranscriber
+{
+    /// <summary>
+    /// Caption colours; values follow declaration order starting at zero.
+    /// </summary>
+    public enum BarrageColor
+    {
+        White,
+        Red,
+        Green,
+        Blue
+    }
+}
