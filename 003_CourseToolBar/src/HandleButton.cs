@@ -8,23 +8,17 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using GalvaTor;
-using GalvaTor.ScreenSync;
-using GalvaTor.Utils;
-using GalvaTor.W2DClient;
 using CourseCommon.Tools;
 using CourseCommon.Utils;
-using CourseToolBar.EBagCourseService;
 using CourseToolBar.TBControl;
 using CourseToolBar.Utils;
 using Form = System.Windows.Forms;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GalvaTor.WebSocket;
 using CourseCommon;
 using System.Drawing.Imaging;
 using System.IO;
-using ManageLiteAV.LiveStreaming;
 
 namespace CourseToolBar
 {

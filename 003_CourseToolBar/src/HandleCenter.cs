@@ -30,6 +30,23 @@ namespace CourseToolBar
     public class HandleCenter
     {
         /// <summary>
+        /// Commands to the class's pads; TASK_A2Z carries {"params":{actionId,content},"target","userId"}.
+        /// </summary>
+        public enum TaskFlag
+        {
+            TASK_A2Z = 200
+        }
+
+        /// <summary>
+        /// actionIds of TASK_A2Z beside the talk ones (2 start, 3 stop, 4 clear): the room's mute on and off.
+        /// </summary>
+        public enum ActionFlag
+        {
+            FLAG_NOSPEAK = 6,
+            FLAG_NOSPEAK_NOT = 7
+        }
+
+        /// <summary>
         /// Created in Initialize; null until then.
         /// </summary>
         public MiniServerCommManager MiniServerCommManager;
@@ -1217,6 +1234,10 @@ namespace CourseToolBar
                             }));
                             break;
                         case 69: //打开课堂设置
+                            Win.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                SetCourseSettingVisibility(action.content);
+                            }));
                             break;
                         // Live actions are dropped below Windows 7 because _liveHandleCenter is
                         // never created there.

@@ -4,8 +4,6 @@ using CourseToolBar.Curtain;
 using CourseToolBar.DesktopPaint;
 using CourseToolBar.Praise;
 using CourseToolBar.Properties;
-using CourseToolBar.RandomExtract;
-using CourseToolBar.Screenshot;
 using CourseToolBar.TBControl;
 using CourseToolBar.Utils;
 using log4net;

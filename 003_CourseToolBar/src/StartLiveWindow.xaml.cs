@@ -698,8 +698,9 @@ namespace CourseToolBar
                 // The speed test signs in with the teacher id, so it needs the lesson data loaded
                 // by InitStartLive.
                 string userId = this._handleCenter.TeacherId.ToString();
-                uint sdkAppId = 0u;
                 string strSign = this.GetSign(userId);
+                // The app id comes with the signature (or from the last room created).
+                uint sdkAppId = this._liveManager.AppId;
 
                 // Without a signature the test never starts, and the loading icon and stop button
                 // stay visible until the teacher presses stop.
@@ -750,6 +751,11 @@ namespace CourseToolBar
                     }
 
                     // Returns null when the recordset has no sign field.
+                    uint? appId = JObject.Parse(response)["recordset"]?["app_id"]?.ToObject<uint>();
+                    if (appId != null)
+                    {
+                        this._liveManager.AppId = appId.Value;
+                    }
                     return JObject.Parse(response)["recordset"]?["sign"]?.ToString();
                 }
                 catch (Exception ex)

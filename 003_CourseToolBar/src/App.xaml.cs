@@ -1,0 +1,23 @@
+using System.Windows;
+using log4net;
+using log4net.Config;
+
+namespace CourseToolBar
+{
+    /// <summary>
+    /// The toolbar application: it reads the log settings of CourseToolBar.exe.config, starts the
+    /// air app's service in this process, so that GalvaTor's tools open on the bar's commands,
+    /// and shows the toolbar. Run returns when the toolbar shuts the application down.
+    /// </summary>
+    public partial class App : Application
+    {
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            XmlConfigurator.Configure();
+            LogManager.GetLogger("DebugLog").Debug("App:Startup");
+            GalvaTor.AirService.Instance.StartService();
+            MainWindow = new ToolsWindow();
+            MainWindow.Show();
+        }
+    }
+}
