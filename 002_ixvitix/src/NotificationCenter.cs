@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections;
 
 namespace ixvitix
@@ -36,9 +36,9 @@ namespace ixvitix
         {
             if (messageListened == null)
                 throw new Exception("messageListener is null ....");
+            var typeSubscriber = (ArrayList)RegisteredListeners[messageListened];
             if (RegisteredListeners.Contains(messageListened))
                 RemoveListener(messageListened);
-            var typeSubscriber = (ArrayList)RegisteredListeners[messageListened];
             if (typeSubscriber == null)
                 typeSubscriber = new ArrayList();
             if (!mutiable)
