@@ -3,6 +3,7 @@ using System.Text;
 using Newtonsoft.Json;
 using System.Threading;
 using System.Net;
+using CourseCommon.Utils;
 
 namespace GalvaTor.Common
 {

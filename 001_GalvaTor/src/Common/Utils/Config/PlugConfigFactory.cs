@@ -1,4 +1,5 @@
 using System;
+using CourseCommon.Utils;
 using System.Collections.Generic;
 
 namespace GalvaTor.Common.Utils.Config

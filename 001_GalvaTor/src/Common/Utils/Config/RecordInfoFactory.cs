@@ -1,4 +1,5 @@
 using System;
+using CourseCommon.Utils;
 using System.Windows.Forms;
 
 namespace GalvaTor.Common.Utils.Config

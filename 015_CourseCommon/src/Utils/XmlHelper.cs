@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
-namespace GalvaTor.Common.Utils
+namespace CourseCommon.Utils
 {
     /// <summary>
     /// XML对象的序列化和反序列操作
