@@ -76,8 +76,9 @@ namespace Ebook.DataBase
             try
             {
                 // Switching to a different book drops the cached resource list so it is reloaded
-                // for the new book.
-                if (!string.IsNullOrEmpty(_bookId) && _bookId != bookId)
+                // for the new book; so does a list that no book has loaded yet (staged updates
+                // recorded at start).
+                if (_bookId != bookId)
                 {
                     _resourceInfoList = null;
                 }
@@ -137,8 +138,8 @@ namespace Ebook.DataBase
 
         public bool UpdateBookInfo(BookInfo info)
         {
-            // A null info sets the cached book id to null, so the next GetBookInfo keeps the
-            // current resource list whatever book it asks for.
+            // A null info sets the cached book id to null, so the next GetBookInfo reloads the
+            // resource list.
             _bookId = info?.id;
             return _daoService.ReplaceBookInfo(info);
         }

@@ -36,14 +36,15 @@ namespace Ebook.DataBase.DAO
         public void CreateTableBookPageInfo()
         {
             // The key includes domain, which can be NULL; SQLite treats NULLs in a key as
-            // different from each other, so rows with a NULL domain are not kept unique by the
-            // key.
+            // different from each other, so the unique index on IFNULL(domain,'') keeps rows with
+            // a NULL domain unique too.
             string sql = @"CREATE TABLE IF NOT EXISTS BookPageInfo(
             id CHAR(36) NOT NULL
             ,page INT NOT NULL
             ,domain VARCHAR(512)
             ,content TEXT
-            ,PRIMARY KEY (id, page, domain));";
+            ,PRIMARY KEY (id, page, domain));
+            CREATE UNIQUE INDEX IF NOT EXISTS BookPageInfo_key ON BookPageInfo(id, page, IFNULL(domain, ''));";
 
             _instance.ExecuteSql(sql);
         }
@@ -55,7 +56,8 @@ namespace Ebook.DataBase.DAO
             ,domain VARCHAR(512)
             ,create_time DATETIME
             ,content TEXT
-            ,PRIMARY KEY (id, domain));";
+            ,PRIMARY KEY (id, domain));
+            CREATE UNIQUE INDEX IF NOT EXISTS BookInfo_key ON BookInfo(id, IFNULL(domain, ''));";
 
             _instance.ExecuteSql(sql);
         }
