@@ -32,12 +32,13 @@ namespace Ebook.Downloader
             _encryptor = new Encryptor(this);
             _downloader = new Downloader(this);
             _downloader.DownloadCompleted += new DownloadEventHandler(OnDownloadCompleted);
-            HandleNotUpdatedFile();
         }
 
         // 开始
         public void Start()
         {
+            // Runs once the owner has subscribed UpdateDataBase, so applied updates are recorded.
+            HandleNotUpdatedFile();
             _encryptor.Start();
             _downloader.Start();
             LogHelper.Debug("Download manager start successful");
@@ -111,7 +112,10 @@ namespace Ebook.Downloader
             DirectoryInfo folder = new DirectoryInfo(PathConst.UpdatePath);
             foreach (FileInfo file in folder.GetFiles())
             {
-                string[] strs = Path.GetFileName(file.FullName).Split(new char[] { '_' });
+                // The book id holds '_' itself (tb_xxx_xxx_xxx), so the resource id follows the last one.
+                string name = Path.GetFileName(file.FullName);
+                int split = name.LastIndexOf('_');
+                string[] strs = split > 0 ? new[] { name.Substring(0, split), name.Substring(split + 1) } : new[] { name };
                 if (strs.Count() == 2)
                 {
                     ResourceInfo rInfo = new ResourceInfo();
@@ -125,7 +129,7 @@ namespace Ebook.Downloader
                         File.Delete(file.FullName);
                         rInfo.status = (int)DownloadStatus.Downloaded;
                         rInfo.path = strSavePath;
-                        OnUpdateDataBase(rInfo, OperationType.UpdateOnly);
+                        OnUpdateDataBase(rInfo, OperationType.Replace);
                     }
                     catch(Exception e)
                     {

@@ -122,7 +122,7 @@ namespace Ebook.Downloader
                 }
                 info.status = (int)DownloadStatus.Downloaded;
                 info.path = strSavePath;
-                _downloadManager.OnUpdateDataBase(info, OperationType.UpdateOnly);
+                _downloadManager.OnUpdateDataBase(info, OperationType.Replace);
 
                 _downloadManager.OnMessageCallback(MessageType.DownloadSuccess, new DownloadedElement(info.url, info.path));
             }
