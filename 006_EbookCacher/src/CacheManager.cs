@@ -182,6 +182,7 @@ namespace Ebook.Cacher
 
         public Dictionary<string, string> GetBookResource(string bookId, List<string> urlList)
         {
+            urlList = urlList ?? new List<string>();
             LogHelper.Debug(string.Format("GetBookResource requeset: bookid={0} urlNum={1}", bookId, urlList.Count));
 
             var retDict = new Dictionary<string, string>();
@@ -216,7 +217,7 @@ namespace Ebook.Cacher
         {
             switch (type)
             {
-                case MessageType.Success:
+                case MessageType.DownloadSuccess:
                     {
                         var element = (DownloadedElement)obj;
                         if (null != this.DownloadCompeletedEvent)
@@ -225,7 +226,7 @@ namespace Ebook.Cacher
                         }
                         break;
                     }
-                case MessageType.Error:
+                case MessageType.DownlaodFailed:
                     {
                         string url = (string)obj;
                         if (null != this.DownloadFailedEvent)
@@ -254,17 +255,19 @@ namespace Ebook.Cacher
             outInfo = null;
             // Resources are looked up by the MD5 of the URL, not by the URL itself.
             var info = _dataBaseManager.GetResourceInfo(bookId, EncryptHelper.GetMd5(url));
-            if (info == null || info.status != (int)ResourceStatus.FINISHED)
+            if (info == null || info.status != (int)DownloadStatus.Downloaded)
             {
                 return false;
             }
 
             info.book_id = bookId;
+            // A staged update applied at start is recorded without its url.
+            info.url = url;
             // A row marked finished whose file has been deleted from disk is reset to stopped, so
             // it counts as uncached and is downloaded again.
             if (!File.Exists(info.path))
             {
-                info.status = (int)ResourceStatus.STOPED;
+                info.status = (int)DownloadStatus.None;
                 UpdateDBResource(info);
                 return false;
             }
@@ -381,9 +384,10 @@ namespace Ebook.Cacher
 
         /// <summary>
         /// Also used as the download manager's UpdateDataBase handler, so downloaded resources are
-        /// written through the same path; the default operation is INSERT.
+        /// written through the same path; the default operation is Replace, the one the database
+        /// manager stores.
         /// </summary>
-        private bool UpdateDBResource(ResourceInfo info, OperationType type = OperationType.INSERT)
+        private bool UpdateDBResource(ResourceInfo info, OperationType type = OperationType.Replace)
         {
             return _dataBaseManager.UpdateResourceInfo(info, type);
         }
