@@ -27,8 +27,8 @@ namespace Ebook.Adapter
         private int _startPageno;
 
         private readonly Dictionary<string, string> _downloadDictionary = new Dictionary<string, string>();
-        private bool _isDownloadError;
-        private bool _isDownloadComplete;
+        private volatile bool _isDownloadError;
+        private volatile bool _isDownloadComplete;
         private List<IEbPage> _onwerPages;
         private readonly Stopwatch _downDateTime = new Stopwatch();
         private JToken _jMapjson;
@@ -65,6 +65,18 @@ namespace Ebook.Adapter
             // synchronous loaders.
             AdapterDataProvider.DownloadCompeletedEvent += AdapterDataProvider_DownloadCompeletedEvent;
             AdapterDataProvider.DownloadErrorEvent += AdapterDataProvider_DownloadErrorEvent;
+            AdapterDataProvider.DownloadFailedEvent += AdapterDataProvider_DownloadFailedEvent;
+        }
+
+        /// <summary>
+        /// A pending URL that cannot be downloaded ends the current wait with an error.
+        /// </summary>
+        private void AdapterDataProvider_DownloadFailedEvent(string url)
+        {
+            if (_downloadDictionary.ContainsKey(url))
+            {
+                _isDownloadError = true;
+            }
         }
 
         /// <summary>
@@ -417,9 +429,9 @@ namespace Ebook.Adapter
         }
 
         /// <summary>
-        /// Writes each file's local path from the url-to-path map. URLs missing from the map stay
-        /// null. Every page needs non-null Content; any exception is logged and leaves the
-        /// remaining files unfilled.
+        /// Writes each cover's image path and each file's local path from the url-to-path map. URLs
+        /// missing from the map stay null. Every page needs non-null Content; any exception is
+        /// logged and leaves the remaining files unfilled.
         /// </summary>
         private void SetBookResource(ref List<IEbPage> pages, Dictionary<string, string> resDictionary)
         {
@@ -427,6 +439,10 @@ namespace Ebook.Adapter
             {
                 foreach (var page in pages)
                 {
+                    if (page.Cover?.Url != null && page.Cover.ImagePath == null && resDictionary.ContainsKey(page.Cover.Url))
+                    {
+                        page.Cover.ImagePath = resDictionary[page.Cover.Url];
+                    }
                     foreach (IEbContent t in page.Content)
                     {
                         foreach (IEbLink u in t.Link)

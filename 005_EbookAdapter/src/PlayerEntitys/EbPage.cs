@@ -16,15 +16,15 @@ namespace Ebook.Adapter.PlayerEntitys
         public EbPage(int index)
         {
             Index = index;
-            // Even page indexes are Double and odd ones Single, so page 0 is Double and page 1 is
-            // Single.
-            PageType = Index % 2 == 0 ? PageType.Double : PageType.Single;
+            // Even page indexes are the left page of a spread and odd ones the right, so page 0
+            // is Left and page 1 is Right.
+            PageType = Index % 2 == 0 ? PageType.Left : PageType.Right;
         }
 
         public EbPage(JToken j, int index)
         {
             Index = index;
-            PageType = Index % 2 == 0 ? PageType.Double : PageType.Single;
+            PageType = Index % 2 == 0 ? PageType.Left : PageType.Right;
             Id = j["id"].ToString();
             //Cover，封面文件列表
             Cover = new EbCover(j["cover"]);
