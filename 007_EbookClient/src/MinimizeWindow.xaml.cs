@@ -333,9 +333,12 @@ namespace Ebook.Client
                 FillBehavior = FillBehavior.Stop,
             };
 
+            // The animation does not hold its end value (FillBehavior.Stop), so the property is set
+            // to it when the animation completes.
+            doubleAnimation.Completed += (s, e) => element.SetValue(dpProperty, to);
             if (completed != null)
             {
-                doubleAnimation.Completed += TranslateAnimation_Completed;
+                doubleAnimation.Completed += completed;
             }
             element.BeginAnimation(dpProperty, doubleAnimation);
         }

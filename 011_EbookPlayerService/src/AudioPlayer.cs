@@ -65,16 +65,6 @@ namespace Ebook.Player.Service
             GC.SuppressFinalize(this);
         }
 
-        ~AudioPlayer()
-        {
-            ResetPlayList();
-            _delayTimer = null;
-            _nextPlayItem = null;
-
-            Stop();
-            Dispose(false);
-        }
-
         private bool _disposed;
         protected void Dispose(bool disposing)
         {
@@ -169,8 +159,8 @@ namespace Ebook.Player.Service
                 // for any other exception, the error goes to the controller.
                 if (ex is EbookPlayerException)
                 {
-                    if (AudioType.Equals(AudioType.Null))
-                        _playController?.ErrorOccurred(ErrorType.Audio, ex, "音频文件播放错误");
+                    if (AudioType.Equals(AudioType.Normal))
+                        _playController?.ErrorOccurred(ErrorType.AudioFileErr, ex, Const.MsgErr001);
                     else
                     {
                         if (item.IsLast)
@@ -179,7 +169,7 @@ namespace Ebook.Player.Service
                             {
                                 if (item.File.IsLast)
                                 {
-                                    // CheckAndStop stops and returns true in Normal or Freedom
+                                    // CheckAndStop stops and returns true in ReadThrough or ReadAfter
                                     // mode. So the page turns only when the file is not marked
                                     // IsLast.
                                     if (CheckAndStop())
@@ -190,7 +180,7 @@ namespace Ebook.Player.Service
                             }
                             else
                             {
-                                if (item.PageType.Equals(PageType.LeftPage))
+                                if (item.PageType.Equals(PageType.Left))
                                 {
                                     // In two-page view, the left page's last clip is followed by
                                     // the right page's first clip. An empty right list ends the
@@ -202,7 +192,7 @@ namespace Ebook.Player.Service
                                             return;
                                     }
                                 }
-                                else if (item.PageType.Equals(PageType.RightPage))
+                                else if (item.PageType.Equals(PageType.Right))
                                 {
                                     if (item.File.IsLast)
                                     {
@@ -226,7 +216,7 @@ namespace Ebook.Player.Service
                     }
                 }
                 else
-                    _playController?.ErrorOccurred(ErrorType.AudioDevice, ex, "音频播放设备错误");
+                    _playController?.ErrorOccurred(ErrorType.AudioDeviceErr, ex, Const.MsgErr002);
             }
         }
 
@@ -282,7 +272,7 @@ namespace Ebook.Player.Service
             //     为了确保顺序和在朗读中点击热点播放时保存内容一致
             //     需读取以下内容做完善：1、点击的内容是否在当前页
             //                       2、左右页是否同时朗读
-            if (!AudioType.Equals(AudioType.Null))
+            if (!AudioType.Equals(AudioType.Normal))
             {
                 // A click during reading cancels a pending repeat-aloud pause. Reading then
                 // carries on from the clicked clip, because OnAudioStop advances from
@@ -345,22 +335,22 @@ namespace Ebook.Player.Service
             if (vm.Equals(_playController?.ViewMode))
             {
                 _leftPlayList.Clear();
-                AddPlayList(page.Content, ref _leftPlayList,PageType.LeftPage);
+                AddPlayList(page.Content, ref _leftPlayList,PageType.Left);
             }
             else
             {
                 // In two-page view, pt picks the list that is cleared and the PageType stamped on
                 // each item. page.PageType picks the list that is filled.
-                if (pt.Equals(PageType.LeftPage))
+                if (pt.Equals(PageType.Left))
                     _leftPlayList.Clear();
-                else if (pt.Equals(PageType.RightPage))
+                else if (pt.Equals(PageType.Right))
                     _rightPlayList.Clear();
 
-                if (page.PageType.Equals(PageType.LeftPage))
+                if (page.PageType.Equals(PageType.Left))
                 {
                     AddPlayList(page.Content, ref _leftPlayList,pt);
                 }
-                else if (page.PageType.Equals(PageType.RightPage))
+                else if (page.PageType.Equals(PageType.Right))
                 {
                     AddPlayList(page.Content, ref _rightPlayList,pt);
                 }
@@ -402,9 +392,9 @@ namespace Ebook.Player.Service
                 }
                 else if (_onLinePlayer == null)
                 {
-                    if (AudioType.Freedom.Equals(AudioType))
+                    if (AudioType.ReadAfter.Equals(AudioType))
                     {
-                        _onlinePlayState = PlayerState.Stoped;
+                        _onlinePlayState = PlayerState.Stopped;
                         if(_onLinePlayer != null)
                             _onLinePlayer.Close();
                     }
@@ -418,7 +408,7 @@ namespace Ebook.Player.Service
                 }
                 else if (_player == null)
                 {
-                    if (AudioType.Freedom.Equals(AudioType))
+                    if (AudioType.ReadAfter.Equals(AudioType))
                     {
                         if (_delayTimer != null)
                             _delayTimer.Close();
@@ -442,11 +432,11 @@ namespace Ebook.Player.Service
                     _onlinePlayState = PlayerState.Playing;
                     _onLinePlayer.Play();
                 }
-                else if (_onLinePlayer == null && AudioType.Freedom.Equals(AudioType))
+                else if (_onLinePlayer == null && AudioType.ReadAfter.Equals(AudioType))
                 {
                     PlayListNext();
                 }
-                else if (_onLinePlayer != null && AudioType.Freedom.Equals(AudioType) && PlayerState.Stoped.Equals(_onlinePlayState))
+                else if (_onLinePlayer != null && AudioType.ReadAfter.Equals(AudioType) && PlayerState.Stopped.Equals(_onlinePlayState))
                 {
                     PlayListNext();
                 }
@@ -460,13 +450,13 @@ namespace Ebook.Player.Service
                 {
                     _player.Play();
                 }
-                else if (_player == null && AudioType.Freedom.Equals(AudioType))
+                else if (_player == null && AudioType.ReadAfter.Equals(AudioType))
                 {
                     // In repeat-aloud mode, a missing or stopped player means the pause between
                     // clips. Resuming plays the next clip at once.
                     PlayListNext();
                 }
-                else if (_player != null && AudioType.Freedom.Equals(AudioType) && NAudioPlayer.PlayBackState.Stopped.Equals(_player.State))
+                else if (_player != null && AudioType.ReadAfter.Equals(AudioType) && NAudioPlayer.PlayBackState.Stopped.Equals(_player.State))
                 {
                     PlayListNext();
                 }
@@ -484,7 +474,7 @@ namespace Ebook.Player.Service
             {
                 if(_onLinePlayer != null)
                 {
-                    _onlinePlayState = PlayerState.Stoped;
+                    _onlinePlayState = PlayerState.Stopped;
 
                     // Handlers are detached before stopping. An end event raised while stopping is
                     // then not handled as a finished clip and does not advance the list.
@@ -496,7 +486,7 @@ namespace Ebook.Player.Service
                     _onLinePlayer.Close();
 
                     _onLinePlayer = null;
-                    _playController.AudioStateChange(AudioType, PlayerState.Stoped);
+                    _playController.AudioStateChange(AudioType, PlayerState.Stopped);
                 }
                 
             }
@@ -532,7 +522,7 @@ namespace Ebook.Player.Service
         public void StartReadThrough()
         {
             // The mode is set before playback starts so that OnAudioStartPlay reports it.
-            AudioType = AudioType.Normal;
+            AudioType = AudioType.ReadThrough;
 
             ResetPlayList();
             StartPlayList();
@@ -548,15 +538,15 @@ namespace Ebook.Player.Service
         /// </summary>
         public void StopReadThrough()
         {
-            // The mode goes to Null before Stop, so the stop is reported under Null.
-            AudioType = AudioType.Null;
+            // The mode goes to Normal before Stop, so the stop is reported under Normal.
+            AudioType = AudioType.Normal;
             ResetPlayList();
             Stop();
 
             
 
             if (_isOnlinePlay)
-                _playController.AudioStateChange(AudioType, PlayerState.Stoped);
+                _playController.AudioStateChange(AudioType, PlayerState.Stopped);
             else
                 _playController.AudioStateChange(AudioType, PlayerState);
         }
@@ -566,7 +556,7 @@ namespace Ebook.Player.Service
         /// </summary>
         public void StartReadAfter()
         {
-            AudioType = AudioType.Freedom;
+            AudioType = AudioType.ReadAfter;
 
             ResetPlayList();
             StartPlayList();
@@ -582,12 +572,12 @@ namespace Ebook.Player.Service
         /// </summary>
         public void StopReadAfter()
         {
-            AudioType = AudioType.Null;
+            AudioType = AudioType.Normal;
             ResetPlayList();
             Stop();
 
             if (_isOnlinePlay)
-                _playController.AudioStateChange(AudioType, PlayerState.Stoped);
+                _playController.AudioStateChange(AudioType, PlayerState.Stopped);
             else
                 _playController.AudioStateChange(AudioType, PlayerState);
         }
@@ -599,7 +589,7 @@ namespace Ebook.Player.Service
             {
                 if (_isOnlinePlay)
                 {
-                    if (AudioType.Freedom.Equals(AudioType))
+                    if (AudioType.ReadAfter.Equals(AudioType))
                     {
                         // In repeat-aloud mode no player counts as Paused, so the mode stays
                         // resumable between clips.
@@ -626,7 +616,7 @@ namespace Ebook.Player.Service
                 }
                 else
                 {
-                    if (AudioType.Freedom.Equals(AudioType))
+                    if (AudioType.ReadAfter.Equals(AudioType))
                     {
                         if (_player == null || NAudioPlayer.PlayBackState.Paused.Equals(_player.State))
                         {
@@ -649,7 +639,7 @@ namespace Ebook.Player.Service
                     }
                 }
 
-                return PlayerState.Stoped;
+                return PlayerState.Stopped;
             }
         }
 
@@ -796,8 +786,8 @@ namespace Ebook.Player.Service
         /// <returns></returns>
         private SortedDictionary<string,PlayListItem> GetTargetPlayList(PageType pt)
         {
-            // Any page type other than LeftPage maps to the right list.
-            if (pt.Equals(PageType.LeftPage))
+            // Any page type other than Left maps to the right list.
+            if (pt.Equals(PageType.Left))
                 return _leftPlayList;
             else
                 return _rightPlayList;
@@ -855,14 +845,14 @@ namespace Ebook.Player.Service
         {
             bool b = false;
 
-            if (AudioType.Freedom.Equals(AudioType))
+            if (AudioType.ReadAfter.Equals(AudioType))
             {
                 StopReadAfter();
                 b = true;
             }
-            // StopReadAfter sets the mode to Null, so after a Freedom stop this check does not
+            // StopReadAfter sets the mode to Normal, so after a ReadAfter stop this check does not
             // match and only one stop runs.
-            if (AudioType.Normal.Equals(AudioType))
+            if (AudioType.ReadThrough.Equals(AudioType))
             {
                 StopReadThrough();
                 b = true;
@@ -884,21 +874,21 @@ namespace Ebook.Player.Service
 
             if (_isOnlinePlay)
             {
-                _onlinePlayState = PlayerState.Stoped;
-                _playController.AudioStateChange(AudioType, PlayerState.Stoped);
+                _onlinePlayState = PlayerState.Stopped;
+                _playController.AudioStateChange(AudioType, PlayerState.Stopped);
             }
             else
                 _playController.AudioStateChange(AudioType, PlayerState);
 
             // In repeat-aloud mode the highlight stays on through the pause. PlayListNext clears
             // it when the next clip starts.
-            if (!AudioType.Freedom.Equals(AudioType))
+            if (!AudioType.ReadAfter.Equals(AudioType))
             {
                 _playController.SelectHotSpaces(CurrentPlayItem.ContentIds,false);
             }
 
             //非单音播放
-            if (!AudioType.Null.Equals(AudioType))
+            if (!AudioType.Normal.Equals(AudioType))
             {
                 if (CurrentPlayItem.IsLast)
                 {
@@ -917,7 +907,7 @@ namespace Ebook.Player.Service
                     else
                     {
                         //左页朗读完，播放右页
-                        if (PageType.LeftPage.Equals(CurrentPlayItem.PageType))
+                        if (PageType.Left.Equals(CurrentPlayItem.PageType))
                         {
                             _nextPlayItem = GetItem(0, 0, 0, _rightPlayList);
                             if (_nextPlayItem == null)
@@ -927,7 +917,7 @@ namespace Ebook.Player.Service
                             }
                         }
                         //右页朗读完，播放下一页左页
-                        else if (PageType.RightPage.Equals(CurrentPlayItem.PageType))
+                        else if (PageType.Right.Equals(CurrentPlayItem.PageType))
                         {
                             if (CurrentPlayItem.File.IsLast)
                             {
@@ -958,7 +948,7 @@ namespace Ebook.Player.Service
             {
 
                 //跟读，Playlist第一个内容等待
-                if (AudioType.Freedom.Equals(AudioType))
+                if (AudioType.ReadAfter.Equals(AudioType))
                 {
                     _delayTimer = new Timer();
                     _delayTimer.Elapsed += _delayTimer_Elapsed;

@@ -52,6 +52,11 @@ namespace Ebook.Infrastructure.Communicator
 
 
         /// <summary>
+        /// 获取多页封面图片（同步）
+        /// </summary>
+        void GetImageResource(int start, int end, List<IEbPage> onwerPages);
+
+        /// <summary>
         /// 生成缓存数据
         /// </summary>
         /// <param name="start"></param>
