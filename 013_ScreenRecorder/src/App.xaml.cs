@@ -1,6 +1,3 @@
-using CourseCommon.Log;
-using ScreenRecorder.Application;
-using ScreenRecorder.Crash;
 using ScreenRecorder.Log;
 using ScreenRecorder.Model;
 using System.Windows;

@@ -1,7 +1,6 @@
 using CourseCommon.Helper;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
-using ScreenRecorder.Helper.CourseCommon.Common.Wpf.Behaviors.Forbidden;
 using ScreenRecorder.Log;
 using ScreenRecorder.Model;
 using ScreenRecorder.MVVM;
@@ -223,7 +222,6 @@ namespace ScreenRecorder
                     ShareMode = AudioClientShareMode.Shared,
                     WaveFormat = new WaveFormat(48000, 32, 2),
                 };
-                _capture.StartRecording();
                 _capture.DataAvailable += CaptureOnDataAvailable;
 
                 _bufferedWaveProvider = new BufferedWaveProvider(_capture.WaveFormat);
@@ -232,6 +230,8 @@ namespace ScreenRecorder
 
                 _player.Init(_bufferedWaveProvider);
                 _player.Play();
+                // Started last, once the buffer and handler its callbacks use exist.
+                _capture.StartRecording();
             }
             catch (Exception ex)
             {

@@ -182,7 +182,7 @@ namespace ScreenRecorder.Model
         {
             try
             {
-                return ScreenRecorderSDK.SetScreenRecordPauseState(handle, 0);
+                return ScreenRecorderSDK.SetScreenRecordPauseState(handle, 1);
             }
             catch (AccessViolationException ex)
             {
@@ -198,7 +198,7 @@ namespace ScreenRecorder.Model
         {
             try
             {
-                return ScreenRecorderSDK.SetScreenRecordPauseState(handle, 1);
+                return ScreenRecorderSDK.SetScreenRecordPauseState(handle, 0);
             }
             catch (AccessViolationException ex) {
                 Singleton<ScreenRecorderLog>.Instance.Error(string.Format("ScreenRecorderHelper::ResumeRecord exception:{0}", ex), null);
