@@ -15,7 +15,7 @@ namespace CourseToolBar
         {
             XmlConfigurator.Configure();
             LogManager.GetLogger("DebugLog").Debug("App:Startup");
-            GalvaTor.AirService.Instance.StartService();
+            GalvaTor.Common.AirService.Instance.StartService();
             MainWindow = new ToolsWindow();
             MainWindow.Show();
         }

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using GalvaTor;
-using CourseCommon.Tools;
 using CourseCommon.Utils;
 using CourseToolBar.TBControl;
 using CourseToolBar.Utils;

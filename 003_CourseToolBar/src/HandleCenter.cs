@@ -20,7 +20,6 @@ using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using CourseToolBar.Live;
 using System.Windows.Threading;
-using CourseCommon.Model;
 using GalvaTor.Common;
 using System.Windows.Controls;
 
@@ -1117,7 +1116,7 @@ namespace CourseToolBar
             _debugLogger.Debug("HandleCenter:MiniServerCommManager get action completed:result:" + e._result);
             try
             {
-                var action = JsonConvert.DeserializeObject<MSAction>(e._result);
+                var action = JsonConvert.DeserializeObject<CourseCommon.Utils.MSAction>(e._result);
                 if (action != null)
                 {
                     _debugLogger.Debug("HandleCenter:get action cmd_id:" + action.cmd_id);
@@ -2506,7 +2505,7 @@ namespace CourseToolBar
             _toolwindow.CloseMoreTools();
         }
 
-        private void NotifyApplyImageButtons(MSAction action)
+        private void NotifyApplyImageButtons(CourseCommon.Utils.MSAction action)
         {
             _toolwindow.ApplyImageButtons(action);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Text;
 using System.Threading;
+using CourseCommon;
 using CourseCommon.Utils;
 using log4net;
 
@@ -81,7 +82,7 @@ namespace CourseToolBar
             mbIsGetDone = false;
             try
             {
-                mWebClient.DownloadDataAsync(new Uri(Global.GetActionUrl(MiniServerTarget.TOOLBAR)));
+                mWebClient.DownloadDataAsync(new Uri(Global.GetPullActionUrl((int)NetContent.ContentType.TYPE_TOOLBAR)));
             }
             catch (Exception e)
             {
@@ -128,7 +129,7 @@ namespace CourseToolBar
             try
             {
                 string info = "{\"cmd_id\":" + cmd_id + ",\"source\":" + (int)MSAction.Source.SRC_CLIENT + ",\"content\":" + content + "}";
-                url = Global.SendActionUrl(type) + Uri.EscapeDataString(info);
+                url = Global.GetSendActionUrl(type) + Uri.EscapeDataString(info);
                 debugLogger.Debug("MiniServerCommManager:send action url:" + url);
                 var webClient = new CTWebClient();
                 webClient.TimeoutEventHandler += o => (o as CTWebClient)?.Dispose();

@@ -255,7 +255,7 @@ namespace CourseToolBar
             if (MessageBox.Show(this, "还未结束上课，是否关闭?", "关闭工具栏", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No) == MessageBoxResult.Yes)
             {
                 DebugLog.Debug("ToolsWindow:close");
-                GalvaTor.AirService.Instance.StopService();
+                GalvaTor.Common.AirService.Instance.StopService();
                 _handleCenter.Close();
             }
         }
