@@ -45,13 +45,15 @@ namespace CourseToolBar
 
             _handleCenter = new HandleCenter();
             _handleButton = new HandleButton(DebugLog, ErrorLog, _handleCenter, this);
+            // The buttons exist before HandleCenter's watchers first ask for their state.
+            _handleButton.ApplyInitUI();
             _handleCenter.Initialize(this, DebugLog, ErrorLog);
         }
 
+        /// <summary>The teacher's saved layout, or the server's when the file is another teacher's.</summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             DebugLog.Debug("ToolsWindow:Loaded");
-            _handleButton.ApplyInitUI();
             _handleButton.LoadFromFile();
             Dispatcher.BeginInvoke(new Action(() =>
             {
