@@ -1,6 +1,5 @@
 using System.Windows;
 
-using WpfAnimatedGif;
 
 namespace GalvaTor.Blackboard
 {

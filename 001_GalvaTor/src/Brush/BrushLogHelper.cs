@@ -1,5 +1,5 @@
 using GalvaTor.Common.Utils.Log;
-namespace GalvaTor.Brush
+namespace GalvaTor.ScreenBrush
 {
     /// <summary>
     /// 日志记录类

@@ -5,7 +5,7 @@ using System.Windows.Interop;
 using GalvaTor.Common;
 using log4net;
 
-namespace GalvaTor.Brush
+namespace GalvaTor.ScreenBrush
 {
 	/// <summary>
 	/// Interaction logic for BrushMenu.xaml

@@ -22,7 +22,7 @@ using GalvaTor.Common.Shape.WavyLine;
 using GalvaTor.Common.Shape.Line;
 using GalvaTor.Common.Shape.ImaginaryLine;
 
-namespace GalvaTor.Brush
+namespace GalvaTor.ScreenBrush
 {
     internal class BrushModel
     {
@@ -379,7 +379,7 @@ namespace GalvaTor.Brush
                         var startPointX = double.Parse(arr[0]) / DpiHelper.ScalXX;
                         var startPointY = double.Parse(arr[1]) / DpiHelper.ScalYY;
 
-                        ((InkPanel.InkPanel)_currentPage.UIElement).DoEraserDown(new Point(startPointX, startPointY));
+                        ((GalvaTor.Common.PagePlug.InkPanel.InkPanel)_currentPage.UIElement).DoEraserDown(new Point(startPointX, startPointY));
                     }
                     if (!string.IsNullOrEmpty(move))
                     {
@@ -390,7 +390,7 @@ namespace GalvaTor.Brush
                             String[] moveArr = item.Split(',');
                             var moveX = double.Parse(moveArr[0]) / DpiHelper.ScalXX;
                             var moveY = double.Parse(moveArr[1]) / DpiHelper.ScalYY;
-                            ((InkPanel.InkPanel)_currentPage.UIElement).DoEraserMove(new Point(moveX, moveY));
+                            ((GalvaTor.Common.PagePlug.InkPanel.InkPanel)_currentPage.UIElement).DoEraserMove(new Point(moveX, moveY));
                         }
                     }
                     if (!string.IsNullOrEmpty(up))
@@ -399,7 +399,7 @@ namespace GalvaTor.Brush
                         var upx = double.Parse(uArr[0]) / DpiHelper.ScalXX;
                         var upy = double.Parse(uArr[1]) / DpiHelper.ScalYY;
 
-                        ((InkPanel.InkPanel)_currentPage.UIElement).DoEraserUp(new Point(upx, upy));
+                        ((GalvaTor.Common.PagePlug.InkPanel.InkPanel)_currentPage.UIElement).DoEraserUp(new Point(upx, upy));
                     }
                 }
             }

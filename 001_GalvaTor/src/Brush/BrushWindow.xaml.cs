@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using System.Threading;
 using GalvaTor.Common.Utils.Log;
-namespace GalvaTor.Brush
+namespace GalvaTor.ScreenBrush
 {
     /// <summary>
     /// BrushWindow.xaml 的交互逻辑

@@ -191,7 +191,7 @@ namespace GalvaTor.Common
             // body.
             try
             {
-                string GetJsonString = GetResponse(SendPost(url, param, Normal));
+                string GetJsonString = GetResponse(SendPost(url, param, contentType));
                 return new Tuple<bool, string>(true, GetJsonString);
             }
             catch (Exception ex)
@@ -201,18 +201,40 @@ namespace GalvaTor.Common
         }
 
         /// <summary>
+        ///     GET 请求, the whole request in the URL
+        /// </summary>
+        public static Tuple<bool, string> GetResponse(string url)
+        {
+            return CreateGetHttpResponse(url);
+        }
+
+        /// <summary>
+        /// POST with an empty body, the whole command in the URL; the answer is read so the
+        /// exchange completes.
+        /// </summary>
+        public static string SendPost(string url)
+        {
+            return GetResponse(SendPost(url, "", Normal));
+        }
+
+        /// <summary>
         ///     GET 请求
         /// </summary>
         /// <param name="url"></param>
         /// <param name="param"></param>
         /// <param name="contentType"> </param>
         /// <returns></returns>
-        public static Tuple<bool, string> CreateGetHttpResponse(string url, string param, string contentType = Normal)
+        public static Tuple<bool, string> CreateGetHttpResponse(string url, string param = null, string contentType = Normal)
         {
             try
             {
+                // The parameters go in the query string.
+                if (!string.IsNullOrEmpty(param))
+                {
+                    url += (url.Contains("?") ? "&" : "?") + param;
+                }
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-                request.Method = "Get";
+                request.Method = "GET";
                 // The GET times out after 2 seconds.
                 request.Timeout = 2000;
                 request.ContentType = contentType;

@@ -1,7 +1,5 @@
 using GalvaTor.Common;
 using GalvaTor.UserCtr;
-using GalvaTor.Util;
-using GalvaTor.Wins;
 using log4net;
 using System;
 using System.Collections.Generic;

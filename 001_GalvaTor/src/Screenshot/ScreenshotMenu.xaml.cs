@@ -1,13 +1,9 @@
-using DrawStyle = GalvaTor.ScreenBrush.DrawStyle;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using GalvaTor.Common;
 using GalvaTor.ScreenBrush;
-using IAWin32;
 using GalvaTor.Common.UI.CustomButton;
-using GalvaTor.Lang;
-using GalvaTor.Common.AutoCaptureUtil;
 
 namespace GalvaTor.Screenshot
 {

@@ -1,6 +1,5 @@
 using System;
 using GalvaTor.Common.IPlug.Bases;
-using GalvaTor.Common.Configuration;
 using GalvaTor.Common.IPlug;
 namespace GalvaTor.Common.PagePlug
 {

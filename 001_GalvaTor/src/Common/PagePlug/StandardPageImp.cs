@@ -74,7 +74,7 @@ namespace GalvaTor.Common.PagePlug
                 this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Add(@object);
                 this.m_CustomInkPanel.ControllerAdorner.RefreshController();
                 if (isChangeMode)
-                    GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", (object)this, (object)new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
+                    GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", (object)this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
             }
             CommandManager.Instance.Push(new AddObjectCommand(this, @object));
             this.InvalidateMeasure();
@@ -95,7 +95,7 @@ namespace GalvaTor.Common.PagePlug
                     this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Add(@object);
                     this.m_CustomInkPanel.ControllerAdorner.RefreshController();
                     if (isChangeMode)
-                        GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", (object)this, (object)new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
+                        GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", (object)this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
                 }))));
             CommandManager.Instance.Push(new AddObjectCommand(this, @object));
         }

@@ -81,7 +81,6 @@ namespace GalvaTor.Common.IPlug.Bases
             // before redrawing.
             Stroke.Transform(matrix,true);
             ReDraw();
-            OnDrawCompelete();
         }
     }
 }

@@ -1,5 +1,4 @@
 using GalvaTor.Common.IPlug.Enums;
-using GalvaTor.Common.IPlug.Tools;
 using System;
 using System.Windows;
 using System.Windows.Media;

@@ -48,8 +48,8 @@ namespace GalvaTor.Common.PagePlug.InkPanel
         {
             var pointData = new PointData(mode, color, width);
 
-            var tmpX = point.X * Utils.DpiHelper.ScalXX;
-            var tmpY = point.Y * Utils.DpiHelper.ScalYY;
+            var tmpX = point.X * Common.Utils.DpiHelper.ScalXX;
+            var tmpY = point.Y * Common.Utils.DpiHelper.ScalYY;
 
             pointData.Points.Add(new Point(tmpX, tmpY));
             pointData.IsFirstSend = true;
@@ -69,8 +69,8 @@ namespace GalvaTor.Common.PagePlug.InkPanel
             if (pointData == null)
                 return;
 
-            var tmpX = point.X * Utils.DpiHelper.ScalXX;
-            var tmpY = point.Y * Utils.DpiHelper.ScalYY;
+            var tmpX = point.X * Common.Utils.DpiHelper.ScalXX;
+            var tmpY = point.Y * Common.Utils.DpiHelper.ScalYY;
 
             pointData.Points.Add(new Point(tmpX, tmpY));
             _semaphore.Release();
@@ -82,8 +82,8 @@ namespace GalvaTor.Common.PagePlug.InkPanel
             if (pointData == null)
                 return;
 
-            var tmpX = point.X * Utils.DpiHelper.ScalXX;
-            var tmpY = point.Y * Utils.DpiHelper.ScalYY;
+            var tmpX = point.X * Common.Utils.DpiHelper.ScalXX;
+            var tmpY = point.Y * Common.Utils.DpiHelper.ScalYY;
 
             pointData.Points.Add(new Point(tmpX, tmpY));
             // Once IsEnd is set, the worker sends the remainder even when it is shorter than

@@ -4,6 +4,8 @@ using GalvaTor.Common.IPlug.Enums;
 using GalvaTor.Common.IPlug.Interfaces.Object;
 using GalvaTor.Common.IPlug.Utils;
 using GalvaTor.Common.PagePlug.Command;
+using GalvaTor.Common.PagePlug.Utils;
+using CommandManager = GalvaTor.Common.IPlug.Command.CommandManager;
 using GalvaTor.Common.Utils;
 using System;
 using System.Collections.Generic;

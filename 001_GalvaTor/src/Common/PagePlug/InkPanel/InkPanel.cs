@@ -316,7 +316,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
         {
             // Events for another page's AppToken are ignored, since every panel subscribes to the
             // same events.
-            if (!(args is InkModeChangeEventArgs) || !(args as InkModeChangeEventArgs).AppToken.Equals(CurrentPage?.PageInfo?.AppToken))
+            if (!(args is InkModeChangeEventArgs) || !string.Equals((args as InkModeChangeEventArgs).AppToken, CurrentPage?.PageInfo?.AppToken))
             {
                 return;
             }
@@ -524,7 +524,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
         private DataSwitchingCenter _dataSwitchingCenter;
         private void InkChangeEvent(object sender, EventArgs args)
         {
-            if (args is InkChangeEventArgs && (args as InkChangeEventArgs).AppToken.Equals(CurrentPage?.PageInfo?.AppToken))
+            if (args is InkChangeEventArgs && string.Equals((args as InkChangeEventArgs).AppToken, CurrentPage?.PageInfo?.AppToken))
             {
                 // This check uses the ink that was active before this event replaces it. When that
                 // ink has the given Info.Guid or the mode is EraserPoint, and syncing is on, the

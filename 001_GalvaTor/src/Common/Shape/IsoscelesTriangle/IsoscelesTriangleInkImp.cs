@@ -2,7 +2,6 @@ using GalvaTor.Common.IPlug.Bases;
 using GalvaTor.Common.IPlug.Controls;
 using GalvaTor.Common.IPlug.Interfaces.Object;
 using GalvaTor.Common.ObjectPlug.Shape.Base;
-using GalvaTor.Common.Shape.EditOperate;
 using System.Linq;
 using System.Windows;
 using System.Windows.Ink;

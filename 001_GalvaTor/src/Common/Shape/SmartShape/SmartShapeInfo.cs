@@ -1,6 +1,5 @@
 using GalvaTor.Common.IPlug.Controls;
 using GalvaTor.Common.ObjectPlug.Shape.Base;
-using GalvaTor.Common.Shape.Circle;
 using GalvaTor.Common.Shape.Utils;
 using GalvaTor.Common.Utils;
 using System;

@@ -8,6 +8,8 @@ using GalvaTor.Common.IPlug.Interfaces.Object;
 
 namespace GalvaTor.Common.ObjectPlug.Shape.Base
 {
+    using Pen = System.Windows.Media.Pen;
+
     /// <summary>
     /// Live preview for shape tools. It tracks only the first stylus or finger that goes down and
     /// keeps every point of that gesture in m_StylusPoints.

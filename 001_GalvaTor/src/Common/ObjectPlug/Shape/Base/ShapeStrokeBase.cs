@@ -5,6 +5,8 @@ using System.Windows.Media;
 
 namespace GalvaTor.Common.ObjectPlug.Shape.Base
 {
+    using Pen = System.Windows.Media.Pen;
+
     /// <summary>
     /// Stored shape stroke. Its outline pen and fill brush are built from the owning ink object's
     /// ink info.

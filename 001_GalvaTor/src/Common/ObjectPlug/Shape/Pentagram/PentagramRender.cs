@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using GalvaTor.Renders;
 using GalvaTor.Common.IPlug.Interfaces.Object;
 using GalvaTor.Common.ObjectPlug.Shape.Base;
 using GalvaTor.Common.Shape.SmartShape;

@@ -2,10 +2,8 @@ using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using GalvaTor.Renders;
 using GalvaTor.Common.IPlug.Interfaces.Object;
 using GalvaTor.Common.ObjectPlug.Shape.Base;
-using GalvaTor.Common.Shape.Render;
 using GalvaTor.Common.Shape.SmartShape;
 using GalvaTor.Common.Shape.Utils;
 
