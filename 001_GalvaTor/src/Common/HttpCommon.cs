@@ -1,21 +1,26 @@
 using System.Drawing;
+using CourseCommon.Utils;
 
 namespace GalvaTor.Common
 {
     /// <summary>
-    /// URLs of the local message service: each program pulls its own queue from
-    /// /getopcmd?type=&lt;self&gt; and sends to a target with /sendopcmd?type=&lt;target&gt;&amp;info=&lt;action&gt;.
+    /// URLs of the local message service, on CourseCommon's Global.MINISERVER_HOST: each program
+    /// pulls its own queue with getopcmd?type=&lt;self&gt; and sends to a target with
+    /// sendopcmd?type=&lt;target&gt;&amp;info=&lt;action&gt;.
     /// </summary>
     public static class HttpCommon
     {
         /// <summary>
-        /// Where the local service listens.
+        /// Where the local service listens, with a trailing "/".
         /// </summary>
-        public static string MiniServerHost = "http://127.0.0.1:40080";
+        public static string MiniServerHost
+        {
+            get { return Global.MINISERVER_HOST; }
+        }
 
         public static string GetPullCommandString(MiniServerType type)
         {
-            return MiniServerHost + "/getopcmd?type=" + (int)type;
+            return Global.GetPullActionUrl((int)type);
         }
 
         /// <summary>
@@ -23,7 +28,7 @@ namespace GalvaTor.Common
         /// </summary>
         public static string GetSendCommandString(MiniServerType type, string content)
         {
-            return MiniServerHost + "/sendopcmd?type=" + (int)type + "&info=" + content;
+            return Global.GetSendActionUrl((int)type) + content;
         }
 
         /// <summary>
@@ -31,12 +36,12 @@ namespace GalvaTor.Common
         /// </summary>
         public static string CaptureScreen()
         {
-            return MiniServerHost + "/captureScreen";
+            return MiniServerHost + "captureScreen";
         }
 
         public static string CaptureScreen(Rectangle rectangle)
         {
-            return MiniServerHost + "/captureScreen?info={\"x\":" + rectangle.X + ",\"y\":" + rectangle.Y +
+            return MiniServerHost + "captureScreen?info={\"x\":" + rectangle.X + ",\"y\":" + rectangle.Y +
                    ",\"width\":" + rectangle.Width + ",\"height\":" + rectangle.Height + "}";
         }
     }

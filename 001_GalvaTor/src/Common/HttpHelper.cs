@@ -142,7 +142,7 @@ namespace GalvaTor.Common
         {
             try
             {
-                var res = HttpUtil.GetResponse(HttpCommon.MiniServerHost + "/getBroadcast");
+                var res = HttpUtil.GetResponse(HttpCommon.MiniServerHost + "getBroadcast");
                 if (res.Item1)
                 {
                     // The body is URL-decoded before JSON parsing. A failed request, an
@@ -610,7 +610,7 @@ namespace GalvaTor.Common
                 dcomId = ((int)DcomType.OtherTypeScreenshot).ToString(); //除大黑板和简答题以外的其它题型
             }
             //向学生端发送用于截屏的PC的指令
-            var pcCmdStr = HttpCommon.MiniServerHost + "/sendopcmd?type=4&info={\"cmd_id\":4,\"source\":4,\"content\":{\"resourceId\":\"" + response.recordset.resourceId + "\",\"dcomId\":\"" + response.recordset.dcomId + "\",\"icom_id\":" + dcomId + "}}";
+            var pcCmdStr = HttpCommon.MiniServerHost + "sendopcmd?type=4&info={\"cmd_id\":4,\"source\":4,\"content\":{\"resourceId\":\"" + response.recordset.resourceId + "\",\"dcomId\":\"" + response.recordset.dcomId + "\",\"icom_id\":" + dcomId + "}}";
             ScreenshotLogHelper.Instance.WriteLog(LogLevel.Info, "SendPcCmd: info =" + pcCmdStr);
             HttpUtil.SendPost(pcCmdStr);
         }
@@ -622,7 +622,7 @@ namespace GalvaTor.Common
         /// </summary>
         public void OpenBlackbord()
         {
-            HttpUtil.SendPost(HttpCommon.MiniServerHost + "/sendopcmd?type=5&info={\"cmd_id\":31,\"source\":5,\"content\":{\"type\":3}}");
+            HttpUtil.SendPost(HttpCommon.MiniServerHost + "sendopcmd?type=5&info={\"cmd_id\":31,\"source\":5,\"content\":{\"type\":3}}");
         }
 
         /// <summary>
@@ -630,7 +630,7 @@ namespace GalvaTor.Common
         /// </summary>
         public string SendCmd(string targetType, string cmd, string sourceType, string airtoolType)
         {
-            var url = HttpCommon.MiniServerHost + "/sendopcmd?type=" + targetType + "&info={\"cmd_id\":" + cmd + ",\"source\":" + sourceType + ",\"content\":{\"type\":" + airtoolType + "}}";
+            var url = HttpCommon.MiniServerHost + "sendopcmd?type=" + targetType + "&info={\"cmd_id\":" + cmd + ",\"source\":" + sourceType + ",\"content\":{\"type\":" + airtoolType + "}}";
             HttpUtil.SendPost(url);
             return url;
         }
@@ -642,7 +642,7 @@ namespace GalvaTor.Common
         /// </summary>
         public string SendCommonCmd(string targetType, string cmd, string sourceType, string content)
         {
-            var url = HttpCommon.MiniServerHost + "/sendopcmd?type=" + targetType + "&info={\"cmd_id\":" + cmd + ",\"source\":" + sourceType + "," + content + "}";
+            var url = HttpCommon.MiniServerHost + "sendopcmd?type=" + targetType + "&info={\"cmd_id\":" + cmd + ",\"source\":" + sourceType + "," + content + "}";
             HttpUtil.SendPost(url);
             return url;
         }

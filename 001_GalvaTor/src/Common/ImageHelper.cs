@@ -35,7 +35,7 @@ namespace GalvaTor.Common
         {
             var area = new Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
             area.Intersect(new Rectangle(0, 0, bitmap.Width, bitmap.Height));
-            return bitmap.Clone(area, PixelFormat.Format32bppArgb);
+            return bitmap.Clone(area, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace GalvaTor.Common
         /// </summary>
         public static Bitmap MergeBitmap(Bitmap background, Bitmap top)
         {
-            var result = new Bitmap(background.Width, background.Height, PixelFormat.Format32bppArgb);
+            var result = new Bitmap(background.Width, background.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             using (var g = Graphics.FromImage(result))
             {
                 g.DrawImage(background, 0, 0, background.Width, background.Height);

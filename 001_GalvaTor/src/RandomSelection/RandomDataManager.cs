@@ -162,7 +162,7 @@ namespace GalvaTor.RandomSelection
             Tuple<bool, string> result = null;
             if (string.IsNullOrEmpty(_broadcastData.mqtt_online_url))
             {
-                result = HttpHelper.Instance.GetOnlineUserListByClassId(_broadcastData.class_id, HttpCommon.MiniServerHost + "/");
+                result = HttpHelper.Instance.GetOnlineUserListByClassId(_broadcastData.class_id, HttpCommon.MiniServerHost + "");
                 if(result.Item1)
                 {
                     RandomSelectionLogger.Instance.WriteLog(LogLevel.Info, "GetOnlineUserListByClassId: " + result.Item2);
