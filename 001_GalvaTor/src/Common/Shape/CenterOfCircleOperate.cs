@@ -56,8 +56,8 @@ namespace GalvaTor.Common.Shape
         public CenterOfCircleOperateInfo()
         {
             base.m_Name = "圆心";
-            base.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/circle.png";
-            base.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/circle-2.png";
+            base.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/circle.png";
+            base.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/circle-2.png";
 
             base.m_IsActive = false;
             base.m_IsEnable = true;

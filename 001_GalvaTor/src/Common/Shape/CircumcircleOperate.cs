@@ -56,8 +56,8 @@ namespace GalvaTor.Common.Shape
         public CircumcircleOperateInfo()
         {
             base.m_Name = "外接圆";
-            base.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/o-circle.png";
-            base.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/o-circle-2.png";
+            base.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/o-circle.png";
+            base.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/o-circle-2.png";
 
             base.m_IsActive = false;
             base.m_IsEnable = true;

@@ -75,8 +75,8 @@ namespace GalvaTor.Common.Shape
         public FillColorOperateInfo()
         {
             base.m_Name = "填充色";
-            base.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/fill.png";
-            base.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/fill-2.png";
+            base.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/fill.png";
+            base.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/fill-2.png";
 
             base.m_IsActive = false;
             base.m_IsEnable = true;

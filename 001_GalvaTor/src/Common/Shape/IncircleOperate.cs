@@ -56,8 +56,8 @@ namespace GalvaTor.Common.Shape
         public IncircleOperateInfo()
         {
             base.m_Name = "内切圆";
-            base.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/i-circle.png";
-            base.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/i-circle-2.png";
+            base.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/i-circle.png";
+            base.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/i-circle-2.png";
 
             base.m_IsActive = false;
             base.m_IsEnable = true;

@@ -56,8 +56,8 @@ namespace GalvaTor.Common.Shape
         public RadiusOfCircleOperateInfo()
         {
             base.m_Name = "半径";
-            base.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/radius.png";
-            base.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/radius-2.png";
+            base.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/radius.png";
+            base.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/radius-2.png";
 
             base.m_IsActive = false;
             base.m_IsEnable = true;

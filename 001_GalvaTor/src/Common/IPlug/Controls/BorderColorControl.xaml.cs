@@ -14,7 +14,7 @@ namespace GalvaTor.Common.IPlug.Controls
     /// </summary>
     public partial class BorderColorControl : UserControl, IObjectOperateElement
     {
-        private const string SelectImagePath = "pack://application:,,,/Board.MenuPlug.Common;component/Image/select.png";
+        private const string SelectImagePath = "pack://application:,,,/GalvaTor;component/Common/IPlug/Image/select.png";
         private CustomImgButton m_LastColorButton;
         private CustomImgButton m_CaptureColorButton;
 
@@ -153,7 +153,7 @@ namespace GalvaTor.Common.IPlug.Controls
                 BorderBrush = new SolidColorBrush(Color.FromArgb(255, 170, 170, 170)),
                 CornerRadius = new CornerRadius(3),
                 Padding = new Thickness(0),
-                ImagePath = "pack://application:,,,/Board.MenuPlug.Common;component/Image/c-absorption.png"
+                ImagePath = "pack://application:,,,/GalvaTor;component/Common/IPlug/Image/c-absorption.png"
             };
 
             m_CaptureColor.Click += CustomImgButton_Click;

@@ -18,7 +18,7 @@ namespace GalvaTor.Common.IPlug.Controls
         /// Same layout and flow as BorderColorControl, plus a no-fill button that drives the slider
         /// to full transparency.
         /// </summary>
-        private const string SelectImagePath = "pack://application:,,,/Board.MenuPlug.Common;component/Image/select.png";
+        private const string SelectImagePath = "pack://application:,,,/GalvaTor;component/Common/IPlug/Image/select.png";
         private CustomImgButton m_LastColorButton;
         private CustomImgButton m_CaptureColorButton;
         private CustomImgButton m_ResetOpacityButton;
@@ -165,7 +165,7 @@ namespace GalvaTor.Common.IPlug.Controls
                 BorderBrush = new SolidColorBrush(Color.FromArgb(255, 170, 170, 170)),
                 CornerRadius = new CornerRadius(3),
                 Padding = new Thickness(0),
-                ImagePath = "pack://application:,,,/Board.MenuPlug.Common;component/Image/c-absorption.png"
+                ImagePath = "pack://application:,,,/GalvaTor;component/Common/IPlug/Image/c-absorption.png"
             };
             m_CaptureColor.Click += CustomImgButton_Click;
             Grid.SetColumn(m_CaptureColor, 11);

@@ -71,8 +71,8 @@ namespace GalvaTor.Common.IPlug.Operate
         public ChangeColorOperateInfo()
         {
             m_Name = "线条色";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.IPlug;component/Image/frame.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.IPlug;component/Image/frame-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/IPlug/Image/frame.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/IPlug/Image/frame-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

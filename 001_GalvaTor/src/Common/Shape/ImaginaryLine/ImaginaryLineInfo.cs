@@ -12,8 +12,8 @@ namespace GalvaTor.Common.Shape.ImaginaryLine {
         public ImaginaryLineInfo() {
             m_Guid = "67C257C9-31A8-42C2-8493-8EDF20210075";
             m_Name = "虚线";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/d-line.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/d-line-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/d-line.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/d-line-2.png";
 
             m_IsActive = false;
             m_IsEnable = true;

@@ -13,8 +13,8 @@ namespace GalvaTor.Common.Shape.IsoscelesTriangle {
             m_Guid = "653AF81A-C973-49CF-BFD8-D52BC281E5D5";
             m_Name = "等腰三角形";
 
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/an-triangle.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/an-triangle-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/an-triangle.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/an-triangle-2.png";
 
             m_IsActive = false;
             m_IsEnable = true;

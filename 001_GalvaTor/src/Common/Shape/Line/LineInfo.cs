@@ -9,8 +9,8 @@ namespace GalvaTor.Common.Shape.Line {
         public LineInfo() {
             m_Guid = "809D3CB6-1B86-4DD6-BD48-C01FC47AF5AB";
             m_Name = "实线";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/line.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/line-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/line.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/line-2.png";
 
             // The line entry starts unselected but enabled, with the "-2" icon as its second
             // image.

@@ -13,8 +13,8 @@ namespace GalvaTor.Common.Shape.Parallelogram {
         public ParallelogramInfo() {
             m_Guid = "D51A3E74-E009-41E0-9E5E-5FD7456E4417";
             m_Name = "平行四边形";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram-2.png";
 
             m_IsActive = false;
             m_IsEnable = true;

@@ -17,8 +17,8 @@ namespace GalvaTor.Common.Shape.Rectangle
         {
             this.m_Guid = "85845631-630E-4B1D-B07F-FSDFSSD6E0E933";
             this.m_Name = "矩形";
-            this.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/rectangle.png";
-            this.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/rectangle-2.png";
+            this.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/rectangle.png";
+            this.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/rectangle-2.png";
             this.m_IsActive = false;
             this.m_IsEnable = true;
         }

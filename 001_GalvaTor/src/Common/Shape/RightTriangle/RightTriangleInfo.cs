@@ -16,8 +16,8 @@ namespace GalvaTor.Common.Shape.RightTriangle
         {
             this.m_Guid = "54D7E441-92C4-4C58-924D-3B66EAB39DFE";
             this.m_Name = "直角三角形";
-            this.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/triangle.png";
-            this.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/triangle-2.png";
+            this.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/triangle.png";
+            this.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/triangle-2.png";
             this.m_IsActive = false;
             this.m_IsEnable = true;
         }

@@ -18,8 +18,8 @@ namespace GalvaTor.Common.Shape.SmartShape
         {
             this.m_Guid = "E168DFB9-9D13-419B-9375-C57E1F150680";
             this.m_Name = "智能识别";
-            this.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/intelligence.png";
-            this.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/intelligence-2.png";
+            this.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/intelligence.png";
+            this.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/intelligence-2.png";
             this.m_IsActive = false;
             this.m_IsEnable = true;
         }

@@ -18,8 +18,8 @@ namespace GalvaTor.Common.Shape.Trapezoid
         {
             this.m_Guid = "4FEF8D63-E91B-4DF5-8064-3AA47B8EE058";
             this.m_Name = "梯形";
-            this.m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/trapezoid.png";
-            this.m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/trapezoid-2.png";
+            this.m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/trapezoid.png";
+            this.m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/trapezoid-2.png";
             this.m_IsActive = false;
             this.m_IsEnable = true;
         }

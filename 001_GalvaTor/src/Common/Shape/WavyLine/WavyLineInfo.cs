@@ -15,8 +15,8 @@ namespace GalvaTor.Common.Shape.WavyLine
         {
             m_Guid = "653AF81A-C973-49CF-BFD8-D5SDFEE2ERFGGSS5D5";
             m_Name = "波浪线";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/w-line.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/w-line-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/w-line.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/w-line-2.png";
             // The tool starts unselected but is available for use.
             m_IsActive = false;
             m_IsEnable = true;

@@ -24,8 +24,8 @@ namespace GalvaTor.Common.UI.CustomButton
         public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(CustomImgButton), new PropertyMetadata(new CornerRadius(0)));
         public static readonly DependencyProperty BitmapSourceProperty = DependencyProperty.Register("BitmapSource",
             typeof(BitmapSource), typeof(CustomImgButton), new PropertyMetadata(null));
-        public static readonly DependencyProperty ImageWidthProperty = DependencyProperty.Register("ImageWidth", typeof(double), typeof(CustomImgButton),new PropertyMetadata(null));
-        public static readonly DependencyProperty ImageHeightProperty = DependencyProperty.Register("ImageHeight", typeof(double), typeof(CustomImgButton), new PropertyMetadata(null));
+        public static readonly DependencyProperty ImageWidthProperty = DependencyProperty.Register("ImageWidth", typeof(double), typeof(CustomImgButton),new PropertyMetadata(double.NaN));
+        public static readonly DependencyProperty ImageHeightProperty = DependencyProperty.Register("ImageHeight", typeof(double), typeof(CustomImgButton), new PropertyMetadata(double.NaN));
         public static readonly DependencyProperty ImageMarginProperty =
             DependencyProperty.Register("ImageMargin", typeof(Thickness), typeof(CustomImgButton),
             new PropertyMetadata(new Thickness(0)));

@@ -179,14 +179,14 @@ namespace GalvaTor.Common.UI.CustomThumb
         /// </summary>
         public static readonly DependencyProperty ImageWidthProperty =
             DependencyProperty.Register("ImageWidth", typeof(double), typeof(CustomImgThumb),
-                new PropertyMetadata(null));
+                new PropertyMetadata(double.NaN));
 
         /// <summary>
         /// 图像高度
         /// </summary>
         public static readonly DependencyProperty ImageHeightProperty =
             DependencyProperty.Register("ImageHeight", typeof(double), typeof(CustomImgThumb),
-                new PropertyMetadata(null));
+                new PropertyMetadata(double.NaN));
 
         /// <summary>
         /// 图像距离边框的边距

@@ -12,8 +12,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.ArrowArrowHead
         {
             m_Guid = "653AF81A-C973-49CF-BFD8-D5SDFEE281E5D5";
             m_Name = "箭头";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/arrow.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/arrow-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/arrow.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/arrow-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

@@ -13,8 +13,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Circle
         {
             m_Guid = "3E99B55E-DEF1-40AD-9334-321BA83BE9E0";
             m_Name = "圆";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/circular.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/circular-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/circular.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/circular-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

@@ -13,8 +13,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Ellipse
         {
             m_Guid = "027072CF-7F77-4BED-9D02-D9AEC4D39E60";
             m_Name = "椭圆";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/ellipse.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/ellipse-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/ellipse.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/ellipse-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

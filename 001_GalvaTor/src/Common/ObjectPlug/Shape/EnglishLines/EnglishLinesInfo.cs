@@ -18,8 +18,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.EnglishLines
         {
             m_Guid = "D12EB416-8312-4BE1-8905-BBCFFAF0DC5B";
             m_Name = "英文线";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

@@ -13,8 +13,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Matts
         {
             m_Guid = "1A3E2762-232D-4A28-BD57-907946E73251";
             m_Name = "田字格";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

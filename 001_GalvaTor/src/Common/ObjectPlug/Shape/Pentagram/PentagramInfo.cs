@@ -18,8 +18,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Pentagram
         {
             m_Guid = "5302C5B6-2FA9-4123-880F-BFD9F42DE6CB";
             m_Name = "五角星型";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

@@ -18,8 +18,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.RegularHexagon
         {
             m_Guid = "3F4C16E3-1006-43B5-A412-3D898BEFAB58";
             m_Name = "正六边形";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }

@@ -16,8 +16,8 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Rhombus
         {
             m_Guid = "A08CFEE8-D225-4359-8CC0-6F831C04C13C";
             m_Name = "正五边形";
-            m_ImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram.png";
-            m_ClickImagePath = "pack://application:,,,/GalvaTor.Common.Shape;component/Image/parallelogram-2.png";
+            m_ImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram.png";
+            m_ClickImagePath = "pack://application:,,,/GalvaTor;component/Common/Shape/Image/parallelogram-2.png";
             m_IsActive = false;
             m_IsEnable = true;
         }
