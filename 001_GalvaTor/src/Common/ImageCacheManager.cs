@@ -10,13 +10,14 @@ using System.Windows.Media.Imaging;
 namespace GalvaTor.Common
 {
     /// <summary>
-    /// Downloads the students' pictures ahead, in the background, and keeps them by URL.
+    /// Downloads the students' pictures ahead, in the background, and keeps them by URL; the
+    /// image is made from the kept bytes when it is asked for.
     /// </summary>
     public class ImageCacheManager
     {
         private static readonly object m_Locker = new object();
         private static ImageCacheManager m_Instance;
-        private readonly ConcurrentDictionary<string, ImageSource> m_Images = new ConcurrentDictionary<string, ImageSource>();
+        private readonly ConcurrentDictionary<string, byte[]> m_Images = new ConcurrentDictionary<string, byte[]>();
 
         public static ImageCacheManager Instance
         {
@@ -47,13 +48,7 @@ namespace GalvaTor.Common
                     {
                         try
                         {
-                            var image = new BitmapImage();
-                            image.BeginInit();
-                            image.CacheOption = BitmapCacheOption.OnLoad;
-                            image.StreamSource = new MemoryStream(client.DownloadData(url));
-                            image.EndInit();
-                            image.Freeze();
-                            m_Images[url] = image;
+                            m_Images[url] = client.DownloadData(url);
                         }
                         catch (Exception)
                         {
@@ -68,8 +63,26 @@ namespace GalvaTor.Common
         /// </summary>
         public ImageSource GetCacheImageByURL(string url)
         {
-            ImageSource image;
-            return url != null && m_Images.TryGetValue(url, out image) ? image : null;
+            byte[] data;
+            if (url == null || !m_Images.TryGetValue(url, out data))
+            {
+                return null;
+            }
+            try
+            {
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = new MemoryStream(data);
+                image.EndInit();
+                image.Freeze();
+                return image;
+            }
+            catch (Exception)
+            {
+                // The download was no picture.
+                return null;
+            }
         }
     }
 }

@@ -125,8 +125,9 @@ namespace GalvaTor.RandomSelection
                 {
                     foreach (StudentInfo item in temp.recordset)
                     {
-                        string imgUrl = item.avatar.ToLower();
-                        if (!imgUrl.StartsWith("http") && !imgUrl.StartsWith("https"))
+                        // Only the scheme test ignores case; the address itself is kept as it is.
+                        string imgUrl = item.avatar;
+                        if (!imgUrl.ToLower().StartsWith("http") && !imgUrl.ToLower().StartsWith("https"))
                         {
                             imgUrl = "http://" + _broadcastData.cache_addr + item.avatar;
                         }
