@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GalvaTor.Common;
 using GalvaTor.Common.Utils.Communicate;
@@ -9,6 +10,7 @@ using GalvaTor.RandomSelection;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Global = CourseCommon.Utils.Global;
+using XmlHelper = CourseCommon.Utils.XmlHelper;
 
 namespace Course.Tests.GalvaTor
 {
@@ -31,13 +33,31 @@ namespace Course.Tests.GalvaTor
 
     public class ConfigTests
     {
-        // Saving is left out here: under Mono a new file's backslash path may land in "config"
-        // rather than "Config", and RecordInfoFactory reads the screens, which needs a display.
+        private static readonly string BaseDir = AppDomain.CurrentDomain.BaseDirectory;
+
+        // RecordInfoFactory reads the screens, which needs a display: it is left out here.
         [Fact]
-        public void PlugConfigs_LoadTheShippedFiles()
+        public void PlugConfigs_LoadTheShippedListAndSaveTheRecentlyUsed()
         {
             Assert.Equal("GalvaTor.dll", PlugConfigFactory.Instance.GetObjectPlugs().Single().Path);
-            Assert.Empty(UsedPlugConfigFactory.Instance.GetMenuPlugs());
+            Assert.NotNull(UsedPlugConfigFactory.Instance.GetMenuPlugs());
+            var before = Directory.GetFiles(BaseDir, "RecentlyUsedConfig.xml", SearchOption.AllDirectories).ToDictionary(f => f, File.ReadAllText);
+            try
+            {
+                UsedPlugConfigFactory.Instance.Save(new Plugs { MenuPlugs = new List<Plug> { new Plug { Path = "Menu.dll" } } });
+                // Mono writes the backslash path into "Config" or "config", one folder on Windows.
+                var saved = Directory.GetFiles(BaseDir, "RecentlyUsedConfig.xml", SearchOption.AllDirectories)
+                    .Select(f => XmlHelper.DeserializeFromFile<Plugs>(f));
+                Assert.Contains(saved, plugs => plugs.MenuPlugs.Select(p => p.Path).SequenceEqual(new[] { "Menu.dll" }));
+            }
+            finally
+            {
+                foreach (var file in Directory.GetFiles(BaseDir, "RecentlyUsedConfig.xml", SearchOption.AllDirectories))
+                {
+                    if (!before.ContainsKey(file)) File.Delete(file);
+                    else if (File.ReadAllText(file) != before[file]) File.WriteAllText(file, before[file]);
+                }
+            }
         }
     }
 
