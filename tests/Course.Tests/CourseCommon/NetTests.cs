@@ -42,11 +42,13 @@ namespace Course.Tests.CourseCommon
             {
                 object timedOut = null;
                 var completed = new ManualResetEventSlim();
+                var timeoutRaised = new ManualResetEventSlim();
                 DownloadDataCompletedEventArgs result = null;
-                client.TimeoutEventHandler += o => timedOut = o;
+                client.TimeoutEventHandler += o => { timedOut = o; timeoutRaised.Set(); };
                 client.DownloadDataCompleted += (s, e) => { result = e; completed.Set(); };
                 client.DownloadDataAsyncWithTimeout(new Uri(server.Url), "token");
                 Assert.True(completed.Wait(10000));
+                Assert.True(timeoutRaised.Wait(10000));
                 Assert.Same(client, timedOut);
                 Assert.True(result.Cancelled);
                 Assert.Equal("token", result.UserState);
