@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 
 
@@ -6,4 +7,17 @@ namespace SpeechTranscriber {
     /// Handler signature for completion of a get action.
     /// </summary>
     public delegate void GetActionCompletedEventHandler(object sender, GetActionCompletedEventArgs e);
+
+    /// <summary>
+    /// Holds the response body decoded as UTF-8.
+    /// </summary>
+    public class GetActionCompletedEventArgs : EventArgs
+    {
+        public readonly string _result;
+
+        public GetActionCompletedEventArgs(string result)
+        {
+            this._result = result;
+        }
+    }
 }

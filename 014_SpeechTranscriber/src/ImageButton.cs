@@ -39,12 +39,8 @@ namespace SpeechTranscriber
         public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register(
             "IsChecked", typeof(bool), typeof(ImageButton), new PropertyMetadata(false));
 
-        /// <summary>
-        /// The default is null while the property type is the CornerRadius struct. WPF rejects a
-        /// default value that does not match the property type when the property is registered.
-        /// </summary>
         public static readonly DependencyProperty CustomCornerRadiusProperty = DependencyProperty.Register(
-            "CustomCornerRadius", typeof(CornerRadius), typeof(ImageButton), new PropertyMetadata(null));
+            "CustomCornerRadius", typeof(CornerRadius), typeof(ImageButton), new PropertyMetadata(default(CornerRadius)));
 
         /// <summary>
         /// The image size defaults to 10 by 10 until the template or the caller sets a different

@@ -145,6 +145,7 @@ namespace SpeechTranscriber
 
             // Unhooked on close so that later selection changes no longer restart capture.
             microphone.SelectionChanged -= microphone_SelectionChanged;
+            Dispose();
         }
 
         /// <summary>
@@ -297,7 +298,7 @@ namespace SpeechTranscriber
                 _captureMic = null;
             }
 
-            int deviceIndex = SpeechTranscriberViewModel.MicrophoneSelectedIndex;
+            int deviceIndex = SpeechTranscriberViewModel.SelectedMicrophone?.DeviceNumber ?? -1;
             if (deviceIndex < 0)
             {
                 return;
@@ -676,10 +677,11 @@ namespace SpeechTranscriber
             SpeechTranscriberViewModel.Microphones?.Clear();
 
             // Index -1 is included so the WaveIn mapper entry is enumerated along with devices 0
-            // to DeviceCount-1. The filters below drop it. MicrophoneSelectedIndex is later passed
-            // straight to WaveInEvent.DeviceNumber, and entries are added here in WaveIn numbering
-            // order.
+            // to DeviceCount-1. The filters below drop it. Each entry keeps its WaveIn device
+            // number, which is passed to WaveInEvent.DeviceNumber.
             var devices = Enumerable.Range(-1, WaveIn.DeviceCount + 1).Select(n => WaveIn.GetCapabilities(n)).ToArray();
+            // Counts up from -1, the mapper, in step with the entries.
+            int deviceNumber = -2;
             if (devices == null || devices.Count() == 0)
             {
                 PrintMessage.Print(PrintMessage.MsgType.Tip, "没有可用的麦克风设备", 3);
@@ -689,6 +691,7 @@ namespace SpeechTranscriber
             AudioDeviceInfo selectedInfo = null;
             foreach (var device in devices)
             {
+                deviceNumber++;
                 if (device.ProductName == "Microsoft 声音映射器")
                 {
                     continue;
@@ -697,7 +700,7 @@ namespace SpeechTranscriber
                 {
                     continue;
                 }
-                var adInfo = new AudioDeviceInfo(device.ProductGuid.ToString(), device.ProductName);
+                var adInfo = new AudioDeviceInfo(device.ProductGuid.ToString(), device.ProductName) { DeviceNumber = deviceNumber };
                 SpeechTranscriberViewModel.Microphones.Add(adInfo);
                 if (selectDevice != null && selectDevice == adInfo.DeviceID)
                 {
