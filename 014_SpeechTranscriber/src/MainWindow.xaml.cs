@@ -73,7 +73,7 @@ namespace SpeechTranscriber
                 _publishId = args[1];
             }
 
-            _baiduSpeechTrans = new SpeechTrans.BDSpeechTrans(this);
+            _baiduSpeechTrans = new SpeechTrans.BDSpeechTrans(OnMessageCallback, AddDataToQueue);
             _speechHistoryHelper = new Common.Utils.SpeechHistoryHelper(_publishId);
             // Both semaphores start at 0 with no practical maximum, so their count equals the
             // number of queued items.

@@ -33,10 +33,9 @@ namespace SpeechTranscriber.SpeechTrans
         // Set once the end frame is sent: the service then closes the connection, which is no loss.
         private volatile bool _isFinishing;
 
-        public BDSpeechTrans(MainWindow owner) : this(owner.OnMessageCallback, owner.AddDataToQueue)
-        {
-        }
-
+        /// <summary>
+        /// Takes the owner's OnMessageCallback and AddDataToQueue.
+        /// </summary>
         public BDSpeechTrans(Action<MessageType, string> onMessage, Action<SpeechDataType, string> addData)
         {
             _onMessage = onMessage;
