@@ -53,7 +53,9 @@ namespace soltalio {
             ManagementObjectCollection collection = searcher.Get();
             foreach (ManagementObject item in collection)
             {
-                KillProcessAndChildren(Convert.ToInt32(item["ProcessID"]));
+                int childPid = Convert.ToInt32(item["ProcessID"]);
+                if (childPid != withoutPid)
+                    KillProcessAndChildren(childPid);
             }
         }
 
@@ -266,7 +268,7 @@ namespace soltalio {
                 using (Stream responseStream = response.GetResponseStream())
                 {
                     //创建本地文件写入流
-                    string dir = localPath.Substring(0, localPath.LastIndexOf('\\'));
+                    string dir = Path.GetDirectoryName(localPath);
                     if (!Directory.Exists(dir))
                     {
                         Directory.CreateDirectory(dir);

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Xml;
+using ixvitix;
 
 namespace soltalio.Entity
 {

@@ -1,0 +1,189 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using ixvitix;
+using soltalio.Entity;
+using soltalio.Properties;
+
+namespace soltalio
+{
+    /// <summary>
+    /// 更新管理: 按设置检查更新, 自更新, 安装并启动程序
+    /// </summary>
+    class UpdateManager
+    {
+        public const string ToInstall = "to-install";
+        public const string Extend = "extend";
+
+        public VersionSetting VersionSetting { get; } = new VersionSetting();
+
+        /// <summary>
+        /// 安装目录, 设置中的相对路径以程序目录为准
+        /// </summary>
+        public string TargetPath => FullPath(Settings.Default.TargetPath);
+
+        private static string FullPath(string path)
+        {
+            return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
+        }
+
+        private static string SelfPath => Process.GetCurrentProcess().MainModule.FileName;
+
+        public void Init(IMainWindowUI mainWindowUI)
+        {
+            Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    VersionSetting.Load(Settings.Default.ServerXmlLink, Settings.Default.UpdateServer, TargetPath,
+                        FullPath(Settings.Default.DownloadPath), FullPath(Settings.Default.BackupPath));
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.WriteLine(ex);
+                    mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateDownloadError);
+                    return;
+                }
+                LogHelper.WriteLine(VersionSetting);
+                switch (VersionSetting.UpdateStatus)
+                {
+                    case UpdateStatus.UpdateSelf:
+                        UpdateSelf(mainWindowUI);
+                        break;
+                    case UpdateStatus.NeedUpdate:
+                        mainWindowUI.SetUpdateLog(string.Join("\n", VersionSetting.FileItems.Where(item => item.NeedDownload).Select(item => item.Name + " " + item.Version)));
+                        mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateLog);
+                        break;
+                    case UpdateStatus.Downloaded:
+                        if (Global.IsToInstall)
+                            Install(mainWindowUI);
+                        else
+                            mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdatePreInstall);
+                        break;
+                    default:
+                        mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateNo);
+                        break;
+                }
+            });
+        }
+
+        /// <summary>
+        /// 先更新自身: 下载并校验新的 soltalio.exe, 移出下载目录作为扩展启动, 由它替换本程序
+        /// </summary>
+        private void UpdateSelf(IMainWindowUI mainWindowUI)
+        {
+            FileItem self = VersionSetting.UpdatorSelf;
+            mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateDownload);
+            mainWindowUI.InitTotalProgress(1);
+            if (!self.Downloaded)
+                self.Download(mainWindowUI);
+            string extend = Path.Combine(Path.GetTempPath(), "soltalio_extend.exe");
+            try
+            {
+                if (!self.Downloaded)
+                    throw new InvalidDataException("MD5 mismatch:" + self.DownloadFile);
+                Util.FileDelete(extend);
+                File.Move(self.DownloadFile, extend);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLine(ex);
+                mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
+                return;
+            }
+            if (Start(extend, Global.Commond.CommondString + TCommond.AddHeader(Extend) + "=\"" + self.Path + "\"", true))
+                Environment.Exit(0);
+            mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
+        }
+
+        /// <summary>
+        /// 扩展: 等原程序退出, 用自身覆盖它, 再以原参数启动它
+        /// </summary>
+        public static void ReplaceSelf(TCommond commond)
+        {
+            string target = commond.Get(Extend);
+            try
+            {
+                Util.KillProcess(Path.GetFileNameWithoutExtension(target), Path.GetDirectoryName(target));
+                Util.FileCopy(SelfPath, target);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLine(ex);
+                return;
+            }
+            Start(target, commond.CommondString.Replace(TCommond.AddHeader(Extend) + "=" + target, string.Empty), false);
+        }
+
+        public void Install(IMainWindowUI mainWindowUI)
+        {
+            mainWindowUI.SetInstallButtonEnable(false);
+            mainWindowUI.SetReInstallButtonEnable(false);
+            //没有管理员权限时以管理员身份重启, 由新进程安装
+            if (!Util.IsAdmin())
+            {
+                if (Start(SelfPath, Global.Commond.CommondString + TCommond.AddHeader(ToInstall), true))
+                    Environment.Exit(0);
+                mainWindowUI.SetInstallButtonEnable(true);
+                mainWindowUI.SetReInstallButtonEnable(true);
+                return;
+            }
+            Task.Factory.StartNew(() =>
+            {
+                //先结束安装目录中清单所列的程序
+                foreach (FileItem item in VersionSetting.FileItems)
+                {
+                    if (".exe".Equals(Path.GetExtension(item.Name), StringComparison.OrdinalIgnoreCase))
+                        Util.KillProcessAll(Path.GetFileNameWithoutExtension(item.Name), TargetPath);
+                }
+                if (VersionSetting.Install(mainWindowUI))
+                    mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateCompleted);
+            });
+        }
+
+        public void Run()
+        {
+            Start(Path.Combine(TargetPath, Settings.Default.TargetProgram), string.Empty, false);
+            Environment.Exit(0);
+        }
+
+        /// <summary>
+        /// 用浏览器下载完整安装包
+        /// </summary>
+        public void DownloadPack()
+        {
+            try
+            {
+                Process.Start(Settings.Default.PackUrl);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLine(ex);
+            }
+        }
+
+        private static bool Start(string fileName, string arguments, bool runas)
+        {
+            var info = new ProcessStartInfo(fileName, arguments)
+            {
+                UseShellExecute = true,
+                WorkingDirectory = Path.GetDirectoryName(fileName),
+            };
+            if (runas && !Util.IsAdmin())
+                info.Verb = "runas";
+            try
+            {
+                Process.Start(info);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                //取消了管理员权限确认或文件不存在
+                LogHelper.WriteLine(ex);
+                return false;
+            }
+        }
+    }
+}
