@@ -35,18 +35,11 @@ namespace soltalio
         {
             Task.Factory.StartNew(() =>
             {
-                try
+                if (!Check())
                 {
-                    VersionSetting.Load(Settings.Default.ServerXmlLink, Settings.Default.UpdateServer, TargetPath,
-                        FullPath(Settings.Default.DownloadPath), FullPath(Settings.Default.BackupPath));
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.WriteLine(ex);
                     mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateDownloadError);
                     return;
                 }
-                LogHelper.WriteLine(VersionSetting);
                 switch (VersionSetting.UpdateStatus)
                 {
                     case UpdateStatus.UpdateSelf:
@@ -70,32 +63,59 @@ namespace soltalio
         }
 
         /// <summary>
-        /// 先更新自身: 下载并校验新的 soltalio.exe, 移出下载目录作为扩展启动, 由它替换本程序
+        /// 按设置读取服务器的版本清单, 读取失败返回 false
+        /// </summary>
+        public bool Check()
+        {
+            try
+            {
+                VersionSetting.Load(Settings.Default.ServerXmlLink, Settings.Default.UpdateServer, TargetPath,
+                    FullPath(Settings.Default.DownloadPath), FullPath(Settings.Default.BackupPath));
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLine(ex);
+                return false;
+            }
+            LogHelper.WriteLine(VersionSetting);
+            return true;
+        }
+
+        /// <summary>
+        /// 先更新自身: 启动扩展, 由它替换本程序
         /// </summary>
         private void UpdateSelf(IMainWindowUI mainWindowUI)
         {
-            FileItem self = VersionSetting.UpdatorSelf;
             mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateDownload);
             mainWindowUI.InitTotalProgress(1);
+            string extend = Path.Combine(Path.GetTempPath(), "soltalio_extend.exe");
+            if (CreateExtend(mainWindowUI, extend)
+                && Start(extend, Global.Commond.CommondString + TCommond.AddHeader(Extend) + "=\"" + VersionSetting.UpdatorSelf.Path + "\"", true))
+                Environment.Exit(0);
+            mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
+        }
+
+        /// <summary>
+        /// 下载并校验新的 soltalio.exe, 移出下载目录作为扩展
+        /// </summary>
+        public bool CreateExtend(IMainWindowUI mainWindowUI, string extend)
+        {
+            FileItem self = VersionSetting.UpdatorSelf;
             if (!self.Downloaded)
                 self.Download(mainWindowUI);
-            string extend = Path.Combine(Path.GetTempPath(), "soltalio_extend.exe");
             try
             {
                 if (!self.Downloaded)
                     throw new InvalidDataException("MD5 mismatch:" + self.DownloadFile);
                 Util.FileDelete(extend);
                 File.Move(self.DownloadFile, extend);
+                return true;
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLine(ex);
-                mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
-                return;
+                return false;
             }
-            if (Start(extend, Global.Commond.CommondString + TCommond.AddHeader(Extend) + "=\"" + self.Path + "\"", true))
-                Environment.Exit(0);
-            mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
         }
 
         /// <summary>
