@@ -20,13 +20,13 @@ namespace soltalio
         public VersionSetting VersionSetting { get; } = new VersionSetting();
 
         /// <summary>
-        /// 安装目录, 设置中的相对路径以程序目录为准
+        /// 安装目录; 设置中的路径可含环境变量, 相对路径以程序目录为准
         /// </summary>
         public string TargetPath => FullPath(Settings.Default.TargetPath);
 
         private static string FullPath(string path)
         {
-            return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
+            return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Environment.ExpandEnvironmentVariables(path)));
         }
 
         private static string SelfPath => Process.GetCurrentProcess().MainModule.FileName;
@@ -82,21 +82,24 @@ namespace soltalio
         }
 
         /// <summary>
-        /// 先更新自身: 启动扩展, 由它替换本程序
+        /// 先更新自身: 在安装目录中启动扩展, 由它替换本程序
         /// </summary>
         private void UpdateSelf(IMainWindowUI mainWindowUI)
         {
+            //写安装目录需要管理员权限
+            if (!Util.IsAdmin())
+                RestartAsAdmin(Global.Commond.CommondString);
             mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateDownload);
             mainWindowUI.InitTotalProgress(1);
-            string extend = Path.Combine(Path.GetTempPath(), "soltalio_extend.exe");
+            string extend = Path.Combine(TargetPath, "soltalio_extend.exe");
             if (CreateExtend(mainWindowUI, extend)
-                && Start(extend, Global.Commond.CommondString + TCommond.AddHeader(Extend) + "=\"" + VersionSetting.UpdatorSelf.Path + "\"", true))
+                && Start(extend, Global.Commond.CommondString + TCommond.AddHeader(Extend) + "=\"" + VersionSetting.UpdatorSelf.Path + "\"", false))
                 Environment.Exit(0);
             mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
         }
 
         /// <summary>
-        /// 下载并校验新的 soltalio.exe, 移出下载目录作为扩展
+        /// 下载并校验新的 soltalio.exe, 移到 extend 作为扩展
         /// </summary>
         public bool CreateExtend(IMainWindowUI mainWindowUI, string extend)
         {
@@ -144,8 +147,7 @@ namespace soltalio
             //没有管理员权限时以管理员身份重启, 由新进程安装
             if (!Util.IsAdmin())
             {
-                if (Start(SelfPath, Global.Commond.CommondString + TCommond.AddHeader(ToInstall), true))
-                    Environment.Exit(0);
+                RestartAsAdmin(Global.Commond.CommondString + TCommond.AddHeader(ToInstall));
                 mainWindowUI.SetInstallButtonEnable(true);
                 mainWindowUI.SetReInstallButtonEnable(true);
                 return;
@@ -182,6 +184,15 @@ namespace soltalio
             {
                 LogHelper.WriteLine(ex);
             }
+        }
+
+        /// <summary>
+        /// 以管理员身份重启本程序并退出; 取消确认时返回
+        /// </summary>
+        private static void RestartAsAdmin(string arguments)
+        {
+            if (Start(SelfPath, arguments, true))
+                Environment.Exit(0);
         }
 
         private static bool Start(string fileName, string arguments, bool runas)

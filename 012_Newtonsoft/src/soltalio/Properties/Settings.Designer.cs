@@ -42,7 +42,7 @@ namespace soltalio.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("update\\download")]
+        [global::System.Configuration.DefaultSettingValueAttribute("%ProgramData%\\soltalio\\download")]
         public string DownloadPath {
             get {
                 return ((string)(this["DownloadPath"]));
@@ -51,7 +51,7 @@ namespace soltalio.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("update\\backup")]
+        [global::System.Configuration.DefaultSettingValueAttribute("%ProgramData%\\soltalio\\backup")]
         public string BackupPath {
             get {
                 return ((string)(this["BackupPath"]));
