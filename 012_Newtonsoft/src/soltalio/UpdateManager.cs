@@ -37,6 +37,9 @@ namespace soltalio
             {
                 if (!Check())
                 {
+                    //后台检查出错时没有要显示的内容
+                    if (Global.Hidden)
+                        Environment.Exit(0);
                     mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateDownloadError);
                     return;
                 }
@@ -95,6 +98,7 @@ namespace soltalio
             if (CreateExtend(mainWindowUI, extend)
                 && Start(extend, Global.Commond.CommondString + TCommond.AddHeader(Extend) + "=\"" + VersionSetting.UpdatorSelf.Path + "\"", false))
                 Environment.Exit(0);
+            mainWindowUI.ShowVisible();
             mainWindowUI.SetUIStatus(MainWindow.UIStatus.UpdateSelfError);
         }
 
