@@ -15,7 +15,6 @@ using CourseCommon.Utils;
 using System.IO;
 using System.Management;
 using CourseCommon;
-using CourseCommon.Services;
 using log4net;
 using CourseTray.HWPad;
 
@@ -196,12 +195,12 @@ namespace CourseTray
         {
             debugLogger.Debug("MainWindow:Initial MiniServerCommManager");
             mMiniServerCommManager = new MiniServerCommManager();
-            mMiniServerCommManager.startGetAction();
             mMiniServerCommManager.OnGetActionCompleted +=
                 MiniServerCommManager_OnGetActionCompleted;
 
             mMiniServerCommManager.OnSendActionCompleted +=
                 mMiniServerCommManager_OnSendActionCompleted;
+            mMiniServerCommManager.startGetAction();
         }
 
         private void MiniServerCommManager_OnGetActionCompleted(object sender, GetActionCompletedEventArgs e)
@@ -614,7 +613,7 @@ namespace CourseTray
 
         private void MenuFix_Click(object sender, EventArgs e)
         {
-            debugLogger.Debug("MainWindow:menu clearAnbCache click");
+            debugLogger.Debug("MainWindow:menu fix click");
             MoudleManager.RunFix("");
         }
 

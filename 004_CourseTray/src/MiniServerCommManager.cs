@@ -53,7 +53,7 @@ namespace CourseTray
             }
             catch (Exception e)
             {
-                errorLogger.Error("MiniServerCommManager failed:" + e);
+                debugLogger.Error("MiniServerCommManager failed:" + e);
                 errorLogger.Error("MiniServerCommManager failed:" + e);
             }
         }
@@ -91,7 +91,7 @@ namespace CourseTray
             }
             else
             {
-                debugLogger.Debug("MiniServerCommManager:get action thread is running, start get action return");
+                debugLogger.Debug("MiniServerCommManager:get action is stopped, start get action return");
             }
 
         }
@@ -218,7 +218,7 @@ namespace CourseTray
                 // been built so far.
                 SendActionCompletedEvent(new SendActionCompletedEventArgs(url, "", true, e.ToString(), new MSAction(cmd_id, (int)MSAction.Source.SRC_CLIENT, content)));
                 debugLogger.Debug("MiniServerCommManager:send action failed:" + e);
-                debugLogger.Error("MiniServerCommManager:send action failed:" + e);
+                errorLogger.Error("MiniServerCommManager:send action failed:" + e);
             }
 
         }
@@ -256,7 +256,7 @@ namespace CourseTray
                 catch (Exception ex)
                 {
                     debugLogger.Debug("MiniServerCommManager:send action result error:" + ex);
-                    debugLogger.Error("MiniServerCommManager:send action result error:" + ex);
+                    errorLogger.Error("MiniServerCommManager:send action result error:" + ex);
                 }
 
             }

@@ -19,6 +19,9 @@ namespace CourseTray
         public static readonly int AvailablePortMax = 45000;
         public static readonly int CompatibilityPort = 61935;
 
+        private static readonly log4net.ILog debugLogger = log4net.LogManager.GetLogger("DebugLog");
+        private static readonly log4net.ILog errorLogger = log4net.LogManager.GetLogger("ErrorLog");
+
         private bool isStop = false;
 
         public const string NginxProcessName = "nginx";
@@ -163,7 +166,7 @@ namespace CourseTray
                                 {
                                     RepalceAt(ref fileContent, currentStartIndex, semicolonIndex - currentStartIndex, " " + port);
                                     File.WriteAllText(path, fileContent);
-                                    MainWindow.debugLogger.Debug("NginxManager: modify nginx port to " + port);
+                                    debugLogger.Debug("NginxManager: modify nginx port to " + port);
                                 }
 
                                 // The service is told the port even when it did not change.
@@ -187,7 +190,7 @@ namespace CourseTray
                                     {
                                         RepalceAt(ref fileContent, currentStartIndex, semicolonIndex - currentStartIndex, " " + port);
                                         File.WriteAllText(path, fileContent);
-                                        MainWindow.debugLogger.Debug("NginxManager: modify nginx port to " + port);
+                                        debugLogger.Debug("NginxManager: modify nginx port to " + port);
                                     }
 
                                     NotifyPortChanged(port);
@@ -224,7 +227,7 @@ namespace CourseTray
 
         private bool isFirstNotifyPort = true;
         /// <summary>
-        /// Blocks and retries with no pause until the service answers with status 1 or Stop sets
+        /// Blocks and retries once a second until the service answers with status 1 or Stop sets
         /// isStop. For port 41002, info is {"port": 41002}, sent unencoded in the query.
         /// </summary>
         private void NotifyPortChanged(int newPort)
@@ -243,24 +246,25 @@ namespace CourseTray
                     {
                         if (retVal.status == 1)
                         {
-                            MainWindow.debugLogger.Debug("NginxManager:NotifyPortChanged success");
+                            debugLogger.Debug("NginxManager:NotifyPortChanged success");
                             break;
                         }
                         else
                         {
-                            MainWindow.debugLogger.Debug("NginxManager:NotifyPortChanged failed:response msg:" + retVal.msg);
+                            debugLogger.Debug("NginxManager:NotifyPortChanged failed:response msg:" + retVal.msg);
                         }
                     }
                     else
                     {
-                        MainWindow.debugLogger.Debug("NginxManager:NotifyPortChanged has no response");
+                        debugLogger.Debug("NginxManager:NotifyPortChanged has no response");
                     }
                 }
                 catch (Exception e)
                 {
-                    MainWindow.debugLogger.Error("NginxManager:NotifyPortChanged error:" + e);
-                    MainWindow.errorLogger.Error("NginxManager:NotifyPortChanged error:" + e);
+                    debugLogger.Error("NginxManager:NotifyPortChanged error:" + e);
+                    errorLogger.Error("NginxManager:NotifyPortChanged error:" + e);
                 }
+                Thread.Sleep(1000);
             }
         }
 
@@ -339,7 +343,7 @@ namespace CourseTray
                 {
                     if (p.ProcessName.Equals(NginxProcessName, StringComparison.OrdinalIgnoreCase))
                     {
-                        p.Close();
+                        p.Kill();
                     }
                 }
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Timers;
-using CourseTray.Core;
 using CourseTray.HWPad.Entity;
 using log4net;
 using ppwrite_dll_wrapper;

@@ -30,9 +30,9 @@ namespace updater
 
             Assembly curAssembly = Assembly.GetExecutingAssembly();
             string webpath = curAssembly.Location;
-            // Cuts the assembly file name off its location and keeps the trailing backslash, so
+            // Cuts the assembly file name off its location and keeps the trailing separator, so
             // config and exe names can be appended directly.
-            rootPath = webpath.Remove(webpath.LastIndexOf("\\")) + "\\";
+            rootPath = Path.GetDirectoryName(webpath) + Path.DirectorySeparatorChar;
             this.readConf();
         }
         /**

@@ -142,9 +142,7 @@ namespace CourseTray.HWPad.Entity
                 DebugLogger.Error("UpdateSentStatus: exception:" + ex);
                 return false;
             }
-            // A reply without status 1 and "ok" still returns true here; only exceptions or a null
-            // list return false.
-            return true;
+            return false;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace CourseTray.HWPad.Entity
         /// <summary>
         /// 提交学生应答线程事件，通知线程提交学生应答信息
         /// </summary>
-        public Semaphore AnswerDataEvent { get; set; } = new Semaphore(0, 1);
+        public Semaphore AnswerDataEvent { get; set; } = new Semaphore(0, int.MaxValue);
 
         /// <summary>
         /// 提交学生应答线程
@@ -57,9 +57,8 @@ namespace CourseTray.HWPad.Entity
         /// <param name="answer">学生应答</param>
         public void AddPostAnswer(HWAnswer answer)
         {
-            // Enqueue comes before Release so the woken thread finds the item. The semaphore has a
-            // maximum of one, so a second Release before the thread wakes throws
-            // SemaphoreFullException.
+            // Enqueue comes before Release so the woken thread finds the item. Each answer adds one
+            // count, so answers that arrive before the thread wakes are all signalled.
             m_cqAnswerList.Enqueue(answer);
             AnswerDataEvent.Release();
         }
