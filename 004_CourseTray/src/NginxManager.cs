@@ -158,11 +158,12 @@ namespace CourseTray
 
                             if (isCheck)
                             {
-                                // The file is rewritten only when the free port differs. For
-                                // example, "listen 41000;" with 41000 busy becomes "listen
-                                // 41001;".
+                                // The file is rewritten only when the free port differs from
+                                // the configured one. For example, "listen 41000;" with 41000
+                                // busy becomes "listen 41001;", and "listen 50000;" becomes
+                                // "listen 41000;".
                                 port = GetAvailablePort(number, AvailablePortMax);
-                                if (number != port)
+                                if (numberStr != port.ToString())
                                 {
                                     RepalceAt(ref fileContent, currentStartIndex, semicolonIndex - currentStartIndex, " " + port);
                                     File.WriteAllText(path, fileContent);

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using CourseCommon.Utils;
+using CourseTray;
+using CourseTray.HWPad;
+using CourseTray.HWPad.Entity;
+using CourseTray.Utils;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Course.Tests.CourseTray
+{
+    /// <summary>
+    /// The tray's jobs that run without WPF, against the local message service and the web API
+    /// stood up on 127.0.0.1. One collection: they set Global and bind the service's port.
+    /// </summary>
+    [Collection("LocalMessageService")]
+    public class CourseTrayTests
+    {
+        private const string Ok = "{\"status\":1,\"msg\":\"ok\"}";
+
+        [Fact]
+        public void PolledActionReachesHandlerAndSentActionReachesService()
+        {
+            using (var service = new LoopbackServer(url => url.StartsWith("/getopcmd") ? "{\"cmd_id\":60,\"source\":4,\"content\":{\"text\":\"hi\"}}" : Ok))
+            {
+                Global.MINISERVER_HOST = service.Prefix;
+                var manager = new MiniServerCommManager();
+                string polled = null;
+                var sent = new ManualResetEventSlim();
+                SendActionCompletedEventArgs sendResult = null;
+                manager.OnGetActionCompleted += (s, e) => polled = polled ?? e._result;
+                manager.OnSendActionCompleted += (s, e) => { sendResult = e; sent.Set(); };
+                manager.startGetAction();
+                try
+                {
+                    Assert.Contains("/getopcmd?type=3", service.Next("/getopcmd").Item2);
+                    SpinWait.SpinUntil(() => polled != null, 5000);
+                    Assert.Equal(60, JObject.Parse(polled)["cmd_id"].Value<int>());
+
+                    manager.sendAction(57, "{\"teacher_id\":\"t1\"}", 4);
+                    var request = service.Next("/sendopcmd");
+                    Assert.StartsWith("/sendopcmd?type=4&info=", request.Item2);
+                    var action = JObject.Parse(request.Item2.Substring("/sendopcmd?type=4&info=".Length));
+                    Assert.Equal(57, action["cmd_id"].Value<int>());
+                    Assert.Equal((int)MSAction.Source.SRC_CLIENT, action["source"].Value<int>());
+                    Assert.Equal("t1", (string)action["content"]["teacher_id"]);
+                    Assert.True(sent.Wait(5000));
+                    Assert.False(sendResult.error);
+
+                    // An empty content goes as {}; an unknown target sends nothing and reports an error.
+                    manager.sendAction(78, "", 1);
+                    Assert.EndsWith("\"content\":{}}", service.Next("/sendopcmd?type=1&").Item2);
+                    sent.Reset();
+                    manager.sendAction(5, "", 99);
+                    Assert.True(sent.Wait(1000));
+                    Assert.True(sendResult.error);
+                }
+                finally
+                {
+                    manager.stopGetAction();
+                }
+            }
+        }
+
+        [Fact]
+        public void NginxPortKeptInRangeWrittenAndReported()
+        {
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "moudle/nginx/conf");
+            Directory.CreateDirectory(dir);
+            string conf = Path.Combine(dir, "nginx.conf");
+            File.WriteAllText(conf, "http {\n listen 8080;\n}\nrtmp {\n  server {\n    listen 50000;\n  }\n}\n");
+            using (var service = new LoopbackServer(url => Ok, 40080))
+            {
+                new NginxManager().UpdateConfigFilePort();
+                var port = JObject.Parse(service.Next("/updateNginxPort?info=").Item2.Split(new[] { "info=" }, StringSplitOptions.None)[1])["port"].Value<int>();
+                Assert.InRange(port, NginxManager.AvailablePortMin, NginxManager.AvailablePortMax);
+                string written = File.ReadAllText(conf);
+                Assert.Contains("listen " + port + ";", written);
+                Assert.Contains("listen 8080;", written);
+            }
+        }
+
+        [Fact]
+        public void ClickerAnswersPostedPerQuestionType()
+        {
+            using (var api = new LoopbackServer(url => Ok))
+            {
+                Global.API_HOST = api.Prefix;
+                var rfid = new RFIDManager();
+                rfid.StudentList = new List<StudentInfo>
+                {
+                    new StudentInfo { userid = "u1", datiqi_id = "0A0B0C0D" },
+                    new StudentInfo { userid = "u2", datiqi_id = "305419896" }, // decimal id of clicker 12345678
+                    new StudentInfo { userid = "u3", datiqi_id = "" },
+                };
+                var map = typeof(RFIDManager).GetMethod("parseStudentList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rfid, null);
+                typeof(RFIDManager).GetField("m_hashDeviceidWithUserid", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, map);
+
+                Func<int, string, JArray, string> ask = (type, keys, users) =>
+                {
+                    rfid.StartAnswer(new StartAnswerCmdContent { id = 1, question_type = type, qti_id = "q" + type, contents = JObject.Parse("{\"course_hour_publish_id\":\"c9\",\"instruction_id\":\"77\"}"), users = users });
+                    RFIDManager.ProcessDelegate(2, 0, keys);
+                    var request = api.Next("api_dist/?q=json/ebag/");
+                    RFIDManager.StopAnswer("q" + type);
+                    return request.Item2;
+                };
+                string twoClickers = "{\"AnswerKey\":[{\"ID\":\"0A0B0C0D\",\"Key\":\"CAH\"},{\"ID\":\"12345678\",\"Key\":\"%\"}]}";
+
+                var multi = Answers(ask(RFIDManager.QUESTION_TYPE_MULTICHOICE, twoClickers.Replace("%", "DB"), new JArray()));
+                Assert.Equal("AC", multi["u1"]);
+                Assert.Equal("BD", multi["u2"]);
+
+                var trueFalse = Answers(ask(RFIDManager.QUESTION_TYPE_TRUEFALSE, twoClickers.Replace("CAH", "V").Replace("%", "X"), new JArray()));
+                Assert.Equal("T", trueFalse["u1"]);
+                Assert.Equal("F", trueFalse["u2"]);
+
+                // Only the students asked answer.
+                var single = Answers(ask(RFIDManager.QUESTION_TYPE_SINGLECHOICE, twoClickers.Replace("%", "BA"), new JArray("u2")));
+                Assert.Equal(new[] { "u2" }, single.Keys.ToArray());
+                Assert.Equal("B", single["u2"]);
+
+                // The buzzer takes the first "H" and goes to the responder API.
+                string quiz = ask(RFIDManager.QUESTION_TYPE_QUIZ, twoClickers.Replace("CAH", "H").Replace("%", "H"), new JArray());
+                Assert.Contains("Iclass/Responder/studentRequest&info=", quiz);
+                var info = JObject.Parse(quiz.Split(new[] { "info=" }, StringSplitOptions.None)[1]);
+                Assert.Equal("u1", (string)info["userid"]);
+                Assert.Equal(77, info["instruction_id"].Value<int>());
+            }
+        }
+
+        private static Dictionary<string, string> Answers(string saveRecordUrl)
+        {
+            Assert.Contains("datiqi/saveRecord&info=", saveRecordUrl);
+            var info = JObject.Parse(saveRecordUrl.Split(new[] { "info=" }, StringSplitOptions.None)[1]);
+            return info["userContent"].ToDictionary(u => (string)u["userid"], u => (string)u["answer"]);
+        }
+
+        [Fact]
+        public void PadAnswersQueuedAndPosted()
+        {
+            using (var api = new LoopbackServer(url => Ok))
+            {
+                var pads = new PendoPadManager();
+                pads.SetWhiteList(new List<HWDeviceInfo> { new HWDeviceInfo { DeviceMac = "AA", UserId = "u1" }, new HWDeviceInfo { DeviceMac = "BB", UserId = "u2" } });
+                var qti = JObject.Parse("{\"qid\":5}");
+                pads.StartAnswer(new StartAnswerCmdContent { id = 9, question_type = 2, qti_id = "q", contents = qti, users = new JArray() }, api.Prefix);
+                try
+                {
+                    // Two answers before the post thread wakes are both signalled and go in one batch.
+                    pads.AddPostAnswer(new HWAnswer { Userid = "u1", Answer = "A", Timelength = "10", Type = TopicType.SingleChoice, QtiContent = qti, CommandId = 9 });
+                    pads.AddPostAnswer(new HWAnswer { Userid = "u2", Answer = "B", Timelength = "20", Type = TopicType.SingleChoice, QtiContent = qti, CommandId = 9 });
+                    var posted = new Dictionary<string, string>();
+                    for (var request = api.Next("datiqi/saveRecord"); request != null && posted.Count < 2; request = posted.Count < 2 ? api.Next("datiqi/saveRecord") : null)
+                    {
+                        foreach (var pair in Answers(request.Item2))
+                        {
+                            posted[pair.Key] = pair.Value;
+                        }
+                    }
+                    Assert.Equal("A", posted["u1"]);
+                    Assert.Equal("B", posted["u2"]);
+
+                    // A handwritten answer is uploaded as its PNG.
+                    string png = Path.Combine(Path.GetTempPath(), "tray_pad_answer.png");
+                    File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
+                    pads.AddPostAnswer(new HWAnswer { Userid = "u1", Answer = png, Timelength = "30", Type = TopicType.Subjective, QtiContent = qti, CommandId = 9 });
+                    var upload = api.Next("writingboard/saveRecord");
+                    Assert.Equal("POST", upload.Item1);
+                    Assert.Contains("name=\"userfile\"; filename=\"tray_pad_answer.png\"", upload.Item3);
+                    Assert.Contains("\"userid\": \"u1\"", upload.Item2);
+                }
+                finally
+                {
+                    pads.Stop();
+                }
+            }
+        }
+
+        [Fact]
+        public void UpdaterStartsTheConfiguredExe()
+        {
+            string root = Path.GetDirectoryName(typeof(global::updater.updater).Assembly.Location);
+            string marker = Path.Combine(root, "updater_started");
+            string script = Path.Combine(root, "updater_target.sh");
+            File.Delete(marker);
+            File.WriteAllText(script, "#!/bin/sh\ntouch updater_started\n");
+            Process.Start("chmod", "+x " + script).WaitForExit();
+            File.WriteAllText(Path.Combine(root, "updater.conf"), "{\"updater\":{\"exe_name\":\"updater_target.sh\"}}");
+
+            new global::updater.updater().Start();
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(marker), 5000));
+        }
+    }
+}
