@@ -73,8 +73,6 @@ namespace CourseTray
             StartCourseServer();
             
             startCourseServerWatcher();
-            
-            InitialMiniServerCommManager();
 
             mRFIDManager = new RFIDManager();
             if (System.Environment.OSVersion.Version.Major >= 6)
@@ -84,6 +82,9 @@ namespace CourseTray
             
             mbFirstStart = true;
             mDomain = Global.API_HOST;
+
+            // Polling starts last, once the state its handler reads is set.
+            InitialMiniServerCommManager();
 
             debugLogger.Debug("end create MainWindow");
         }
