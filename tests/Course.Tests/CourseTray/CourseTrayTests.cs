@@ -183,6 +183,71 @@ namespace Course.Tests.CourseTray
         }
 
         [Fact]
+        public void PadClassLoadedAnsweredAndEnded()
+        {
+            string devices = "{\"data\":{\"result\":[{\"userId\":\"u1\",\"deviceMac\":\"AA\",\"deviceType\":1},{\"userId\":\"u2\",\"deviceMac\":\"BB\",\"deviceType\":1}]}}";
+            string cards = "{\"status\":1,\"msg\":\"ok\",\"recordset\":[{\"mac\":\"m1\",\"IP Address\":\"10.0.0.5\",\"weight\":\"1\"}]}";
+            using (var service = new LoopbackServer(url => url.Contains("getDeviceListByClassId") ? devices : url.Contains("getMoreNetCardInfo") ? cards : Ok, 40080))
+            {
+                Global.API_WEB_HOST = service.Prefix.TrimEnd('/');
+                var pads = new HWPadManager();
+                pads.StartClass("c1", service.Prefix, false);
+                Assert.Contains("classId=c1&deviceType=0", service.Next("getDeviceListByClassId").Item2);
+                Assert.NotNull(service.Next("getFileCache"));
+
+                pads.StartAnswer(new StartAnswerCmdContent { id = 3, question_type = 7, qti_id = "q", contents = new JObject(), users = new JArray() });
+                Assert.Contains("{\"type\":\"2\"}", service.Next("updatePadStatus").Item2);
+
+                // Refreshing the class frees the seat of a student whose pad left it.
+                devices = devices.Replace("{\"userId\":\"u1\",\"deviceMac\":\"AA\",\"deviceType\":1},", "");
+                pads.StartClass("c1", service.Prefix, true);
+                Assert.Contains("\"class_id\":\"c1\",\"user_id\":\"u1\"", service.Next("removeStudentSPS").Item2);
+
+                pads.StopAnswer(true);
+                pads.StopClass();
+                Assert.Contains("{\"type\":\"2\"}", service.Next("updatePadDevices").Item2);
+            }
+        }
+
+        [Fact]
+        public void UpgradeDownloadedValidatedAndUnzipped()
+        {
+            string source = Path.Combine(Path.GetTempPath(), "tray_update_src");
+            string zipFile = source + ".zip";
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "setup.exe"), "installer");
+            File.Delete(zipFile);
+            System.IO.Compression.ZipFile.CreateFromDirectory(source, zipFile);
+            byte[] zip = File.ReadAllBytes(zipFile);
+            string upgradeDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ebag", "upgrade");
+            using (var server = new LoopbackServer(url => url.EndsWith("tray_update.zip") ? (object)zip : "not a zip"))
+            {
+                Func<string, List<int>> download = name =>
+                {
+                    var manager = new UpgradeManager(server.Prefix + name);
+                    var statuses = new List<int>();
+                    var done = new ManualResetEventSlim();
+                    manager.OnDownloadStatusChange += (s, status) =>
+                    {
+                        statuses.Add(status);
+                        if (status == UpgradeManager.DOWNLOAD_UNZIPPING_FILE_COMPLETE || status == UpgradeManager.DOWNLOAD_UNZIPPING_FILE_ERROR || status == UpgradeManager.DOWNLOAD_ERROR || status == UpgradeManager.DOWNLOAD_VALIDATE_ERROR)
+                        {
+                            done.Set();
+                        }
+                    };
+                    manager.startDownload();
+                    Assert.True(done.Wait(10000));
+                    return statuses;
+                };
+
+                Assert.Equal(new[] { UpgradeManager.DOWNLOAD_GET_REMOTE_FILE_SIZE, UpgradeManager.DOWNLOAD_START, UpgradeManager.DOWNLOAD_COMPLETE, UpgradeManager.DOWNLOAD_VALIDATE_IN_PROGRESS, UpgradeManager.DOWNLOAD_VALIDATE_COMPLETE, UpgradeManager.DOWNLOAD_UNZIPPING_FILE, UpgradeManager.DOWNLOAD_UNZIPPING_FILE_COMPLETE }, download("tray_update.zip"));
+                Assert.Equal("installer", File.ReadAllText(Path.Combine(upgradeDir, "tray_update", "setup.exe")));
+                Assert.Equal(UpgradeManager.DOWNLOAD_UNZIPPING_FILE_ERROR, download("tray_broken.zip").Last());
+            }
+            Directory.Delete(Path.Combine(upgradeDir, "tray_update"), true);
+        }
+
+        [Fact]
         public void UpdaterStartsTheConfiguredExe()
         {
             string root = Path.GetDirectoryName(typeof(global::updater.updater).Assembly.Location);

@@ -9,16 +9,16 @@ namespace Course.Tests.CourseTray
 {
     /// <summary>
     /// An HTTP server on 127.0.0.1 for the tray's tests: it records each request (method, decoded
-    /// URL, body) and answers with what the reply function gives for it.
+    /// URL, body) and answers with what the reply function gives for it: text, or bytes.
     /// </summary>
     internal sealed class LoopbackServer : IDisposable
     {
         public readonly BlockingCollection<Tuple<string, string, string>> Requests = new BlockingCollection<Tuple<string, string, string>>();
         public readonly string Prefix;
         private readonly HttpListener listener = new HttpListener();
-        private readonly Func<string, string> reply;
+        private readonly Func<string, object> reply;
 
-        public LoopbackServer(Func<string, string> reply, int port = 0)
+        public LoopbackServer(Func<string, object> reply, int port = 0)
         {
             this.reply = reply;
             if (port == 0)
@@ -47,7 +47,8 @@ namespace Course.Tests.CourseTray
                 try { ctx = listener.GetContext(); } catch (Exception) { return; }
                 string url = Uri.UnescapeDataString(ctx.Request.RawUrl);
                 string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                byte[] answer = System.Text.Encoding.UTF8.GetBytes(reply(url) ?? "");
+                object value = reply(url);
+                byte[] answer = value as byte[] ?? System.Text.Encoding.UTF8.GetBytes((string)value ?? "");
                 try { ctx.Response.OutputStream.Write(answer, 0, answer.Length); ctx.Response.Close(); } catch (Exception) { }
                 Requests.Add(Tuple.Create(ctx.Request.HttpMethod, url, body));
             }
