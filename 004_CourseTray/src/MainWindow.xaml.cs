@@ -15,7 +15,6 @@ using CourseCommon.Utils;
 using System.IO;
 using System.Management;
 using CourseCommon;
-using CourseCommon.Services;
 using log4net;
 using CourseTray.HWPad;
 
@@ -74,8 +73,6 @@ namespace CourseTray
             StartCourseServer();
             
             startCourseServerWatcher();
-            
-            InitialMiniServerCommManager();
 
             mRFIDManager = new RFIDManager();
             if (System.Environment.OSVersion.Version.Major >= 6)
@@ -85,6 +82,9 @@ namespace CourseTray
             
             mbFirstStart = true;
             mDomain = Global.API_HOST;
+
+            // Polling starts last, once the state its handler reads is set.
+            InitialMiniServerCommManager();
 
             debugLogger.Debug("end create MainWindow");
         }
@@ -196,12 +196,12 @@ namespace CourseTray
         {
             debugLogger.Debug("MainWindow:Initial MiniServerCommManager");
             mMiniServerCommManager = new MiniServerCommManager();
-            mMiniServerCommManager.startGetAction();
             mMiniServerCommManager.OnGetActionCompleted +=
                 MiniServerCommManager_OnGetActionCompleted;
 
             mMiniServerCommManager.OnSendActionCompleted +=
                 mMiniServerCommManager_OnSendActionCompleted;
+            mMiniServerCommManager.startGetAction();
         }
 
         private void MiniServerCommManager_OnGetActionCompleted(object sender, GetActionCompletedEventArgs e)
@@ -614,7 +614,7 @@ namespace CourseTray
 
         private void MenuFix_Click(object sender, EventArgs e)
         {
-            debugLogger.Debug("MainWindow:menu clearAnbCache click");
+            debugLogger.Debug("MainWindow:menu fix click");
             MoudleManager.RunFix("");
         }
 
