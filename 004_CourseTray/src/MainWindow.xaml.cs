@@ -631,6 +631,13 @@ namespace CourseTray
             if (!File.Exists(process))
             {
                 debugLogger.Error(("启动文件:" + process + "不存在"));
+                // Without the updater the full package is downloaded and installed.
+                if (!string.IsNullOrEmpty(Global.UPGRADE_URL))
+                {
+                    var upgradeManager = new UpgradeManager(Global.UPGRADE_URL);
+                    new DownloadWindow(upgradeManager).Show();
+                    upgradeManager.startDownload();
+                }
                 return;
             }
             ProcessStartInfo info=new ProcessStartInfo();

@@ -23,6 +23,9 @@ namespace CourseCommon.Utils
         /// <summary>The local message service's program, started by the tray.</summary>
         public static string COURSESERVER_PATH = BaseDir + "courseserver.exe";
 
+        /// <summary>The full package the tray downloads when its updater is missing.</summary>
+        public static string UPGRADE_URL = "";
+
         /// <summary>The local message service, with a trailing "/". Every send and pull URL is built on it.</summary>
         public static string MINISERVER_HOST = "http://127.0.0.1:40080/";
 

@@ -59,6 +59,7 @@ namespace CourseCommon.Utils
             if (values.TryGetValue("miniserver_host", out value)) Global.MINISERVER_HOST = value;
             if (values.TryGetValue("anupd_path", out value)) Global.ANUPD_PATH = FullPath(value);
             if (values.TryGetValue("courseserver_path", out value)) Global.COURSESERVER_PATH = FullPath(value);
+            if (values.TryGetValue("upgrade_url", out value)) Global.UPGRADE_URL = value;
             return true;
         }
 
