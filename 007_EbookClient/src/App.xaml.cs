@@ -22,6 +22,7 @@ namespace Ebook.Client
 
         public App()
         {
+            log4net.Config.XmlConfigurator.Configure();
             Current.DispatcherUnhandledException += Current_DispatcherUnhandledException;
             // 处理未捕获的异常
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
