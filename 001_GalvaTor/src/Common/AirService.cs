@@ -28,6 +28,12 @@ namespace GalvaTor.Common
         private MiniServerCommManager m_CommManager = new MiniServerCommManager();
         private bool m_IsStarted;
 
+        /// <summary>
+        /// Who was picked already, handed to the next random pick so others come first.
+        /// </summary>
+        private List<string> m_PickedStudentList;
+        private List<string> m_PickedGroupList;
+
         public static AirService Instance
         {
             get
@@ -169,12 +175,14 @@ namespace GalvaTor.Common
                         window = new ResponderWindow();
                         break;
                     case ResourceType.RandomSelection:
-                        var randomSelection = new RandomSelection.RandomSelection();
+                        var randomSelection = new RandomSelection.RandomSelection(m_PickedStudentList, m_PickedGroupList);
                         if (!randomSelection.InitData())
                         {
                             MessageBox.Show("获取学生信息失败，请重试！", "", MessageBoxButton.OK);
                             return;
                         }
+                        randomSelection.OnStudentDataPickedCompleted += list => m_PickedStudentList = list;
+                        randomSelection.OnGroupDataPickedCompleted += list => m_PickedGroupList = list;
                         window = randomSelection;
                         break;
                     case ResourceType.EndClass:
