@@ -17,7 +17,8 @@ namespace GalvaTor.Common
     /// The air app inside the toolbar: polls the local service as target 5 (AirApp) and opens the
     /// window each command names (31 or 18 with {"type":n}, n a ResourceType), closes it on 19
     /// with the same type, and closes them all when the service stops. A type whose window is open
-    /// brings it to the front. Its own sends (the pen strokes) go out through the same link.
+    /// brings it to the front (the blackboard also takes a new screenshot as a page). Its own sends
+    /// (the pen strokes) go out through the same link.
     /// </summary>
     public class AirService
     {
@@ -155,6 +156,9 @@ namespace GalvaTor.Common
             var window = GetWindow(type);
             if (window != null)
             {
+                // The blackboard asked again (a screenshot copied to the board) takes the
+                // screenshot as a new page.
+                (window as BlackboardWindow)?.Model.LoadScreenshootImage();
                 window.Activate();
                 return;
             }
