@@ -17,8 +17,9 @@ namespace GalvaTor.Common
     /// The air app inside the toolbar: polls the local service as target 5 (AirApp) and opens the
     /// window each command names (31 or 18 with {"type":n}, n a ResourceType), closes it on 19
     /// with the same type, and closes them all when the service stops. A type whose window is open
-    /// brings it to the front (the blackboard also takes a new screenshot as a page). Its own sends
-    /// (the pen strokes) go out through the same link.
+    /// brings it to the front (the blackboard also takes a new screenshot as a page). The pad's
+    /// strokes (53) are drawn on the open screen pen. Its own sends (the pen strokes) go out
+    /// through the same link.
     /// </summary>
     public class AirService
     {
@@ -116,6 +117,20 @@ namespace GalvaTor.Common
             var cmdId = (int?)action["cmd_id"];
             var content = action["content"] as JObject;
             var type = (ResourceType?)(int?)content?["type"];
+            if (cmdId == (int)CommandIdType.BrushData)
+            {
+                // Strokes of the teacher's pad, drawn on the open screen pen.
+                var strokes = action["content"] as JArray ?? new JArray(action["content"]);
+                OnUiThread(() =>
+                {
+                    var brush = GetWindow(ResourceType.Brush) as BrushWindow;
+                    foreach (var stroke in strokes)
+                    {
+                        brush?.Model.DrawInk(stroke);
+                    }
+                });
+                return;
+            }
             switch (cmdId)
             {
                 case (int)CommandIdType.BrowserStartApp:
