@@ -125,8 +125,9 @@ namespace GalvaTor.RandomSelection
                 {
                     foreach (StudentInfo item in temp.recordset)
                     {
-                        string imgUrl = item.avatar.ToLower();
-                        if (!imgUrl.StartsWith("http") && !imgUrl.StartsWith("https"))
+                        // Only the scheme test ignores case; the address itself is kept as it is.
+                        string imgUrl = item.avatar;
+                        if (!imgUrl.ToLower().StartsWith("http") && !imgUrl.ToLower().StartsWith("https"))
                         {
                             imgUrl = "http://" + _broadcastData.cache_addr + item.avatar;
                         }
@@ -162,7 +163,7 @@ namespace GalvaTor.RandomSelection
             Tuple<bool, string> result = null;
             if (string.IsNullOrEmpty(_broadcastData.mqtt_online_url))
             {
-                result = HttpHelper.Instance.GetOnlineUserListByClassId(_broadcastData.class_id, "http://127.0.0.1:40080/");
+                result = HttpHelper.Instance.GetOnlineUserListByClassId(_broadcastData.class_id, HttpCommon.MiniServerHost + "");
                 if(result.Item1)
                 {
                     RandomSelectionLogger.Instance.WriteLog(LogLevel.Info, "GetOnlineUserListByClassId: " + result.Item2);
