@@ -378,7 +378,8 @@ namespace CourseTray
                         case 59:
                             {
                                 debugLogger.Debug("MainWindow:get action cmd_id:" + 59.ToString());
-                                CloseTray();
+                                // Actions arrive on a worker thread; Shutdown must run on the UI thread.
+                                Dispatcher.Invoke(new Action(CloseTray));
                             }
                             break;
                         case 60:
