@@ -149,7 +149,7 @@ namespace CourseTray.HWPad
         protected void AddAnswer(string mac, string answer, PadAnswerContent content)
         {
             HWDeviceInfo device;
-            if (content == null || !m_dictWhiteList.TryGetValue(mac, out device) || !content.AnswerDeviceList.Contains(device))
+            if (content == null || !m_dictWhiteList.TryGetValue(mac, out device) || !content.AnswerDeviceList.Exists(d => d.UserId == device.UserId))
             {
                 HWUtils.DebugLog("PendoPadManager: answer of pad " + mac + " dropped, no question for it");
                 return;

@@ -183,6 +183,33 @@ namespace Course.Tests.CourseTray
         }
 
         [Fact]
+        public void PadKeyAnswersQueuedUnderTheStudentsAsked()
+        {
+            using (var service = new LoopbackServer(url => Ok, 40080))
+            {
+                Func<List<HWDeviceInfo>> devices = () => new List<HWDeviceInfo> { new HWDeviceInfo { DeviceMac = "AA", UserId = "u1" }, new HWDeviceInfo { DeviceMac = "BB", UserId = "u2" } };
+                var pads = new RobotpenPadManager();
+                pads.SetWhiteList(devices());
+                pads.StartAnswer(new StartAnswerCmdContent { id = 4, question_type = 3, qti_id = "q", contents = new JObject(), users = new JArray("u1") }, service.Prefix);
+                try
+                {
+                    // The class is refreshed while the question runs: its students stay asked.
+                    pads.SetWhiteList(devices());
+                    var keyAnswer = typeof(RobotpenPadManager).GetMethod("OnDeviceKeyAnswer", BindingFlags.NonPublic | BindingFlags.Instance);
+                    keyAnswer.Invoke(pads, new object[] { "BB", new List<KeyPressType> { KeyPressType.A } });
+                    keyAnswer.Invoke(pads, new object[] { "aa", new List<KeyPressType> { KeyPressType.C, KeyPressType.OK, KeyPressType.A } });
+                    var posted = Answers(service.Next("datiqi/saveRecord").Item2);
+                    Assert.Equal(new[] { "u1" }, posted.Keys.ToArray());
+                    Assert.Equal("AC", posted["u1"]);
+                }
+                finally
+                {
+                    pads.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void PadClassLoadedAnsweredAndEnded()
         {
             string devices = "{\"data\":{\"result\":[{\"userId\":\"u1\",\"deviceMac\":\"AA\",\"deviceType\":1},{\"userId\":\"u2\",\"deviceMac\":\"BB\",\"deviceType\":1}]}}";
