@@ -196,7 +196,9 @@ namespace Ebook.Player.Service
             if (_playOnLoaded && (left?.Content != null || right?.Content != null))
             {
                 _playOnLoaded = false;
-                _audioPlayer.StartPlayList();
+                // 载入前已停止听读或跟读时不再播放
+                if (!AudioType.Normal.Equals(_audioPlayer.AudioType))
+                    _audioPlayer.StartPlayList();
             }
         }
 
