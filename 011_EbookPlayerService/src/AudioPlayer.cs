@@ -358,6 +358,15 @@ namespace Ebook.Player.Service
         }
 
         /// <summary>
+        /// 清空左右页的播放列表 (显示的页没有内容时, 不留上一页的音频)
+        /// </summary>
+        public void ClearList()
+        {
+            _leftPlayList.Clear();
+            _rightPlayList.Clear();
+        }
+
+        /// <summary>
         /// 当前页播放
         /// </summary>
         public void StartPlayList()

@@ -14,6 +14,7 @@ namespace Ebook.Player.Interface
         PlayerState PlayerState { get; }
         void PlayHotSpace(UiHotSpace hs);
         void LoadList(IEbPage page, PageType pt);
+        void ClearList();
         void StartPlayList();
         void Pause();
         void Resume();

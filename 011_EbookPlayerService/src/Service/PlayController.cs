@@ -189,6 +189,7 @@ namespace Ebook.Player.Service
             var right = RightPage;
             EbookPlayer.ShowPages(left, right, _hotspotVisible);
             // 内容未取到的页没有播放列表
+            _audioPlayer.ClearList();
             if (left?.Content != null)
                 _audioPlayer.LoadList(left, PageType.Left);
             if (right?.Content != null)
