@@ -47,7 +47,7 @@ namespace Ebook.Player.Service
 
         public TurnPageType TurnPageType => ViewMode.Single.Equals(ViewMode) ? TurnPageType.SinglePage : TurnPageType.DoublePage;
 
-        public bool IsOnlyPlayRightPage => ViewMode.Double.Equals(ViewMode) && LeftPage == null && RightPage != null;
+        public bool IsOnlyPlayRightPage => ViewMode.Double.Equals(ViewMode) && !(LeftPage?.Content?.Count > 0) && RightPage?.Content?.Count > 0;
 
         private IEbPage PageAt(int index) => index >= 0 && index < _pages.Count ? _pages[index] : null;
 
