@@ -167,14 +167,6 @@ namespace Ebook.Player.Service
                         {
                             if (ViewMode.Single.Equals(_playController.ViewMode))
                             {
-                                if (item.File.IsLast)
-                                {
-                                    // CheckAndStop stops and returns true in ReadThrough or ReadAfter
-                                    // mode. So the page turns only when the file is not marked
-                                    // IsLast.
-                                    if (CheckAndStop())
-                                        return;
-                                }
                                 _playController.TurnNextPage();
                                 return;
                             }
@@ -194,11 +186,6 @@ namespace Ebook.Player.Service
                                 }
                                 else if (item.PageType.Equals(PageType.Right))
                                 {
-                                    if (item.File.IsLast)
-                                    {
-                                        if (CheckAndStop())
-                                            return;
-                                    }
                                     _playController.TurnNextPage();
                                     return;
                                 }
@@ -903,13 +890,6 @@ namespace Ebook.Player.Service
                 {
                     if (ViewMode.Single.Equals(_playController.ViewMode))
                     {
-                        if (CurrentPlayItem.File.IsLast)
-                        {
-                            // As in Play's error path, the page turns only when the file is not
-                            // marked IsLast.
-                            if (CheckAndStop())
-                                return;
-                        }
                         _playController.TurnNextPage();
                         return;
                     }
@@ -928,11 +908,6 @@ namespace Ebook.Player.Service
                         //右页朗读完，播放下一页左页
                         else if (PageType.Right.Equals(CurrentPlayItem.PageType))
                         {
-                            if (CurrentPlayItem.File.IsLast)
-                            {
-                                if (CheckAndStop())
-                                    return;
-                            }
                             _playController.TurnNextPage();
                             return;
                         }
