@@ -99,6 +99,11 @@ namespace Ebook.Player.Service
                 ShowIndex(next);
                 return;
             }
+            if (AudioType.Normal.Equals(_audioPlayer.AudioType))
+                return;
+            // 读到最后一页: 跟读的最后一段仍是选中状态, 取消选中
+            foreach (var hs in EbookPlayer.HotSpaces)
+                hs.Select(false, false);
             if (AudioType.ReadThrough.Equals(_audioPlayer.AudioType))
                 _audioPlayer.StopReadThrough();
             else if (AudioType.ReadAfter.Equals(_audioPlayer.AudioType))
