@@ -167,14 +167,6 @@ namespace Ebook.Player.Service
                         {
                             if (ViewMode.Single.Equals(_playController.ViewMode))
                             {
-                                if (item.File.IsLast)
-                                {
-                                    // CheckAndStop stops and returns true in ReadThrough or ReadAfter
-                                    // mode. So the page turns only when the file is not marked
-                                    // IsLast.
-                                    if (CheckAndStop())
-                                        return;
-                                }
                                 _playController.TurnNextPage();
                                 return;
                             }
@@ -194,11 +186,6 @@ namespace Ebook.Player.Service
                                 }
                                 else if (item.PageType.Equals(PageType.Right))
                                 {
-                                    if (item.File.IsLast)
-                                    {
-                                        if (CheckAndStop())
-                                            return;
-                                    }
                                     _playController.TurnNextPage();
                                     return;
                                 }
@@ -355,6 +342,15 @@ namespace Ebook.Player.Service
                     AddPlayList(page.Content, ref _rightPlayList,pt);
                 }
             }
+        }
+
+        /// <summary>
+        /// 清空左右页的播放列表 (显示的页没有内容时, 不留上一页的音频)
+        /// </summary>
+        public void ClearList()
+        {
+            _leftPlayList.Clear();
+            _rightPlayList.Clear();
         }
 
         /// <summary>
@@ -894,13 +890,6 @@ namespace Ebook.Player.Service
                 {
                     if (ViewMode.Single.Equals(_playController.ViewMode))
                     {
-                        if (CurrentPlayItem.File.IsLast)
-                        {
-                            // As in Play's error path, the page turns only when the file is not
-                            // marked IsLast.
-                            if (CheckAndStop())
-                                return;
-                        }
                         _playController.TurnNextPage();
                         return;
                     }
@@ -919,11 +908,6 @@ namespace Ebook.Player.Service
                         //右页朗读完，播放下一页左页
                         else if (PageType.Right.Equals(CurrentPlayItem.PageType))
                         {
-                            if (CurrentPlayItem.File.IsLast)
-                            {
-                                if (CheckAndStop())
-                                    return;
-                            }
                             _playController.TurnNextPage();
                             return;
                         }

@@ -47,7 +47,7 @@ namespace Ebook.Player.Service
 
         public TurnPageType TurnPageType => ViewMode.Single.Equals(ViewMode) ? TurnPageType.SinglePage : TurnPageType.DoublePage;
 
-        public bool IsOnlyPlayRightPage => ViewMode.Double.Equals(ViewMode) && LeftPage == null && RightPage != null;
+        public bool IsOnlyPlayRightPage => ViewMode.Double.Equals(ViewMode) && !(LeftPage?.Content?.Count > 0) && RightPage?.Content?.Count > 0;
 
         private IEbPage PageAt(int index) => index >= 0 && index < _pages.Count ? _pages[index] : null;
 
@@ -99,6 +99,11 @@ namespace Ebook.Player.Service
                 ShowIndex(next);
                 return;
             }
+            if (AudioType.Normal.Equals(_audioPlayer.AudioType))
+                return;
+            // 读到最后一页: 跟读的最后一段仍是选中状态, 取消选中
+            foreach (var hs in EbookPlayer.HotSpaces)
+                hs.Select(false, false);
             if (AudioType.ReadThrough.Equals(_audioPlayer.AudioType))
                 _audioPlayer.StopReadThrough();
             else if (AudioType.ReadAfter.Equals(_audioPlayer.AudioType))
@@ -189,6 +194,7 @@ namespace Ebook.Player.Service
             var right = RightPage;
             EbookPlayer.ShowPages(left, right, _hotspotVisible);
             // 内容未取到的页没有播放列表
+            _audioPlayer.ClearList();
             if (left?.Content != null)
                 _audioPlayer.LoadList(left, PageType.Left);
             if (right?.Content != null)
@@ -196,7 +202,9 @@ namespace Ebook.Player.Service
             if (_playOnLoaded && (left?.Content != null || right?.Content != null))
             {
                 _playOnLoaded = false;
-                _audioPlayer.StartPlayList();
+                // 载入前已停止听读或跟读时不再播放
+                if (!AudioType.Normal.Equals(_audioPlayer.AudioType))
+                    _audioPlayer.StartPlayList();
             }
         }
 
