@@ -234,7 +234,7 @@ namespace GalvaTor.Common
                     url += (url.Contains("?") ? "&" : "?") + param;
                 }
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-                request.Method = "GET";
+                request.Method = "Get";
                 // The GET times out after 2 seconds.
                 request.Timeout = 2000;
                 request.ContentType = contentType;
