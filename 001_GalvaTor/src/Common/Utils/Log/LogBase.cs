@@ -34,7 +34,9 @@ namespace GalvaTor.Common.Utils.Log
             m_Levels = new[] { info, debug, warn, error, fatal };
             var dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dirPath);
             var hierarchy = (Hierarchy)LogManager.GetRepository();
-            var logger = (Logger)hierarchy.GetLogger("GalvaTor." + loggerName);
+            // Named by the file too: the shape and image editor loggers share the name "Client".
+            var name = "GalvaTor." + dirPath + "/" + loggerName;
+            var logger = (Logger)hierarchy.GetLogger(name);
             lock (hierarchy)
             {
                 if (logger.GetAppender(loggerName) == null)
@@ -59,7 +61,7 @@ namespace GalvaTor.Common.Utils.Log
                     hierarchy.Configured = true;
                 }
             }
-            m_Logger = LogManager.GetLogger("GalvaTor." + loggerName);
+            m_Logger = LogManager.GetLogger(name);
         }
 
         public void WriteLog(LogLevel level, string message)
