@@ -145,9 +145,17 @@ namespace CourseToolBar
             OnUI(() => MoreTools.IsOpen = false);
         }
 
+        /// <summary>
+        /// Action 57: the teacher's layout, then the buttons laid out again, so that a captions
+        /// right HandleCenter has just read shows even when the layout itself did not change.
+        /// </summary>
         public void ApplyImageButtons(MSAction action)
         {
-            OnUI(() => _handleButton.LoadFromAction(action));
+            OnUI(() =>
+            {
+                _handleButton.LoadFromAction(action);
+                _handleButton.ApplyToUI();
+            });
         }
 
         /// <summary>
