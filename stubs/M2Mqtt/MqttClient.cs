@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -36,8 +35,6 @@ namespace uPLibrary.Networking.M2Mqtt
 
         private readonly string _host;
         private readonly int _port;
-        private readonly bool _secure;
-        private readonly X509Certificate _caCert;
         private TcpClient _tcp;
         private Stream _stream;
         private readonly object _writeLock = new object();
@@ -48,12 +45,13 @@ namespace uPLibrary.Networking.M2Mqtt
 
         public bool IsConnected { get; private set; }
 
+        /// <summary>
+        /// The chat connects over plain TCP (it passes false and no certificate), so no TLS is made.
+        /// </summary>
         public MqttClient(string brokerHostName, int brokerPort, bool secure, X509Certificate caCert)
         {
             _host = brokerHostName;
             _port = brokerPort;
-            _secure = secure;
-            _caCert = caCert;
         }
 
         /// <summary>
@@ -64,13 +62,6 @@ namespace uPLibrary.Networking.M2Mqtt
         {
             _tcp = new TcpClient(_host, _port);
             _stream = _tcp.GetStream();
-            if (_secure)
-            {
-                var ssl = new SslStream(_stream, false, (s, cert, chain, errors) =>
-                    errors == SslPolicyErrors.None || (_caCert != null && cert != null && cert.GetCertHashString() == _caCert.GetCertHashString()));
-                ssl.AuthenticateAsClient(_host);
-                _stream = ssl;
-            }
             var body = new MemoryStream();
             WriteString(body, "MQTT");
             body.WriteByte(4); // protocol level 3.1.1

@@ -54,12 +54,6 @@ namespace ManageLiteAV
         TRTCVideoResolution_1920_1080 = 114
     }
 
-    public enum TRTCVideoResolutionMode
-    {
-        TRTCVideoResolutionModeLandscape = 0,
-        TRTCVideoResolutionModePortrait = 1
-    }
-
     public enum TRTCVideoFillMode
     {
         TRTCVideoFillMode_Fill = 0,
@@ -119,7 +113,6 @@ namespace ManageLiteAV
     public struct TRTCVideoEncParam
     {
         public TRTCVideoResolution videoResolution;
-        public TRTCVideoResolutionMode resMode;
         public uint videoFps;
         public uint videoBitrate;
         public uint minVideoBitrate;
@@ -196,7 +189,6 @@ namespace ManageLiteAV
     public interface ITXDeviceInfo
     {
         string getDeviceName();
-        string getDevicePID();
     }
 
     public interface ITXDeviceManager
@@ -284,6 +276,5 @@ namespace ManageLiteAV
         public void stopCameraDeviceTest() { }
         // The system's default device.
         public string getDeviceName() { return "default"; }
-        public string getDevicePID() { return "default"; }
     }
 }
