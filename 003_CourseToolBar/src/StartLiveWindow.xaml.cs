@@ -750,12 +750,12 @@ namespace CourseToolBar
                         return null;
                     }
 
-                    // Returns null when the recordset has no sign field.
                     uint? appId = JObject.Parse(response)["recordset"]?["app_id"]?.ToObject<uint>();
                     if (appId != null)
                     {
                         this._liveManager.AppId = appId.Value;
                     }
+                    // Returns null when the recordset has no sign field.
                     return JObject.Parse(response)["recordset"]?["sign"]?.ToString();
                 }
                 catch (Exception ex)
