@@ -1,0 +1,107 @@
+using Ebook.Adapter;
+using Ebook.DataBase.DAO;
+using Ebook.Cacher;
+using Ebook.Infrastructure.Communicator;
+using Ebook.Infrastructure.Player;
+using Ebook.Infrastructure.Player.Entity;
+using Ebook.Utils;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Course.Tests.EbookData
+{
+    [Collection("EbookData")]
+    public class AdapterTests
+    {
+        private readonly EbookServer _server;
+
+        public AdapterTests(EbookServer server)
+        {
+            _server = server;
+        }
+
+        private class Receiver : IPlayerDataReceiver
+        {
+            public List<IEbPage> Pages;
+            public volatile bool Error;
+            public void SetPages(int start, int end, List<IEbPage> pages) { Pages = pages; }
+            public void GetResourceErr() { Error = true; }
+        }
+
+        /// <summary>
+        /// Opens the book as the reader does and loads the pages at indexes 0 and 1 (pages 5 and 6).
+        /// </summary>
+        private static Receiver Open(string bookId)
+        {
+            var receiver = new Receiver();
+            Adapter.Instance.CreateReceiver(receiver);
+            Assert.NotNull(Adapter.Instance.GetEbChapterPages(bookId));
+            Adapter.Instance.GetEbPages(bookId);
+            Adapter.Instance.GetPages(0, 1);
+            return receiver;
+        }
+
+        [Fact]
+        public void ChaptersAndPagesComeFromTheApiThenFromTheCache()
+        {
+            const string book = "tb_map_1_1";
+            for (int pass = 0; pass < 2; pass++)
+            {
+                var chapters = Adapter.Instance.GetEbChapterPages(book);
+                Assert.Equal(new[] { "One", "Two" }, chapters.Select(c => c.Name));
+                var skeleton = Adapter.Instance.GetEbPages(book);
+                Assert.Equal(new[] { 5, 6, 7, 8 }, skeleton.Select(p => p.Pageno));
+                var receiver = Open(book);
+                Assert.Equal(new[] { 5, 6 }, receiver.Pages.Select(p => p.Pageno));
+                Assert.Equal((PageType.Left, PageType.Right), (receiver.Pages[0].PageType, receiver.Pages[1].PageType));
+                Assert.Equal("a6", receiver.Pages[1].Content.Single().Id);
+                if (pass == 0)
+                {
+                    // The book and its pages are written to the cache off the caller's thread.
+                    var dao = new DaoServiceImpl();
+                    EbookServer.WaitFor(() => dao.GetBookInfo(book, null) != null && dao.GetBookPageInfo(book, 5, 6, null).Count == 2);
+                    _server.Offline = true;
+                }
+            }
+            _server.Offline = false;
+        }
+
+        [Fact]
+        public void MediaIsDownloadedEncryptedAndServedFromTheCacheAfterARestart()
+        {
+            const string book = "tb_media_1_1";
+            var receiver = Open(book);
+            var pages = receiver.Pages;
+            Assert.True(Task.Run(() => Adapter.Instance.GetResourceBySyn(0, 1, pages)).Wait(20000));
+            var file = pages[0].Content[0].Link[0].Files[0];
+            Assert.NotEqual(EbookServer.Media("a5.mp3"), File.ReadAllBytes(file.AudioPath));
+            Assert.Equal(EbookServer.Media("a5.mp3"), ((MemoryStream)EncryptHelper.GetAudioSource(file.AudioPath)).ToArray());
+
+            Assert.True(Task.Run(() => Adapter.Instance.GetImageResource(0, 1, pages)).Wait(20000));
+            Assert.Equal(EbookServer.Media("c6.png"), EncryptHelper.DecryptBytes(File.ReadAllBytes(pages[1].Cover.ImagePath)));
+
+            var dao = new DaoServiceImpl();
+            EbookServer.WaitFor(() => dao.GetResourceInfo(book, EncryptHelper.GetMd5(file.Url))?.status == 1);
+            var gets = _server.Gets["/media/a5.mp3"];
+            var restarted = new CacheManager();
+            restarted.GetBookInfo(book);
+            Assert.Equal(file.AudioPath, restarted.GetBookResource(book, new List<string> { file.Url })[file.Url]);
+            Assert.Equal(gets, _server.Gets["/media/a5.mp3"]);
+            restarted.Dispose();
+        }
+
+        [Fact]
+        public void AFailedDownloadEndsTheWaitWithAnError()
+        {
+            var receiver = Open("tb_fail_1_1");
+            var page = receiver.Pages[0];
+            page.Content[0].Link[0].Files[0].Url = _server.Base + "/media/missing.mp3";
+            var wait = Task.Run(() => Adapter.Instance.GetResourceBySyn(0, page, page.Content[0]));
+            Assert.True(wait.Wait(20000));
+            Assert.True(receiver.Error);
+        }
+    }
+}
