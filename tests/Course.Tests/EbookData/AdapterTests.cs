@@ -94,6 +94,18 @@ namespace Course.Tests.EbookData
         }
 
         [Fact]
+        public void AnInterruptedDownloadResumes()
+        {
+            var page = Open("tb_resume_1_1").Pages[1];
+            var file = page.Content[0].Link[0].Files[0];
+            Directory.CreateDirectory(PathConst.TempPath);
+            File.WriteAllBytes(PathConst.TempPath + EncryptHelper.GetMd5(file.Url), EbookServer.Media("a6.mp3").Take(50).ToArray());
+            Assert.True(Task.Run(() => Adapter.Instance.GetResourceBySyn(1, page, page.Content[0])).Wait(20000));
+            Assert.Contains("/media/a6.mp3 bytes=50-", _server.Ranges);
+            Assert.Equal(EbookServer.Media("a6.mp3"), EncryptHelper.DecryptBytes(File.ReadAllBytes(file.AudioPath)));
+        }
+
+        [Fact]
         public void AFailedDownloadEndsTheWaitWithAnError()
         {
             var receiver = Open("tb_fail_1_1");

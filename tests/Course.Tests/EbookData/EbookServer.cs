@@ -2,6 +2,7 @@ using Ebook.Utils;
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -24,6 +25,7 @@ namespace Course.Tests.EbookData
         public volatile bool Offline;
         public volatile string CreateTime = "2024-01-01 10:00:00";
         public ConcurrentDictionary<string, int> Gets { get; } = new ConcurrentDictionary<string, int>();
+        public ConcurrentBag<string> Ranges { get; } = new ConcurrentBag<string>();
 
         public EbookServer()
         {
@@ -74,6 +76,13 @@ namespace Course.Tests.EbookData
                 {
                     body = Media(path.Substring(7));
                     ctx.Response.Headers["ETag"] = "\"" + BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(body)).Replace("-", "") + "\"";
+                    var range = ctx.Request.Headers["Range"];
+                    if (range != null)
+                    {
+                        Ranges.Add(path + " " + range);
+                        body = body.Skip(int.Parse(range.Substring(6).TrimEnd('-'))).ToArray();
+                        ctx.Response.StatusCode = 206;
+                    }
                 }
                 else ctx.Response.StatusCode = 404;
                 if (body != null)
