@@ -112,7 +112,8 @@ namespace Ebook.Downloader
             DirectoryInfo folder = new DirectoryInfo(PathConst.UpdatePath);
             foreach (FileInfo file in folder.GetFiles())
             {
-                // The book id holds '_' itself (tb_xxx_xxx_xxx), so the resource id follows the last one.
+                // The book id holds '_' itself (tb_xxx_xxx_xxx), so the resource id follows the
+                // last one.
                 string name = Path.GetFileName(file.FullName);
                 int split = name.LastIndexOf('_');
                 string[] strs = split > 0 ? new[] { name.Substring(0, split), name.Substring(split + 1) } : new[] { name };
