@@ -29,6 +29,10 @@ namespace Ebook.Adapter
         private readonly Dictionary<string, string> _downloadDictionary = new Dictionary<string, string>();
         private volatile bool _isDownloadError;
         private volatile bool _isDownloadComplete;
+        /// <summary>
+        /// The download thread has stopped for good (error 2): no pending URL will complete.
+        /// </summary>
+        private volatile bool _isDownloadThreadStopped;
         private List<IEbPage> _onwerPages;
         private readonly Stopwatch _downDateTime = new Stopwatch();
         private JToken _jMapjson;
@@ -80,10 +84,12 @@ namespace Ebook.Adapter
         }
 
         /// <summary>
-        /// The error code is ignored; any error ends the current wait.
+        /// Any error ends the current wait; once the download thread has stopped (2), every later
+        /// wait ends too.
         /// </summary>
         private void AdapterDataProvider_DownloadErrorEvent(int error)
         {
+            _isDownloadThreadStopped |= error == 2;
             _isDownloadError = true;
         }
 
@@ -269,15 +275,16 @@ namespace Ebook.Adapter
         }
 
         /// <summary>
-        /// Clears the pending URLs, the page list and both flags. Without this, a leftover error
-        /// would abort the next wait, or a stale entry would keep it from completing.
+        /// Clears the pending URLs, the page list and both flags (the error stays once the download
+        /// thread has stopped). Without this, a leftover error would abort the next wait, or a stale
+        /// entry would keep it from completing.
         /// </summary>
         private void ResetDownloadStatus()
         {
             _downloadDictionary.Clear();
             _isDownloadComplete = false;
             _onwerPages = null;
-            _isDownloadError = false;
+            _isDownloadError = _isDownloadThreadStopped;
         }
 
         public void GetImageResource(int start, int end, List<IEbPage> onwerPages)
