@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using Ebook.Infrastructure.Communicator;
 using Ebook.Utils;
 using System.Diagnostics;
@@ -26,7 +27,11 @@ namespace Ebook.Adapter
 
         private int _startPageno;
 
-        private readonly Dictionary<string, string> _downloadDictionary = new Dictionary<string, string>();
+        /// <summary>
+        /// Written by the caller and by the download events, which come on the download and
+        /// encryption threads.
+        /// </summary>
+        private readonly IDictionary<string, string> _downloadDictionary = new ConcurrentDictionary<string, string>();
         private volatile bool _isDownloadError;
         private volatile bool _isDownloadComplete;
         /// <summary>
