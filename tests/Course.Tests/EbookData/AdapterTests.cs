@@ -90,6 +90,7 @@ namespace Course.Tests.EbookData
             restarted.GetBookInfo(book);
             Assert.Equal(file.AudioPath, restarted.GetBookResource(book, new List<string> { file.Url })[file.Url]);
             Assert.Equal(gets, _server.Gets["/media/a5.mp3"]);
+            Assert.Empty(restarted.GetBookResource(book, null));
             restarted.Dispose();
         }
 

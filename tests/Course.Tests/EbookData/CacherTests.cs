@@ -1,6 +1,8 @@
 using Ebook.Cacher;
 using Ebook.DataBase.DAO;
+using Ebook.DataBase.Entity.DB;
 using Ebook.Utils;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -42,11 +44,17 @@ namespace Course.Tests.EbookData
         public void AStagedUpdateIsAppliedAtStart()
         {
             const string book = "tb_staged_1_1";
-            const string resId = "0123456789abcdef0123456789abcdef";
+            string url = _server.Base + "/media/missing-staged.mp3", other = _server.Base + "/media/missing-other.mp3";
+            var resId = EncryptHelper.GetMd5(url);
             var dao = new DaoServiceImpl();
             dao.GetResourceInfos(book);
             Directory.CreateDirectory(PathConst.UpdatePath);
-            Directory.CreateDirectory(PathConst.DataPath + EncryptHelper.GetMd5(book));
+            var bookPath = PathConst.DataPath + EncryptHelper.GetMd5(book);
+            Directory.CreateDirectory(bookPath);
+            // A resource of the book cached before, which must stay cached beside the update.
+            var cached = new ResourceInfo { id = EncryptHelper.GetMd5(other), url = other, status = 1, path = Path.Combine(bookPath, "other"), book_id = book };
+            File.WriteAllBytes(cached.path, new byte[] { 4 });
+            dao.ReplaceResourceInfo(cached);
             var staged = Path.Combine(PathConst.UpdatePath, book + "_" + resId);
             File.WriteAllBytes(staged, new byte[] { 1, 2, 3 });
 
@@ -57,6 +65,8 @@ namespace Course.Tests.EbookData
                 Assert.False(File.Exists(staged));
                 EbookServer.WaitFor(() => dao.GetResourceInfo(book, resId)?.status == 1);
                 Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(dao.GetResourceInfo(book, resId).path));
+                cacher.GetBookInfo(book);
+                Assert.Equal(new[] { url, other }, cacher.GetBookResource(book, new List<string> { url, other }).Keys);
             }
             finally
             {
