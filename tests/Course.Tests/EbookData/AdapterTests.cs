@@ -8,6 +8,7 @@ using Ebook.Utils;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -106,15 +107,43 @@ namespace Course.Tests.EbookData
             Assert.Equal(EbookServer.Media("a6.mp3"), EncryptHelper.DecryptBytes(File.ReadAllBytes(file.AudioPath)));
         }
 
-        [Fact]
-        public void AFailedDownloadEndsTheWaitWithAnError()
+        [Theory]
+        [InlineData("missing.mp3")]
+        [InlineData("corrupt.mp3")]
+        public void AFailedDownloadEndsTheWaitWithAnError(string name)
         {
             var receiver = Open("tb_fail_1_1");
             var page = receiver.Pages[0];
-            page.Content[0].Link[0].Files[0].Url = _server.Base + "/media/missing.mp3";
+            page.Content[0].Link[0].Files[0].Url = _server.Base + "/media/" + name;
             var wait = Task.Run(() => Adapter.Instance.GetResourceBySyn(0, page, page.Content[0]));
             Assert.True(wait.Wait(20000));
             Assert.True(receiver.Error);
+        }
+
+        [Fact]
+        public void AChangedFileIsDownloadedAgainOverTheCachedOne()
+        {
+            const string book = "tb_update_1_1";
+            var pages = Open(book).Pages;
+            Assert.True(Task.Run(() => Adapter.Instance.GetResourceBySyn(0, 1, pages)).Wait(20000));
+            var path = pages[0].Content[0].Link[0].Files[0].AudioPath;
+            _server.Edition = "v2";
+            try
+            {
+                // Without waiting, the cached file comes back at once, and its ETag is checked.
+                var receiver = Open(book);
+                Adapter.Instance.GetResource(0, 1, receiver.Pages);
+                Assert.Equal(path, receiver.Pages[0].Content[0].Link[0].Files[0].AudioPath);
+                // The new file is in place once its ETag is recorded.
+                var etag = EncryptHelper.GetMd5(Encoding.UTF8.GetString(EbookServer.Media("a5.mp3v2")));
+                var dao = new DaoServiceImpl();
+                EbookServer.WaitFor(() => dao.GetResourceInfo(book, EncryptHelper.GetMd5(pages[0].Content[0].Link[0].Files[0].Url))?.etag?.ToLower() == etag);
+                Assert.Equal(EbookServer.Media("a5.mp3v2"), EncryptHelper.DecryptBytes(File.ReadAllBytes(path)));
+            }
+            finally
+            {
+                _server.Edition = "";
+            }
         }
     }
 }

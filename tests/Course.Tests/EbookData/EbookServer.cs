@@ -24,6 +24,10 @@ namespace Course.Tests.EbookData
         public string Base { get; }
         public volatile bool Offline;
         public volatile string CreateTime = "2024-01-01 10:00:00";
+        /// <summary>
+        /// Appended to the media's names, so that every file changes and with it its ETag.
+        /// </summary>
+        public volatile string Edition = "";
         public ConcurrentDictionary<string, int> Gets { get; } = new ConcurrentDictionary<string, int>();
         public ConcurrentBag<string> Ranges { get; } = new ConcurrentBag<string>();
 
@@ -74,8 +78,9 @@ namespace Course.Tests.EbookData
                 }
                 else if (path.StartsWith("/media/") && !path.Contains("missing"))
                 {
-                    body = Media(path.Substring(7));
-                    ctx.Response.Headers["ETag"] = "\"" + BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(body)).Replace("-", "") + "\"";
+                    body = Media(path.Substring(7) + Edition);
+                    // A corrupt file's ETag is not the MD5 of what arrives.
+                    ctx.Response.Headers["ETag"] = "\"" + BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(path.Contains("corrupt") ? new byte[0] : body)).Replace("-", "") + "\"";
                     var range = ctx.Request.Headers["Range"];
                     if (range != null)
                     {
