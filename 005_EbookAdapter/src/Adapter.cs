@@ -78,11 +78,12 @@ namespace Ebook.Adapter
         }
 
         /// <summary>
-        /// A pending URL that cannot be downloaded ends the current wait with an error.
+        /// A pending URL (one still without a path) that cannot be downloaded ends the current wait
+        /// with an error; a failed re-download of a file already there does not.
         /// </summary>
         private void AdapterDataProvider_DownloadFailedEvent(string url)
         {
-            if (_downloadDictionary.ContainsKey(url))
+            if (_downloadDictionary.TryGetValue(url, out var path) && string.IsNullOrEmpty(path))
             {
                 _isDownloadError = true;
             }
