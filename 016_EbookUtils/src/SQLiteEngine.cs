@@ -12,18 +12,11 @@ namespace Ebook.Utils
     /// <summary>
     /// Runs SQL on one SQLite file (SQLite3 Multiple Ciphers, so the connection string's Password=
     /// encrypts it) and maps rows to entities by their [Column] properties. Each call opens its own
-    /// connection, one call at a time, so the DAO can be used from several threads. Values always
-    /// go in as parameters.
+    /// connection, so the DAO can be used from several threads. Values always go in as parameters.
     /// </summary>
     public class SQLiteEngine
     {
         private readonly string _connectionString;
-
-        /// <summary>
-        /// An encrypted file opened while another connection writes to it can read as "file is
-        /// not a database", so the calls of all engines take turns.
-        /// </summary>
-        private static readonly object Sync = new object();
 
         static SQLiteEngine()
         {
@@ -60,7 +53,6 @@ namespace Ebook.Utils
 
         public int ExecuteNonQuery(string sql, Hashtable prms)
         {
-            lock (Sync)
             using (var connection = Open())
             using (var command = CreateCommand(connection, sql, prms))
             {
@@ -79,7 +71,6 @@ namespace Ebook.Utils
         public List<T> GetList<T>(string sql, Hashtable prms) where T : new()
         {
             var list = new List<T>();
-            lock (Sync)
             using (var connection = Open())
             using (var command = CreateCommand(connection, sql, prms))
             using (var reader = command.ExecuteReader())

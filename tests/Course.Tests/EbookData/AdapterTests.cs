@@ -5,6 +5,8 @@ using Ebook.Infrastructure.Communicator;
 using Ebook.Infrastructure.Player;
 using Ebook.Infrastructure.Player.Entity;
 using Ebook.Utils;
+using Microsoft.Data.Sqlite;
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -45,54 +47,50 @@ namespace Course.Tests.EbookData
             return receiver;
         }
 
+        /// <summary>
+        /// The first start reads the book, its pages and their media from the API; a second start
+        /// (a new adapter on new connections to the encrypted files) reads them all back from the
+        /// cache with the API down.
+        /// </summary>
         [Fact]
-        public void ChaptersAndPagesComeFromTheApiThenFromTheCache()
+        public void ASecondStartReadsTheBookBackFromItsEncryptedCache()
         {
-            const string book = "tb_map_1_1";
-            for (int pass = 0; pass < 2; pass++)
-            {
-                var chapters = Adapter.Instance.GetEbChapterPages(book);
-                Assert.Equal(new[] { "One", "Two" }, chapters.Select(c => c.Name));
-                var skeleton = Adapter.Instance.GetEbPages(book);
-                Assert.Equal(new[] { 5, 6, 7, 8 }, skeleton.Select(p => p.Pageno));
-                var receiver = Open(book);
-                Assert.Equal(new[] { 5, 6 }, receiver.Pages.Select(p => p.Pageno));
-                Assert.Equal((PageType.Left, PageType.Right), (receiver.Pages[0].PageType, receiver.Pages[1].PageType));
-                Assert.Equal("a6", receiver.Pages[1].Content.Single().Id);
-                if (pass == 0)
-                {
-                    // The book and its pages are written to the cache off the caller's thread.
-                    var dao = new DaoServiceImpl();
-                    EbookServer.WaitFor(() => dao.GetBookInfo(book, null) != null && dao.GetBookPageInfo(book, 5, 6, null).Count == 2);
-                    _server.Offline = true;
-                }
-            }
-            _server.Offline = false;
-        }
-
-        [Fact]
-        public void MediaIsDownloadedEncryptedAndServedFromTheCacheAfterARestart()
-        {
-            const string book = "tb_media_1_1";
-            var receiver = Open(book);
-            var pages = receiver.Pages;
+            const string book = "tb_restart_1_1";
+            var pages = Open(book).Pages;
+            Assert.Equal((PageType.Left, PageType.Right), (pages[0].PageType, pages[1].PageType));
             Assert.True(Task.Run(() => Adapter.Instance.GetResourceBySyn(0, 1, pages)).Wait(20000));
             var file = pages[0].Content[0].Link[0].Files[0];
-            Assert.NotEqual(EbookServer.Media("a5.mp3"), File.ReadAllBytes(file.AudioPath));
             Assert.Equal(EbookServer.Media("a5.mp3"), ((MemoryStream)EncryptHelper.GetAudioSource(file.AudioPath)).ToArray());
-
+            Assert.NotEqual(EbookServer.Media("a5.mp3"), File.ReadAllBytes(file.AudioPath));
             Assert.True(Task.Run(() => Adapter.Instance.GetImageResource(0, 1, pages)).Wait(20000));
             Assert.Equal(EbookServer.Media("c6.png"), EncryptHelper.DecryptBytes(File.ReadAllBytes(pages[1].Cover.ImagePath)));
-
             var dao = new DaoServiceImpl();
-            EbookServer.WaitFor(() => dao.GetResourceInfo(book, EncryptHelper.GetMd5(file.Url))?.status == 1);
-            var gets = _server.Gets["/media/a5.mp3"];
-            var restarted = new CacheManager();
-            restarted.GetBookInfo(book);
-            Assert.Equal(file.AudioPath, restarted.GetBookResource(book, new List<string> { file.Url })[file.Url]);
-            Assert.Equal(gets, _server.Gets["/media/a5.mp3"]);
-            Assert.Empty(restarted.GetBookResource(book, null));
-            restarted.Dispose();
+            EbookServer.WaitFor(() => dao.GetBookInfo(book, null) != null && dao.GetBookPageInfo(book, 5, 6, null).Count == 2
+                && pages.All(p => dao.GetResourceInfo(book, EncryptHelper.GetMd5(p.Content[0].Link[0].Files[0].Url))?.status == 1));
+            foreach (var db in new[] { PathConst.BookDB, PathConst.PageDB, PathConst.ResourceDB })
+                Assert.NotEqual("SQLite format 3", Encoding.ASCII.GetString(File.ReadAllBytes(db), 0, 15));
+
+            _server.Offline = true;
+            SqliteConnection.ClearAllPools();
+            var second = (Adapter)Activator.CreateInstance(typeof(Adapter), true);
+            try
+            {
+                var receiver = new Receiver();
+                second.CreateReceiver(receiver);
+                Assert.Equal(new[] { "One", "Two" }, second.GetEbChapterPages(book).Select(c => c.Name));
+                Assert.Equal(new[] { 5, 6, 7, 8 }, second.GetEbPages(book).Select(p => p.Pageno));
+                second.GetPages(0, 1);
+                Assert.Equal("a6", receiver.Pages[1].Content.Single().Id);
+                Assert.True(Task.Run(() => second.GetResourceBySyn(0, 1, receiver.Pages)).Wait(20000));
+                Assert.False(receiver.Error);
+                Assert.Equal(file.AudioPath, receiver.Pages[0].Content[0].Link[0].Files[0].AudioPath);
+                Assert.Empty(second.AdapterDataProvider.GetBookResource(book, null));
+            }
+            finally
+            {
+                second.Dispose();
+                _server.Offline = false;
+            }
         }
 
         [Fact]
