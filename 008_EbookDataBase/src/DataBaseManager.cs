@@ -12,7 +12,7 @@ namespace Ebook.DataBase
 {
     /// <summary>
     /// Keeps one book's resource records in memory and persists resource changes through the base
-    /// class queue, one record per batch.
+    /// class queue, every record of a batch.
     /// </summary>
     public class DataBaseManager : ProcessDataBase<ResourceInfo>
     {
@@ -24,7 +24,8 @@ namespace Ebook.DataBase
 
 
         /// <summary>
-        /// With a batch size of one, ProcessDatas only ever receives a single record.
+        /// A batch is sent as soon as one record waits, but it holds every record queued since the
+        /// last batch.
         /// </summary>
         protected override int ProcessCount { get; } = 1;
 
@@ -158,13 +159,14 @@ namespace Ebook.DataBase
         {
             try
             {
-                // Only the first record is written, which matches the batch size of one.
-                var curInfo = t.First();
-                switch (t?.First().OperationType)
+                foreach (var curInfo in t)
                 {
-                    case OperationType.Insert:_daoService.InsertResourceInfo(curInfo);break;
-                    case OperationType.Update:_daoService.UpdateResourceInfo(curInfo);break;
-                    case OperationType.Replace:_daoService.ReplaceResourceInfo(curInfo);break;
+                    switch (curInfo.OperationType)
+                    {
+                        case OperationType.Insert:_daoService.InsertResourceInfo(curInfo);break;
+                        case OperationType.Update:_daoService.UpdateResourceInfo(curInfo);break;
+                        case OperationType.Replace:_daoService.ReplaceResourceInfo(curInfo);break;
+                    }
                 }
                 return true;
             }

@@ -1,3 +1,4 @@
+using Ebook.DataBase;
 using Ebook.DataBase.DAO;
 using Ebook.DataBase.Entity.DB;
 using Ebook.Utils;
@@ -28,6 +29,25 @@ namespace Course.Tests.EbookData
             Assert.Equal(("u", 1, "p", "e"), (read.url, read.status, read.path, read.etag));
             Assert.Single(dao.GetResourceInfos(info.book_id));
             Assert.NotEqual("SQLite format 3", Encoding.ASCII.GetString(File.ReadAllBytes(PathConst.ResourceDB), 0, 15));
+        }
+
+        [Fact]
+        public void ABurstOfRecordedResourcesLeavesOneRowEach()
+        {
+            const string book = "tb_burst_1_1";
+            var manager = new DataBaseManager();
+            var dao = new DaoServiceImpl();
+            try
+            {
+                manager.GetBookInfo(book, null);
+                for (int i = 0; i < 10; i++)
+                    manager.UpdateResourceInfo(new ResourceInfo { id = "r" + i, url = "u" + i, status = 1, book_id = book }, OperationType.Replace);
+                EbookServer.WaitFor(() => dao.GetResourceInfos(book)?.Count == 10);
+            }
+            finally
+            {
+                manager.Dispose();
+            }
         }
 
         [Fact]
