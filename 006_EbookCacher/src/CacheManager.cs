@@ -54,7 +54,8 @@ namespace Ebook.Cacher
 
         public string GetBookInfo(string bookId)
         {
-            var domain = HttpHelper.Domain;
+            // An empty domain is stored as NULL, the way the DAO looks it up.
+            var domain = string.IsNullOrEmpty(HttpHelper.Domain) ? null : HttpHelper.Domain;
 
             LogHelper.Debug(string.Format("GetBookInfo requeset: bookid={0}, domain={1}", bookId, domain));
 
@@ -106,7 +107,8 @@ namespace Ebook.Cacher
 
         public string GetBookPageInfo(string bookId, int startPage, int endPage)
         {
-            var domain = HttpHelper.Domain;
+            // An empty domain is stored as NULL, the way the DAO looks it up.
+            var domain = string.IsNullOrEmpty(HttpHelper.Domain) ? null : HttpHelper.Domain;
 
             LogHelper.Debug(string.Format("GetBookPageInfo requeset: bookid={0}, start={1}, end={2}, domain={3}",
                 bookId, startPage, endPage, domain));

@@ -1,7 +1,9 @@
 using Ebook.Cacher;
+using Ebook.Client.Util;
 using Ebook.DataBase.DAO;
 using Ebook.DataBase.Entity.DB;
 using Ebook.Utils;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
@@ -36,6 +38,32 @@ namespace Course.Tests.EbookData
             finally
             {
                 _server.CreateTime = "2024-01-01 10:00:00";
+                cacher.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ALaunchWithAnEmptyDomainFindsItsCacheOffline()
+        {
+            const string book = "tb_empty_1_1";
+            var domain = HttpHelper.Domain;
+            Assert.True(StartupArgs.Load(new[] { "Ebook.Client.exe", "{%guid%:%g%,%current_pageno%:5,%resource_id%:%" + book + "%,%domain%:%%}" }));
+            Assert.Equal("", HttpHelper.Domain);
+            var cacher = new CacheManager();
+            var dao = new DaoServiceImpl();
+            try
+            {
+                var content = cacher.GetBookInfo(book);
+                var page = cacher.GetBookPageInfo(book, 5, 5);
+                EbookServer.WaitFor(() => dao.GetBookInfo(book, "") != null && dao.GetBookPageInfo(book, 5, 5, "").Count == 1);
+                _server.Offline = true;
+                Assert.Equal(content, cacher.GetBookInfo(book));
+                Assert.True(JToken.DeepEquals(JObject.Parse(page), JObject.Parse(cacher.GetBookPageInfo(book, 5, 5))));
+            }
+            finally
+            {
+                _server.Offline = false;
+                HttpHelper.Domain = domain;
                 cacher.Dispose();
             }
         }
