@@ -36,17 +36,18 @@ namespace Ebook.DataBase.DAO
         public void CreateTableBookPageInfo()
         {
             // The key includes domain, which can be NULL; SQLite treats NULLs in a key as
-            // different from each other, so the unique index on IFNULL(domain,'') keeps rows with
-            // a NULL domain unique too.
+            // different from each other, so rows with a NULL domain are not kept unique by the
+            // key.
             string sql = @"CREATE TABLE IF NOT EXISTS BookPageInfo(
             id CHAR(36) NOT NULL
             ,page INT NOT NULL
             ,domain VARCHAR(512)
             ,content TEXT
-            ,PRIMARY KEY (id, page, domain));
-            CREATE UNIQUE INDEX IF NOT EXISTS BookPageInfo_key ON BookPageInfo(id, page, IFNULL(domain, ''));";
+            ,PRIMARY KEY (id, page, domain));";
 
             _instance.ExecuteSql(sql);
+            // This index keeps them unique, so a page stored twice under a NULL domain keeps one row.
+            _instance.ExecuteSql("CREATE UNIQUE INDEX IF NOT EXISTS BookPageInfo_key ON BookPageInfo(id, page, IFNULL(domain, ''))");
         }
 
         public void CreateTableBookInfo()
@@ -56,10 +57,11 @@ namespace Ebook.DataBase.DAO
             ,domain VARCHAR(512)
             ,create_time DATETIME
             ,content TEXT
-            ,PRIMARY KEY (id, domain));
-            CREATE UNIQUE INDEX IF NOT EXISTS BookInfo_key ON BookInfo(id, IFNULL(domain, ''));";
+            ,PRIMARY KEY (id, domain));";
 
             _instance.ExecuteSql(sql);
+            // As for the pages: a book replaced under a NULL domain keeps one row.
+            _instance.ExecuteSql("CREATE UNIQUE INDEX IF NOT EXISTS BookInfo_key ON BookInfo(id, IFNULL(domain, ''))");
         }
 
         /// <summary>
