@@ -71,6 +71,7 @@ namespace Course.Tests.EbookData
                 Assert.NotEqual("SQLite format 3", Encoding.ASCII.GetString(File.ReadAllBytes(db), 0, 15));
 
             _server.Offline = true;
+            // A second start holds no pooled connection.
             SqliteConnection.ClearAllPools();
             var second = (Adapter)Activator.CreateInstance(typeof(Adapter), true);
             try
