@@ -1381,6 +1381,28 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
     private void InitOperator(List<IObject> objects)
     {
+      bool canCopy;
+      var objectOperates = GetObjectOperate(objects, out canCopy);
+      m_OperateControl.ClearButton();
+      // One button per operation group, with the group in Tag for OperateEvent. A group whose
+      // element type is concrete (such as ChangeColorControl) gets that element as the button's
+      // child, working on the group's operations. The caller arranges the bar afterwards.
+      foreach (var item in objectOperates)
+      {
+        var info = item.Value.First().Info;
+        var button = CreateEditorButton(info.ImagePath, info.Name, info.ClickImagePath);
+        button.Tag = item.Value;
+        button.Click += OperateEvent;
+        var elementType = item.Value.First().ElementType;
+        if (elementType != null)
+        {
+          var element = (IObjectOperateElement)Activator.CreateInstance(elementType);
+          element.ObjectOperates = item.Value;
+          button.Child = element as FrameworkElement;
+        }
+        m_OperateControl.AddButton(button);
+      }
+      if (canCopy) m_OperateControl.AddButton(m_CopyButton);
     }
 
     /// <summary>
