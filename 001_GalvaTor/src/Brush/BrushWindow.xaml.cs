@@ -1,10 +1,13 @@
 using System;
 using System.Windows;
 using System.Windows.Ink;
+using System.Windows.Input;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using System.Threading;
 using GalvaTor.Common.Utils.Log;
+using GalvaTor.Common.IPlug.Events;
+using GalvaTor.Common.Utils.Communicate;
 namespace GalvaTor.ScreenBrush
 {
     /// <summary>
@@ -22,11 +25,21 @@ namespace GalvaTor.ScreenBrush
         {
             Model = new BrushModel(this);
             this.Loaded += BrushWindow_Loaded;
+            this.KeyDown += BrushWindow_KeyDown;
         }
 
         private void BrushWindow_Loaded(object sender, RoutedEventArgs e)
         {
             StartTopMost();
+        }
+
+        /// <summary>
+        /// Keys pressed on the screen pen are raised as the hot key event, which the page's
+        /// InkPanel handles (delete, select all, copy, paste).
+        /// </summary>
+        private void BrushWindow_KeyDown(object sender, KeyEventArgs e)
+        {
+            EventPool.Instance.DoEvent(HotKeyEventArgs.EVENT_ID, this, new HotKeyEventArgs(e));
         }
 
         private void StartTopMost()
