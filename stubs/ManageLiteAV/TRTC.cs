@@ -2,7 +2,8 @@
 // renderer and a cloud service, not rebuilt). It holds the types, members, enum values and the
 // callback interface that 003 calls. Calls succeed; enterRoom and exitRoom answer through the
 // registered callbacks so the toolbar's live flow goes on. No audio or video is captured, sent or
-// shown, and a speed test reports no servers.
+// shown, and a speed test reports no servers. Video render callbacks are kept, but there is no
+// camera, so no frame is ever delivered to them.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -84,6 +85,7 @@ namespace ManageLiteAV
     public enum TRTCAVStatusType { TRTCAVStatusStopped = 0, TRTCAVStatusPlaying = 1, TRTCAVStatusLoading = 2 }
     public enum TRTCAVStatusChangeReason { TRTCAVStatusChangeReasonInternal = 0 }
     public enum TRTCVideoPixelFormat { TRTCVideoPixelFormat_Unknown = 0, TRTCVideoPixelFormat_BGRA32 = 2 }
+    public enum TRTCVideoBufferType { TRTCVideoBufferType_Unknown = 0, TRTCVideoBufferType_Buffer = 1 }
 
     public class TRTCQualityInfo
     {
@@ -108,6 +110,19 @@ namespace ManageLiteAV
 
     public class TRTCStatistics
     {
+    }
+
+    /// <summary>A video frame handed to a render callback, in the pixel format asked for.</summary>
+    public class TRTCVideoFrame
+    {
+        public byte[] data;
+        public uint width;
+        public uint height;
+    }
+
+    public interface ITRTCVideoRenderCallback
+    {
+        void onRenderVideoFrame(string userId, TRTCVideoStreamType streamType, TRTCVideoFrame frame);
     }
 
     public struct TRTCVideoEncParam
@@ -224,6 +239,9 @@ namespace ManageLiteAV
         public abstract void setVideoEncoderParam(ref TRTCVideoEncParam param);
         public abstract void startRemoteView(string userId, IntPtr rendHwnd);
         public abstract void stopRemoteView(string userId);
+        // A null callback unregisters.
+        public abstract void setLocalVideoRenderCallback(TRTCVideoPixelFormat pixelFormat, TRTCVideoBufferType bufferType, ITRTCVideoRenderCallback callback);
+        public abstract void setRemoteVideoRenderCallback(string userId, TRTCVideoPixelFormat pixelFormat, TRTCVideoBufferType bufferType, ITRTCVideoRenderCallback callback);
         public abstract void muteRemoteAudio(string userId, bool mute);
         public abstract void startSpeedTest(uint sdkAppId, string userId, string userSig);
         public abstract void stopSpeedTest();
@@ -268,6 +286,14 @@ namespace ManageLiteAV
         public override void setVideoEncoderParam(ref TRTCVideoEncParam param) { }
         public override void startRemoteView(string userId, IntPtr rendHwnd) { }
         public override void stopRemoteView(string userId) { }
+        private ITRTCVideoRenderCallback _localRenderCallback;
+        private readonly Dictionary<string, ITRTCVideoRenderCallback> _remoteRenderCallbacks = new Dictionary<string, ITRTCVideoRenderCallback>();
+        public override void setLocalVideoRenderCallback(TRTCVideoPixelFormat pixelFormat, TRTCVideoBufferType bufferType, ITRTCVideoRenderCallback callback) { _localRenderCallback = callback; }
+        public override void setRemoteVideoRenderCallback(string userId, TRTCVideoPixelFormat pixelFormat, TRTCVideoBufferType bufferType, ITRTCVideoRenderCallback callback)
+        {
+            if (callback == null) _remoteRenderCallbacks.Remove(userId);
+            else _remoteRenderCallbacks[userId] = callback;
+        }
         public override void muteRemoteAudio(string userId, bool mute) { }
         public override void startSpeedTest(uint sdkAppId, string userId, string userSig) { }
         public override void stopSpeedTest() { }
