@@ -134,6 +134,33 @@ namespace Course.Tests.CourseTray
             }
         }
 
+        /// <summary>
+        /// With no clicker receiver (the SWHidApi stand-in finds none), the tray's first connect,
+        /// a class's start, its end (action 2) and the exit all run to their end: the receiver is
+        /// reported as not connected.
+        /// </summary>
+        [Fact]
+        public void NoClickerReceiverStartFinishAndExitRunThrough()
+        {
+            var rfid = new RFIDManager();
+            Assert.False(rfid.ConnectRFID());
+            Assert.Equal((3, RFIDManager.RFID_ERROR_NOUSBDEVICE), (RFIDManager.DeviceStatus, RFIDManager.ErrorCode));
+            var reported = new List<RFIDStatusEventArgs>();
+            RFIDStatusChangedEventHandler handler = reported.Add;
+            RFIDManager.OnStatusChanged += handler;
+            try
+            {
+                rfid.StartClass("c1", "http://127.0.0.1:9/");
+                RFIDManager.StopClass();
+                rfid.Exit();
+            }
+            finally
+            {
+                RFIDManager.OnStatusChanged -= handler;
+            }
+            Assert.Equal((3, RFIDManager.RFID_ERROR_NOUSBDEVICE), (reported.Single().rfid_status, reported.Single().error_code));
+        }
+
         private static Dictionary<string, string> Answers(string saveRecordUrl)
         {
             Assert.Contains("datiqi/saveRecord&info=", saveRecordUrl);

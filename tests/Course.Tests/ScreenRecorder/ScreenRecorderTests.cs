@@ -18,12 +18,23 @@ namespace Course.Tests.ScreenRecorder
     public class ScreenRecorderTests
     {
         /// <summary>
-        /// The toolbar's stop (action 81 to target 19) reaches the recorder's handler through its
-        /// poll of the local service, also after a poll that failed.
+        /// The recorder starts as its window does, through the SDK's wrapper (its helper shows a WPF
+        /// MessageBox, which Mono can't load), and the SDK stand-in answers through the message
+        /// callback; the toolbar's stop (action 81 to target 19) reaches the recorder's handler
+        /// through its poll of the local service, also after a poll that failed, and stops it.
         /// </summary>
         [Fact]
-        public void StopActionIsPolledAsRecorderAfterAFailedPoll()
+        public void RecordingStartsAndStopsOnTheStopActionPolledAfterAFailedPoll()
         {
+            var messages = new BlockingCollection<(int Handle, string Data)>();
+            ScreenRecorderSDK.RecordMessageCallBack callBack = (h, type, data) => messages.Add((h, data));
+            Assert.True(ScreenRecorderSDK.InitScreenRecordSDK() >= 0 && ScreenRecorderSDK.SetRecordMessageCallBack(callBack) >= 0);
+            int handle = ScreenRecorderSDK.CreateScreenRecordTask();
+            Assert.True(handle >= 0);
+            Assert.True(ScreenRecorderSDK.StartScreenRecordTask(handle, new ScreenRecorderSDK.RecordParams { width = 800, height = 600, enable_microphone = 1 }) >= 0);
+            Assert.True(messages.TryTake(out var started, 1000));
+            Assert.Equal((handle, "recording, microphone on"), started);
+
             var tcp = new TcpListener(IPAddress.Loopback, 0);
             tcp.Start();
             int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
@@ -66,6 +77,10 @@ namespace Course.Tests.ScreenRecorder
                 Assert.Equal(81, JsonConvert.DeserializeObject<MSAction>(result).cmd_id);
                 Assert.True(queries.Count >= 2);
                 Assert.All(queries, q => Assert.Equal("/getopcmd?type=19", q));
+                Assert.True(ScreenRecorderSDK.StopScreenRecordTask(handle) >= 0);
+                Assert.True(messages.TryTake(out var stopped, 1000));
+                Assert.Equal((handle, "stopped"), stopped);
+                GC.KeepAlive(callBack);
             }
             finally
             {
