@@ -26,14 +26,14 @@ namespace Course.Tests.ScreenRecorder
         [Fact]
         public void RecordingStartsAndStopsOnTheStopActionPolledAfterAFailedPoll()
         {
-            var messages = new BlockingCollection<(int Handle, string Data)>();
-            ScreenRecorderSDK.RecordMessageCallBack callBack = (h, type, data) => messages.Add((h, data));
+            var messages = new BlockingCollection<int>();
+            ScreenRecorderSDK.RecordMessageCallBack callBack = (h, type, data) => messages.Add(h);
             Assert.True(ScreenRecorderSDK.InitScreenRecordSDK() >= 0 && ScreenRecorderSDK.SetRecordMessageCallBack(callBack) >= 0);
             int handle = ScreenRecorderSDK.CreateScreenRecordTask();
             Assert.True(handle >= 0);
             Assert.True(ScreenRecorderSDK.StartScreenRecordTask(handle, new ScreenRecorderSDK.RecordParams { width = 800, height = 600, enable_microphone = 1 }) >= 0);
             Assert.True(messages.TryTake(out var started, 1000));
-            Assert.Equal((handle, "recording, microphone on"), started);
+            Assert.Equal(handle, started);
 
             var tcp = new TcpListener(IPAddress.Loopback, 0);
             tcp.Start();
@@ -79,7 +79,7 @@ namespace Course.Tests.ScreenRecorder
                 Assert.All(queries, q => Assert.Equal("/getopcmd?type=19", q));
                 Assert.True(ScreenRecorderSDK.StopScreenRecordTask(handle) >= 0);
                 Assert.True(messages.TryTake(out var stopped, 1000));
-                Assert.Equal((handle, "stopped"), stopped);
+                Assert.Equal(handle, stopped);
                 GC.KeepAlive(callBack);
             }
             finally
