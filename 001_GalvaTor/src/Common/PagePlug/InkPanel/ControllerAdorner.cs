@@ -170,6 +170,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
       if(isReset)
       InitOperator(unlockObjects);
       ArrangeOperate(PlugFactory.GetBounds(unlockObjects));
+      ShowEditorButton(unlockObjects);
       // Selected objects point back to this controller. ResetParam clears the link and unselects
       // them.
       unlockObjects.ForEach(item =>

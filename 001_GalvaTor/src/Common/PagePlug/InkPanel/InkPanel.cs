@@ -626,15 +626,15 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                         {
                             return;
                         }
-                        // The pasted objects replace the selection. Each JSON entry is converted
-                        // and the controller is refreshed after every add.
-                        ControllerAdorner.ControllerObjectList.Clear();
+                        // Each JSON entry is converted, and the pasted objects are added to the
+                        // current page as one undoable step, replacing the selection.
+                        var pastedObjects = new List<IObject>();
                         sList.ForEach(item =>
                         {
                             IObject objectItem = PlugFactory.ConvertJsonToIObject(item);
-                            ControllerAdorner.ControllerObjectList.Add(objectItem);
-                            ControllerAdorner.RefreshController();
+                            pastedObjects.Add(objectItem);
                         });
+                        CurrentPage.AddRange(pastedObjects, true);
                     }
 
                 }
