@@ -23,11 +23,11 @@ namespace Course.Tests.CourseToolBar
         public void PolledActionArrivesAndCommandGoesToItsTarget()
         {
             int polls = 0;
-            using (var service = new LoopbackServer(r => r.Url.AbsolutePath.Contains("getopcmd")
+            using (var service = new LoopbackHttpServer(url => url.StartsWith("/getopcmd")
                 ? (polls++ == 0 ? "{\"cmd_id\":57,\"source\":3,\"content\":{\"teacher_id\":\"7\"}}" : "")
                 : "{\"status\":1,\"msg\":\"\"}"))
             {
-                Global.MINISERVER_HOST = service.Url;
+                Global.MINISERVER_HOST = service.Prefix;
                 var manager = new MiniServerCommManager();
                 var polled = new TaskCompletionSource<string>();
                 var sent = new TaskCompletionSource<SendActionCompletedEventArgs>();
@@ -45,7 +45,7 @@ namespace Course.Tests.CourseToolBar
                     manager.sendAction(31, "{\"type\":1}", 5);
                     Assert.True(sent.Task.Wait(5000));
                     Assert.False(sent.Task.Result.error);
-                    var request = service.Requests.GetConsumingEnumerable().First(r => r.Request.Url.AbsolutePath.Contains("sendopcmd")).Request;
+                    var request = service.Next("/sendopcmd").Request;
                     Assert.Equal("5", request.QueryString["type"]);
                     var info = JObject.Parse(request.QueryString["info"]);
                     Assert.Equal(31, (int)info["cmd_id"]);
@@ -61,9 +61,9 @@ namespace Course.Tests.CourseToolBar
         [Fact]
         public void LayoutIsSentAndTheReplyWithItsGuidReadBack()
         {
-            using (var service = new LoopbackServer(r => "{\"status\":1,\"msg\":\"\"}"))
+            using (var service = new LoopbackHttpServer(url => "{\"status\":1,\"msg\":\"\"}"))
             {
-                Global.MINISERVER_HOST = service.Url;
+                Global.MINISERVER_HOST = service.Prefix;
                 var layout = new ToolbarData { teacher_id = "7", version = 3, data = new List<ButtonData> { new ButtonData { name = "vote", text = "投票", category = "main", sort = 2 } } };
                 var pull = new SendManager { Source = 4, ServerTarget = 1, API = "/api/?q=json/ebag/mutualTool/barToolList" };
                 MSAction reply = null;
@@ -92,7 +92,7 @@ namespace Course.Tests.CourseToolBar
         [Fact]
         public void FailedSendTellsOnlyTheManagerThatSentIt()
         {
-            Global.MINISERVER_HOST = "http://127.0.0.1:" + LoopbackServer.FreePort() + "/";
+            Global.MINISERVER_HOST = "http://127.0.0.1:" + LoopbackHttpServer.FreePort() + "/";
             var manager = new MiniServerCommManager();
             var save = new SendManager { Source = 4, ServerTarget = 1, API = "save" };
             var pull = new SendManager { Source = 4, ServerTarget = 1, API = "pull" };
@@ -113,17 +113,17 @@ namespace Course.Tests.CourseToolBar
         [Fact]
         public void RoomCreationPostsTheInfoFormAsMultipart()
         {
-            using (var api = new LoopbackServer(r => "{\"status\":1,\"recordset\":{\"app_id\":1400,\"id\":55,\"usersig\":\"s\"}}"))
+            using (var api = new LoopbackHttpServer(url => "{\"status\":1,\"recordset\":{\"app_id\":1400,\"id\":55,\"usersig\":\"s\"}}"))
             {
                 var form = new MultiPartFormData();
                 form.AddFormText("info", "{\"user_id\":7,\"class_id\":3}");
                 form.PrepareFormData();
-                string response = HttpUtil.SendPost(api.Url + "api/?q=json/apps/live/room/create", form, 3000);
+                string response = HttpUtil.SendPost(api.Prefix + "api/?q=json/apps/live/room/create", form, 3000);
                 var room = JObject.Parse(response)["recordset"].ToObject<CreateLiveRoomData>();
                 Assert.Equal(55u, room.id);
                 Assert.Null(room.live_src);
 
-                var (request, body) = api.Next();
+                var (request, _, body) = api.Next();
                 Assert.Equal("POST", request.HttpMethod);
                 Assert.Equal("multipart/form-data; boundary=" + form.Boundary, request.ContentType);
                 Assert.Contains("Content-Disposition: form-data; name=\"info\"\r\n\r\n{\"user_id\":7,\"class_id\":3}\r\n", body);
@@ -156,7 +156,7 @@ namespace Course.Tests.CourseToolBar
         [Fact]
         public void ChatConnectsToTheBrokerAndHandsRoomMessagesOn()
         {
-            int port = LoopbackServer.FreePort();
+            int port = LoopbackHttpServer.FreePort();
             using (var broker = Process.Start(new ProcessStartInfo("mosquitto", "-p " + port) { UseShellExecute = false, RedirectStandardError = true }))
             {
                 try

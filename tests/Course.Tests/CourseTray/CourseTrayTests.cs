@@ -27,7 +27,7 @@ namespace Course.Tests.CourseTray
         [Fact]
         public void PolledActionReachesHandlerAndSentActionReachesService()
         {
-            using (var service = new LoopbackServer(url => url.StartsWith("/getopcmd") ? "{\"cmd_id\":60,\"source\":4,\"content\":{\"text\":\"hi\"}}" : Ok))
+            using (var service = new LoopbackHttpServer(url => url.StartsWith("/getopcmd") ? "{\"cmd_id\":60,\"source\":4,\"content\":{\"text\":\"hi\"}}" : Ok))
             {
                 Global.MINISERVER_HOST = service.Prefix;
                 var manager = new MiniServerCommManager();
@@ -39,14 +39,14 @@ namespace Course.Tests.CourseTray
                 manager.startGetAction();
                 try
                 {
-                    Assert.Contains("/getopcmd?type=3", service.Next("/getopcmd").Item2);
+                    Assert.Contains("/getopcmd?type=3", service.Next("/getopcmd").Url);
                     SpinWait.SpinUntil(() => polled != null, 5000);
                     Assert.Equal(60, JObject.Parse(polled)["cmd_id"].Value<int>());
 
                     manager.sendAction(57, "{\"teacher_id\":\"t1\"}", 4);
                     var request = service.Next("/sendopcmd");
-                    Assert.StartsWith("/sendopcmd?type=4&info=", request.Item2);
-                    var action = JObject.Parse(request.Item2.Substring("/sendopcmd?type=4&info=".Length));
+                    Assert.StartsWith("/sendopcmd?type=4&info=", request.Url);
+                    var action = JObject.Parse(request.Url.Substring("/sendopcmd?type=4&info=".Length));
                     Assert.Equal(57, action["cmd_id"].Value<int>());
                     Assert.Equal((int)MSAction.Source.SRC_CLIENT, action["source"].Value<int>());
                     Assert.Equal("t1", (string)action["content"]["teacher_id"]);
@@ -55,7 +55,7 @@ namespace Course.Tests.CourseTray
 
                     // An empty content goes as {}; an unknown target sends nothing and reports an error.
                     manager.sendAction(78, "", 1);
-                    Assert.EndsWith("\"content\":{}}", service.Next("/sendopcmd?type=1&").Item2);
+                    Assert.EndsWith("\"content\":{}}", service.Next("/sendopcmd?type=1&").Url);
                     sent.Reset();
                     manager.sendAction(5, "", 99);
                     Assert.True(sent.Wait(1000));
@@ -75,10 +75,10 @@ namespace Course.Tests.CourseTray
             Directory.CreateDirectory(dir);
             string conf = Path.Combine(dir, "nginx.conf");
             File.WriteAllText(conf, "http {\n listen 8080;\n}\nrtmp {\n  server {\n    listen 50000;\n  }\n}\n");
-            using (var service = new LoopbackServer(url => Ok, 40080))
+            using (var service = new LoopbackHttpServer(url => Ok, 40080))
             {
                 new NginxManager().UpdateConfigFilePort();
-                var port = JObject.Parse(service.Next("/updateNginxPort?info=").Item2.Split(new[] { "info=" }, StringSplitOptions.None)[1])["port"].Value<int>();
+                var port = JObject.Parse(service.Next("/updateNginxPort?info=").Url.Split(new[] { "info=" }, StringSplitOptions.None)[1])["port"].Value<int>();
                 Assert.InRange(port, NginxManager.AvailablePortMin, NginxManager.AvailablePortMax);
                 string written = File.ReadAllText(conf);
                 Assert.Contains("listen " + port + ";", written);
@@ -89,7 +89,7 @@ namespace Course.Tests.CourseTray
         [Fact]
         public void ClickerAnswersPostedPerQuestionType()
         {
-            using (var api = new LoopbackServer(url => Ok))
+            using (var api = new LoopbackHttpServer(url => Ok))
             {
                 Global.API_HOST = api.Prefix;
                 var rfid = new RFIDManager();
@@ -108,7 +108,7 @@ namespace Course.Tests.CourseTray
                     RFIDManager.ProcessDelegate(2, 0, keys);
                     var request = api.Next("api_dist/?q=json/ebag/");
                     RFIDManager.StopAnswer("q" + type);
-                    return request.Item2;
+                    return request.Url;
                 };
                 string twoClickers = "{\"AnswerKey\":[{\"ID\":\"0A0B0C0D\",\"Key\":\"CAH\"},{\"ID\":\"12345678\",\"Key\":\"%\"}]}";
 
@@ -171,7 +171,7 @@ namespace Course.Tests.CourseTray
         [Fact]
         public void PadAnswersQueuedAndPosted()
         {
-            using (var api = new LoopbackServer(url => Ok))
+            using (var api = new LoopbackHttpServer(url => Ok))
             {
                 var pads = new PendoPadManager();
                 pads.SetWhiteList(new List<HWDeviceInfo> { new HWDeviceInfo { DeviceMac = "AA", UserId = "u1" }, new HWDeviceInfo { DeviceMac = "BB", UserId = "u2" } });
@@ -183,9 +183,9 @@ namespace Course.Tests.CourseTray
                     pads.AddPostAnswer(new HWAnswer { Userid = "u1", Answer = "A", Timelength = "10", Type = TopicType.SingleChoice, QtiContent = qti, CommandId = 9 });
                     pads.AddPostAnswer(new HWAnswer { Userid = "u2", Answer = "B", Timelength = "20", Type = TopicType.SingleChoice, QtiContent = qti, CommandId = 9 });
                     var posted = new Dictionary<string, string>();
-                    for (var request = api.Next("datiqi/saveRecord"); request != null && posted.Count < 2; request = posted.Count < 2 ? api.Next("datiqi/saveRecord") : null)
+                    for (var request = api.Next("datiqi/saveRecord"); request.Request != null && posted.Count < 2; request = posted.Count < 2 ? api.Next("datiqi/saveRecord") : default)
                     {
-                        foreach (var pair in Answers(request.Item2))
+                        foreach (var pair in Answers(request.Url))
                         {
                             posted[pair.Key] = pair.Value;
                         }
@@ -198,9 +198,9 @@ namespace Course.Tests.CourseTray
                     File.WriteAllBytes(png, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
                     pads.AddPostAnswer(new HWAnswer { Userid = "u1", Answer = png, Timelength = "30", Type = TopicType.Subjective, QtiContent = qti, CommandId = 9 });
                     var upload = api.Next("writingboard/saveRecord");
-                    Assert.Equal("POST", upload.Item1);
-                    Assert.Contains("name=\"userfile\"; filename=\"tray_pad_answer.png\"", upload.Item3);
-                    Assert.Contains("\"userid\": \"u1\"", upload.Item2);
+                    Assert.Equal("POST", upload.Request.HttpMethod);
+                    Assert.Contains("name=\"userfile\"; filename=\"tray_pad_answer.png\"", upload.Body);
+                    Assert.Contains("\"userid\": \"u1\"", upload.Url);
                 }
                 finally
                 {
@@ -212,7 +212,7 @@ namespace Course.Tests.CourseTray
         [Fact]
         public void PadKeyAnswersQueuedUnderTheStudentsAsked()
         {
-            using (var service = new LoopbackServer(url => Ok, 40080))
+            using (var service = new LoopbackHttpServer(url => Ok, 40080))
             {
                 Func<List<HWDeviceInfo>> devices = () => new List<HWDeviceInfo> { new HWDeviceInfo { DeviceMac = "AA", UserId = "u1" }, new HWDeviceInfo { DeviceMac = "BB", UserId = "u2" } };
                 var pads = new RobotpenPadManager();
@@ -225,7 +225,7 @@ namespace Course.Tests.CourseTray
                     var keyAnswer = typeof(RobotpenPadManager).GetMethod("OnDeviceKeyAnswer", BindingFlags.NonPublic | BindingFlags.Instance);
                     keyAnswer.Invoke(pads, new object[] { "BB", new List<KeyPressType> { KeyPressType.A } });
                     keyAnswer.Invoke(pads, new object[] { "aa", new List<KeyPressType> { KeyPressType.C, KeyPressType.OK, KeyPressType.A } });
-                    var posted = Answers(service.Next("datiqi/saveRecord").Item2);
+                    var posted = Answers(service.Next("datiqi/saveRecord").Url);
                     Assert.Equal(new[] { "u1" }, posted.Keys.ToArray());
                     Assert.Equal("AC", posted["u1"]);
                 }
@@ -241,25 +241,25 @@ namespace Course.Tests.CourseTray
         {
             string devices = "{\"data\":{\"result\":[{\"userId\":\"u1\",\"deviceMac\":\"AA\",\"deviceType\":1},{\"userId\":\"u2\",\"deviceMac\":\"BB\",\"deviceType\":1}]}}";
             string cards = "{\"status\":1,\"msg\":\"ok\",\"recordset\":[{\"mac\":\"m1\",\"IP Address\":\"10.0.0.5\",\"weight\":\"1\"}]}";
-            using (var service = new LoopbackServer(url => url.Contains("getDeviceListByClassId") ? devices : url.Contains("getMoreNetCardInfo") ? cards : Ok, 40080))
+            using (var service = new LoopbackHttpServer(url => url.Contains("getDeviceListByClassId") ? devices : url.Contains("getMoreNetCardInfo") ? cards : Ok, 40080))
             {
                 Global.API_WEB_HOST = service.Prefix.TrimEnd('/');
                 var pads = new HWPadManager();
                 pads.StartClass("c1", service.Prefix, false);
-                Assert.Contains("classId=c1&deviceType=0", service.Next("getDeviceListByClassId").Item2);
-                Assert.NotNull(service.Next("getFileCache"));
+                Assert.Contains("classId=c1&deviceType=0", service.Next("getDeviceListByClassId").Url);
+                Assert.NotNull(service.Next("getFileCache").Request);
 
                 pads.StartAnswer(new StartAnswerCmdContent { id = 3, question_type = 7, qti_id = "q", contents = new JObject(), users = new JArray() });
-                Assert.Contains("{\"type\":\"2\"}", service.Next("updatePadStatus").Item2);
+                Assert.Contains("{\"type\":\"2\"}", service.Next("updatePadStatus").Url);
 
                 // Refreshing the class frees the seat of a student whose pad left it.
                 devices = devices.Replace("{\"userId\":\"u1\",\"deviceMac\":\"AA\",\"deviceType\":1},", "");
                 pads.StartClass("c1", service.Prefix, true);
-                Assert.Contains("\"class_id\":\"c1\",\"user_id\":\"u1\"", service.Next("removeStudentSPS").Item2);
+                Assert.Contains("\"class_id\":\"c1\",\"user_id\":\"u1\"", service.Next("removeStudentSPS").Url);
 
                 pads.StopAnswer(true);
                 pads.StopClass();
-                Assert.Contains("{\"type\":\"2\"}", service.Next("updatePadDevices").Item2);
+                Assert.Contains("{\"type\":\"2\"}", service.Next("updatePadDevices").Url);
             }
         }
 
@@ -274,7 +274,7 @@ namespace Course.Tests.CourseTray
             System.IO.Compression.ZipFile.CreateFromDirectory(source, zipFile);
             byte[] zip = File.ReadAllBytes(zipFile);
             string upgradeDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ebag", "upgrade");
-            using (var server = new LoopbackServer(url => url.EndsWith("tray_update.zip") ? (object)zip : "not a zip"))
+            using (var server = new LoopbackHttpServer(url => url.EndsWith("tray_update.zip") ? (object)zip : "not a zip"))
             {
                 Func<string, List<int>> download = name =>
                 {

@@ -68,11 +68,20 @@ namespace Course.Tests.GalvaTor
     {
         private readonly string _host = Global.MINISERVER_HOST;
 
-        internal LocalService Start(Func<string, string> answer)
+        internal LoopbackHttpServer Start(Func<string, string> answer)
         {
-            var service = new LocalService(answer);
-            Global.MINISERVER_HOST = "http://" + service.Host + "/";
+            var service = new LoopbackHttpServer(answer);
+            Global.MINISERVER_HOST = service.Prefix;
             return service;
+        }
+
+        /// <summary>
+        /// The next request whose URL contains part: its URL and, after a tab, its decoded body.
+        /// </summary>
+        internal static string Next(LoopbackHttpServer service, string part)
+        {
+            var request = service.Next(part);
+            return request.Body?.Length > 0 ? request.Url + "\t" + Uri.UnescapeDataString(request.Body) : request.Url;
         }
 
         internal static JObject Info(string request)
@@ -94,7 +103,7 @@ namespace Course.Tests.GalvaTor
             using (var service = Start(r => Uri.EscapeDataString("{\"status\":1,\"msg\":\"OK\",\"broadcast\":{\"runing\":1,\"class_id\":\"12\",\"teacher_id\":\"7\",\"cache_addr\":\"web\"}}")))
             {
                 BroadcastData data = HttpHelper.Instance.GetBroadcastData();
-                Assert.Equal("/getBroadcast", service.Next("getBroadcast"));
+                Assert.Equal("/getBroadcast", Next(service, "getBroadcast"));
                 Assert.Equal("12", data.class_id);
                 Assert.Equal("7", data.teacher_id);
                 Assert.False(data.IsNotInClass);
@@ -119,13 +128,13 @@ namespace Course.Tests.GalvaTor
                 HttpHelper.Instance.SendRandomResultToWeb(RandomSelectType.Group, "\"g1\"");
                 HttpHelper.Instance.SendResponderCommand(ResponserType.Start, 5);
                 HttpHelper.Instance.SendQuitAndAssignHomeworkCommand();
-                string random = service.Next("sendopcmd");
+                string random = Next(service, "sendopcmd");
                 Assert.StartsWith("/sendopcmd?type=1&info=", random);
                 Assert.Equal("{\"cmd_id\":38,\"source\":5,\"content\":{\"type\":5,\"rtype\":2,\"uids\":[\"g1\"]}}", Info(random).ToString(Newtonsoft.Json.Formatting.None));
-                JObject responder = Info(service.Next("sendopcmd"));
+                JObject responder = Info(Next(service, "sendopcmd"));
                 Assert.Equal(32, (int)responder["cmd_id"]);
                 Assert.Equal(5, (int)responder["content"]["ansNum"]);
-                Assert.Equal(66, (int)Info(service.Next("sendopcmd"))["cmd_id"]);
+                Assert.Equal(66, (int)Info(Next(service, "sendopcmd"))["cmd_id"]);
             }
         }
 
@@ -135,9 +144,9 @@ namespace Course.Tests.GalvaTor
             using (var service = Start(r => r.Contains("ScreenshotQti") ? "{\"status\":1,\"msg\":\"ok\",\"recordset\":{\"dcomId\":\"d1\",\"resourceId\":\"r1\"}}" : "ok"))
             {
                 Assert.True(HttpHelper.Instance.ScreenshotUploadImage(service.Host, "a+b", "5", "7"));
-                string upload = service.Next("ScreenshotQti");
+                string upload = Next(service, "ScreenshotQti");
                 Assert.Contains("\t" + "info={\"param\":{\"code\":\"data:image/jpg;base64,a+b\",\"qtype\":\"5\",\"uid\":\"7\"}}", upload);
-                JObject capture = Info(service.Next("sendopcmd?type=4"));
+                JObject capture = Info(Next(service, "sendopcmd?type=4"));
                 Assert.Equal("r1", (string)capture["content"]["resourceId"]);
                 Assert.Equal((int)QuestionType.EssayQuestion, (int)capture["content"]["icom_id"]);
             }
@@ -149,16 +158,16 @@ namespace Course.Tests.GalvaTor
             using (var service = Start(r => "{\"status\":1,\"msg\":\"ok\",\"recordset\":[\"http://x/b/0.png\",\"http://x/b/3.png\",\"http://x/b/1.png\"]}"))
             {
                 Assert.Equal(4, HttpHelper.Instance.GetUploadPageNo(service.Host, "p1"));
-                Assert.Contains("getScreenshot&info={\"course_hour_publish_id\":\"p1\"}", service.Next("getScreenshot"));
+                Assert.Contains("getScreenshot&info={\"course_hour_publish_id\":\"p1\"}", Next(service, "getScreenshot"));
             }
         }
     }
 
     public class RandomDataManagerTests : LocalServiceTest
     {
-        private LocalService StartClass(bool online4G, string online)
+        private LoopbackHttpServer StartClass(bool online4G, string online)
         {
-            LocalService service = null;
+            LoopbackHttpServer service = null;
             service = Start(r =>
                 r.StartsWith("/getBroadcast") ? "{\"status\":1,\"msg\":\"ok\",\"broadcast\":{\"runing\":1,\"class_id\":\"12\",\"teacher_id\":\"7\",\"subject_id\":\"3\",\"cache_addr\":\"" + service.Host + "\",\"mqtt_online_url\":\"" + (online4G ? "http://" + service.Host + "/online" : "") + "\"}}"
                 : r.Contains("getUserListByClassId") ? "{\"status\":1,\"msg\":\"ok\",\"recordset\":[{\"userid\":\"1\",\"real_name\":\"An\",\"avatar\":\"/a.png\"},{\"userid\":\"2\",\"real_name\":\"Bo\",\"avatar\":\"HTTP://img/b.png\"}]}"
@@ -178,7 +187,7 @@ namespace Course.Tests.GalvaTor
                 Assert.Equal("http://" + service.Host + "/a.png", manager.AllStudentList[0].image);
                 Assert.Equal("HTTP://img/b.png", manager.AllStudentList[1].image);
                 Assert.Equal(new[] { "2" }, manager.OnlineStudentList.Select(s => s.id));
-                Assert.Equal("/activeUserList/?info={\"class_id\":12}", service.Next("activeUserList"));
+                Assert.Equal("/activeUserList/?info={\"class_id\":12}", Next(service, "activeUserList"));
             }
         }
 
@@ -190,7 +199,7 @@ namespace Course.Tests.GalvaTor
                 var manager = new RandomDataManager();
                 Assert.True(manager.InitData());
                 Assert.Equal(new[] { "1", "2" }, manager.OnlineStudentList.Select(s => s.id));
-                Assert.Equal("/online", service.Next("online"));
+                Assert.Equal("/online", Next(service, "online"));
             }
         }
 
@@ -205,7 +214,7 @@ namespace Course.Tests.GalvaTor
                 GroupData group = manager.GroupList.Single();
                 Assert.Equal("组长：未设定", group.leaderName);
                 Assert.Equal("http://" + service.Host + "/a.png", group.students.Single().image);
-                Assert.EndsWith("\tinfo={\"inclass\":1,\"userid\":\"7\",\"edu_subject_id\":\"3\",\"class_id\":\"12\"}", service.Next("getGroupUserInfo"));
+                Assert.EndsWith("\tinfo={\"inclass\":1,\"userid\":\"7\",\"edu_subject_id\":\"3\",\"class_id\":\"12\"}", Next(service, "getGroupUserInfo"));
             }
         }
 
@@ -236,12 +245,12 @@ namespace Course.Tests.GalvaTor
                 {
                     Assert.True(pulled.TryTake(out string action, 5000));
                     Assert.Equal(3, (int)JObject.Parse(action)["content"]["type"]);
-                    Assert.Equal("/getopcmd?type=5", service.Next("getopcmd"));
+                    Assert.Equal("/getopcmd?type=5", Next(service, "getopcmd"));
                     manager.SendAction(53, "[{\"type\":0}]", MiniServerType.TeacherBrush);
                     Assert.True(sent.TryTake(out SendActionCompletedEventArgs args, 5000));
                     Assert.Equal("{\"status\":1}", args.result);
                     Assert.Equal(53, args.action.cmd_id);
-                    Assert.Equal("/sendopcmd?type=16&info={\"cmd_id\":53,\"source\":5,\"content\":[{\"type\":0}]}", service.Next("sendopcmd"));
+                    Assert.Equal("/sendopcmd?type=16&info={\"cmd_id\":53,\"source\":5,\"content\":[{\"type\":0}]}", Next(service, "sendopcmd"));
                 }
                 finally
                 {

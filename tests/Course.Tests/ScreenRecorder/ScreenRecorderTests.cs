@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using CourseCommon.Utils;
 using Newtonsoft.Json;
 using ScreenRecorder.Model;
@@ -35,38 +32,12 @@ namespace Course.Tests.ScreenRecorder
             Assert.True(messages.TryTake(out var started, 1000));
             Assert.Equal(handle, started);
 
-            var tcp = new TcpListener(IPAddress.Loopback, 0);
-            tcp.Start();
-            int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-            tcp.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            var queries = new ConcurrentQueue<string>();
-            var server = new Thread(() =>
-            {
-                try
-                {
-                    for (int n = 0; ; n++)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        queries.Enqueue(context.Request.Url.PathAndQuery);
-                        // The first poll fails; every later one gets the toolbar's stop.
-                        context.Response.StatusCode = n == 0 ? 500 : 200;
-                        byte[] body = Encoding.UTF8.GetBytes(n == 0 ? "" : "{\"cmd_id\":81,\"source\":4,\"content\":{}}");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception)
-                {
-                    // The listener was stopped.
-                }
-            }) { IsBackground = true };
-            server.Start();
+            // The first poll fails; every later one gets the toolbar's stop.
+            int polls = 0;
+            var service = new LoopbackHttpServer(url => polls++ == 0 ? (object)HttpStatusCode.InternalServerError : "{\"cmd_id\":81,\"source\":4,\"content\":{}}");
 
             string host = Global.MINISERVER_HOST;
-            Global.MINISERVER_HOST = "http://127.0.0.1:" + port + "/";
+            Global.MINISERVER_HOST = service.Prefix;
             var manager = new MiniServerCommManager();
             var received = new BlockingCollection<string>();
             manager.OnGetActionCompleted += (s, e) => received.Add(e._result);
@@ -75,8 +46,8 @@ namespace Course.Tests.ScreenRecorder
                 manager.startGetAction();
                 Assert.True(received.TryTake(out string result, 10000));
                 Assert.Equal(81, JsonConvert.DeserializeObject<MSAction>(result).cmd_id);
-                Assert.True(queries.Count >= 2);
-                Assert.All(queries, q => Assert.Equal("/getopcmd?type=19", q));
+                Assert.True(service.Requests.Count >= 2);
+                Assert.All(service.Requests, r => Assert.Equal("/getopcmd?type=19", r.Url));
                 Assert.True(ScreenRecorderSDK.StopScreenRecordTask(handle) >= 0);
                 Assert.True(messages.TryTake(out var stopped, 1000));
                 Assert.Equal(handle, stopped);
@@ -86,7 +57,7 @@ namespace Course.Tests.ScreenRecorder
             {
                 manager.stopGetAction();
                 Global.MINISERVER_HOST = host;
-                listener.Stop();
+                service.Dispose();
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using soltalio;
@@ -16,42 +15,23 @@ namespace Course.Tests.Soltalio
     public class SoltalioTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "soltalio-" + Guid.NewGuid().ToString("N"));
-        private readonly HttpListener _server = new HttpListener();
         private readonly Dictionary<string, byte[]> _files = new Dictionary<string, byte[]>();
-        private readonly string _url;
+        private readonly LoopbackHttpServer _server;
 
         public SoltalioTests()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            _url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            _server.Prefixes.Add(_url);
-            _server.Start();
-            _server.BeginGetContext(Serve, null);
-            Settings.Default["UpdateServer"] = _url.TrimEnd('/');
-            Settings.Default["ServerXmlLink"] = _url + "version.xml";
+            _server = new LoopbackHttpServer(url => _files.TryGetValue(url.TrimStart('/'), out var body) ? (object)body : HttpStatusCode.NotFound);
+            Settings.Default["UpdateServer"] = _server.Prefix.TrimEnd('/');
+            Settings.Default["ServerXmlLink"] = _server.Prefix + "version.xml";
             Settings.Default["TargetPath"] = Path.Combine(_dir, "app");
             Settings.Default["DownloadPath"] = Path.Combine(_dir, "dl");
             Settings.Default["BackupPath"] = Path.Combine(_dir, "bak");
             Directory.CreateDirectory(Path.Combine(_dir, "app"));
         }
 
-        private void Serve(IAsyncResult ar)
-        {
-            HttpListenerContext context;
-            try { context = _server.EndGetContext(ar); _server.BeginGetContext(Serve, null); }
-            catch (Exception) { return; }
-            if (_files.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out var body))
-                context.Response.OutputStream.Write(body, 0, body.Length);
-            else
-                context.Response.StatusCode = 404;
-            context.Response.Close();
-        }
-
         public void Dispose()
         {
-            _server.Close();
+            _server.Dispose();
             if (Directory.Exists(_dir))
                 Directory.Delete(_dir, true);
         }
@@ -131,7 +111,7 @@ namespace Course.Tests.Soltalio
             Assert.True(manager.Check());
             Assert.Equal(UpdateStatus.None, manager.VersionSetting.UpdateStatus);
 
-            _server.Close();
+            _server.Dispose();
             Assert.False(manager.Check());
         }
     }
