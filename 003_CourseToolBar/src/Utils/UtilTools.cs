@@ -127,25 +127,17 @@ namespace CourseToolBar.Utils
             element.Arrange(new Rect(element.DesiredSize));
             int width = Math.Max(1, (int)element.DesiredSize.Width);
             int height = Math.Max(1, (int)element.DesiredSize.Height);
-            var rtb = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
-            rtb.Render(element);
-            var encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(rtb));
-            using (var png = new MemoryStream())
+            using (var bmp = GalvaTor.Common.ImageHelper.UiToBitmap(element, width, height))
             {
-                encoder.Save(png);
-                using (var bmp = new Bitmap(png))
-                {
-                    // An icon made from the bitmap becomes a cursor with the hot spot at its centre.
-                    var icon = System.Drawing.Icon.FromHandle(bmp.GetHicon());
-                    var cursorStream = new MemoryStream();
-                    icon.Save(cursorStream);
-                    byte[] bytes = cursorStream.ToArray();
-                    bytes[2] = 2; // type: cursor
-                    bytes[10] = (byte)(width / 2);
-                    bytes[12] = (byte)(height / 2);
-                    return new Cursor(new MemoryStream(bytes));
-                }
+                // An icon made from the bitmap becomes a cursor with the hot spot at its centre.
+                var icon = System.Drawing.Icon.FromHandle(bmp.GetHicon());
+                var cursorStream = new MemoryStream();
+                icon.Save(cursorStream);
+                byte[] bytes = cursorStream.ToArray();
+                bytes[2] = 2; // type: cursor
+                bytes[10] = (byte)(width / 2);
+                bytes[12] = (byte)(height / 2);
+                return new Cursor(new MemoryStream(bytes));
             }
         }
     }
