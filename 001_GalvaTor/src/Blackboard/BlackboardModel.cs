@@ -347,8 +347,8 @@ namespace GalvaTor.Blackboard
                     CreateImageEditorControlImp(_currentPage, key, false);
                     flag = false;
                 }
-                // Returns true once the server listed any entry, whether or not a file was found.
-                return true;
+                // Returns true only when at least one listed file was found and loaded.
+                return !flag;
             }
             catch (Exception exp)
             {
@@ -916,7 +916,7 @@ namespace GalvaTor.Blackboard
             // failed to upload are not retried.
             backgroundWork.RunWorkerCompleted += (o, ea) =>
             {
-                if (isSucess)
+                if (isSucess && ea.Error == null)
                 {
                     DoClose();
                 }
@@ -1072,13 +1072,13 @@ namespace GalvaTor.Blackboard
             }
 
             // Pages from the server keep the number the server gave them, so later uploads and
-            // deletes hit the same slot. A page made here gets the last added entry's number plus
+            // deletes hit the same slot. A page made here gets the highest number in use plus
             // one: after server pages 0, 1 and 2, a new page is 3.
             if (pageNo == -1)
             {
                 if (!_pagesDictionary.ContainsKey(_currentPage.GetHashCode()))
                 {
-                    _pagesDictionary.Add(_currentPage.GetHashCode(), _pagesDictionary.Count == 0 ? 0 : _pagesDictionary[_pagesDictionary.Keys.Last()] + 1);
+                    _pagesDictionary.Add(_currentPage.GetHashCode(), _pagesDictionary.Count == 0 ? 0 : _pagesDictionary.Values.Max() + 1);
                 }
             }
             else
@@ -1129,8 +1129,11 @@ namespace GalvaTor.Blackboard
             {
                 // The server delete is logged but its result is not checked. The page is removed
                 // locally either way.
-                var result = HttpHelper.Instance.DeleteImageFromBlackboard(_broadcastData.cache_addr, _broadcastData.course_hour_publish_id, _pagesDictionary[page.GetHashCode()]);
-                BlackboardLogHelper.Instance.WriteLog(LogLevel.Info, $"DeleteImageFromBlackboard: Info ={result.Item2}");
+                if (_broadcastData != null)
+                {
+                    var result = HttpHelper.Instance.DeleteImageFromBlackboard(_broadcastData.cache_addr, _broadcastData.course_hour_publish_id, _pagesDictionary[page.GetHashCode()]);
+                    BlackboardLogHelper.Instance.WriteLog(LogLevel.Info, $"DeleteImageFromBlackboard: Info ={result.Item2}");
+                }
 
                 _pagesDictionary.Remove(page.GetHashCode());
             }
