@@ -23,6 +23,7 @@ namespace GalvaTor.ScreenBrush
 
         public BrushWindow()
         {
+            InitializeComponent();
             Model = new BrushModel(this);
             this.Loaded += BrushWindow_Loaded;
             this.KeyDown += BrushWindow_KeyDown;
