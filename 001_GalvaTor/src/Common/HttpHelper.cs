@@ -434,13 +434,15 @@ namespace GalvaTor.Common
             if (stream != null)
             {
                 var fileName = CommonConst.BlackboardImagCachPath + Guid.NewGuid() + ".png";
-                var image = Image.FromStream(stream);
+                using (var image = Image.FromStream(stream))
+                {
+                    var result = new MemoryStream();
+                    image.Save(fileName, format);
+                    result.Close();
+                    result.Dispose();
+                }
                 stream.Close();
                 stream.Dispose();
-                var result = new MemoryStream();
-                image.Save(fileName, format);
-                result.Close();
-                result.Dispose();
                 return fileName;
             }
             httpWebResponse.Close();
@@ -823,6 +825,10 @@ namespace GalvaTor.Common
                     while (offset != bufffer.Length)
                     {
                         int read = responseStream.Read(bufffer, offset, bufffer.Length - offset);//while循环读取 
+                        if (read == 0)
+                        {
+                            throw new EndOfStreamException();
+                        }
                         offset += read;
                     }
                     return bufffer;
