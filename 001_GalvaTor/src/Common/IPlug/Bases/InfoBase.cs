@@ -178,11 +178,11 @@ namespace GalvaTor.Common.IPlug.Bases {
         /// 通过反射获取插件版本号
         /// </summary>
         protected void GetVersion() {
-            // GetExecutingAssembly is the assembly holding this base class rather than a
-            // subclass's, so every plug-in built on it reads the same number. m_Version is
+            // GetType().Assembly is the assembly holding the concrete subclass, so each
+            // plug-in reads its own number. m_Version is
             // assigned only here. Version is abstract, so it reflects this value only if a
             // subclass returns it.
-            String version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            String version = GetType().Assembly.GetName().Version.ToString();
             m_Version = Int32.Parse(version.Replace(".", ""));
         }
     }
