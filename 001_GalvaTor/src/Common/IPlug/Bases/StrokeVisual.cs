@@ -52,8 +52,9 @@ namespace GalvaTor.Common.IPlug.Bases
         {
             // Handlers run on a thread-pool thread, not the UI thread, and receive this visual;
             // they must marshal back before touching UI elements.
-            if (DrawCompeleteEvent != null)
-                ThreadPool.QueueUserWorkItem(new WaitCallback(obj => { DrawCompeleteEvent(obj as StrokeVisual); }), this);
+            DrawCompelete handler = DrawCompeleteEvent;
+            if (handler != null)
+                ThreadPool.QueueUserWorkItem(new WaitCallback(obj => { handler(obj as StrokeVisual); }), this);
         }
         public void ReDraw(StylusPointCollection points)
         {
