@@ -128,8 +128,8 @@ namespace GalvaTor.Common
 
         public void GetAction()
         {
-            // Cleared here and set again only in GetActionDownDataCallback. This pairing is what
-            // serializes the pulls.
+            // Cleared here and set again in GetActionDownDataCallback, or below when the pull
+            // cannot start. This pairing is what serializes the pulls.
             this._mbIsGetDone = false;
             //create url
             try
@@ -148,6 +148,7 @@ namespace GalvaTor.Common
                 {
                     OnErrorLogger("MiniServerCommManager:get action failed:" + ex);
                 }
+                this._mbIsGetDone = true;
             }
         }
 
@@ -251,7 +252,7 @@ namespace GalvaTor.Common
             {
                 // This path reports error = true with the full exception text. Failures seen in
                 // the completion callback report error = false instead.
-                SendActionCompletedEvent(new SendActionCompletedEventArgs(url, "", true, ex.ToString(), new MSAction(cmdId, 5, content)));
+                SendActionCompletedEvent(new SendActionCompletedEventArgs(url, "", true, ex.ToString(), new MSAction { cmd_id = cmdId, source = 5 }));
 
                 if (this.OnDebugLogger != null)
                 {
