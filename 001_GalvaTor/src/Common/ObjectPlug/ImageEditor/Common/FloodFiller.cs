@@ -50,6 +50,8 @@ namespace GalvaTor.Common.ObjectPlug.ImageEditor.Common
         private byte _tolerance;
         //上一次精度
         private byte _preTolerance;
+        //上一次起始点
+        private System.Drawing.Point _prePoint;
         //画布dpi
         private readonly double _dpiX;
         private readonly double _dpiY;
@@ -120,8 +122,8 @@ namespace GalvaTor.Common.ObjectPlug.ImageEditor.Common
             var y = pt.Y;
             _tolerance = tolerance;
 
-            // The refill is skipped only on tolerance grounds; the point is not part of this test.
-            if (!IsNeedFloodFill()) return _temBitmapSource;
+            // The refill is skipped only when a preview exists for the same point and the tolerance test allows it.
+            if (_temBitmapSource != null && pt == _prePoint && !IsNeedFloodFill()) return _temBitmapSource;
 
             // Fresh buffers and a reset ResultPixels on every run, so no earlier selection carries
             // over.
@@ -168,6 +170,7 @@ namespace GalvaTor.Common.ObjectPlug.ImageEditor.Common
             }
             // Recorded only after a complete fill, for the next IsNeedFloodFill comparison.
             _preTolerance = tolerance;
+            _prePoint = pt;
 
             // Uses Bgra32 with the constructor's stride, so the buffer size only matches a 32-bit
             // source.
@@ -217,12 +220,9 @@ namespace GalvaTor.Common.ObjectPlug.ImageEditor.Common
                 lFillLoc--;
                 curPxIdx--;
                 pxIdx -= _bitmapPixelFormatSize;
-            } while (lFillLoc > FloodFillRegion.Left && !_pixelsChecked[curPxIdx] && CheckPixel(ref pxIdx));
+            } while (lFillLoc >= FloodFillRegion.Left && !_pixelsChecked[curPxIdx] && CheckPixel(ref pxIdx));
 
-            if (lFillLoc != 0)
-            {
-                lFillLoc += 1;
-            }
+            lFillLoc += 1;
 
             int rFillLoc = x; 
 
@@ -277,13 +277,13 @@ namespace GalvaTor.Common.ObjectPlug.ImageEditor.Common
         /// <returns></returns>
         protected int PointToByteIndex(ref int x, ref int y)
         {
-            // Clamps x to 0.._width and y to 0.._height and writes the result back through ref.
+            // Clamps x to 0.._width - 1 and y to 0.._height - 1 and writes the result back through ref.
             // Example: stride 400 at 4 bytes per pixel maps (10, 2) to 800 + 40 = 840.
             if (x < 0) x = 0;
-            if (x > _width) x = _width;
+            if (x > _width - 1) x = _width - 1;
 
             if (y < 0) y = 0;
-            if (y > _height) y = _height;
+            if (y > _height - 1) y = _height - 1;
 
             return _stride * y + x * _bitmapPixelFormatSize;
         }
