@@ -41,7 +41,11 @@ namespace GalvaTor.Common.ObjectPlug.ImageEditor
             var encoder = new BmpBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create((BitmapSource)source));
             encoder.Save(ms);
-            Drawing.Bitmap bitmap = new Drawing.Bitmap(ms);
+            Drawing.Bitmap bitmap;
+            using (Drawing.Bitmap temp = new Drawing.Bitmap(ms))
+            {
+                bitmap = new Drawing.Bitmap(temp);
+            }
             ms.Close();
             return bitmap;
         }
