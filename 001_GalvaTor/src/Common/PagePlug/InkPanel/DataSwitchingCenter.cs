@@ -16,6 +16,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
     class DataSwitchingCenter
     {
         Queue<PointData> _pointDatas = new Queue<PointData>();
+        private readonly object _lock = new object();
         Thread _aynThread;
         /// <summary>
         /// The count starts at 1 and has no practical ceiling, and each added point releases it
@@ -53,7 +54,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
             pointData.Points.Add(new Point(tmpX, tmpY));
             pointData.IsFirstSend = true;
-            _pointDatas.Enqueue(pointData);
+            lock (_lock) _pointDatas.Enqueue(pointData);
             _semaphore.Release();
            
         }
@@ -65,30 +66,35 @@ namespace GalvaTor.Common.PagePlug.InkPanel
         {
             // Points go to the newest queued stroke. If no stroke has been started, the point is
             // dropped.
-            var pointData = _pointDatas.LastOrDefault();
+            PointData pointData;
+            lock (_lock) pointData = _pointDatas.LastOrDefault();
             if (pointData == null)
                 return;
 
             var tmpX = point.X * Common.Utils.DpiHelper.ScalXX;
             var tmpY = point.Y * Common.Utils.DpiHelper.ScalYY;
 
-            pointData.Points.Add(new Point(tmpX, tmpY));
+            lock (_lock) pointData.Points.Add(new Point(tmpX, tmpY));
             _semaphore.Release();
         }
 
         public void AddPointLast(Point point)
         {
-            var pointData = _pointDatas.LastOrDefault();
+            PointData pointData;
+            lock (_lock) pointData = _pointDatas.LastOrDefault();
             if (pointData == null)
                 return;
 
             var tmpX = point.X * Common.Utils.DpiHelper.ScalXX;
             var tmpY = point.Y * Common.Utils.DpiHelper.ScalYY;
 
-            pointData.Points.Add(new Point(tmpX, tmpY));
-            // Once IsEnd is set, the worker sends the remainder even when it is shorter than
-            // MaxCount, and then dequeues the stroke.
-            pointData.IsEnd = true;
+            lock (_lock)
+            {
+                pointData.Points.Add(new Point(tmpX, tmpY));
+                // Once IsEnd is set, the worker sends the remainder even when it is shorter than
+                // MaxCount, and then dequeues the stroke.
+                pointData.IsEnd = true;
+            }
             _semaphore.Release();
         }
 
@@ -107,11 +113,13 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                 }
                 try
                 {
-                    var pointData = _pointDatas.Peek();
+                    PointData pointData;
+                    lock (_lock) pointData = _pointDatas.Peek();
                     // Only the head stroke is sent, and only when it has a full chunk or has
                     // ended. Otherwise the worker waits for more points.
                     if (pointData.IsEnd || (!pointData.IsEnd && pointData.Points.Count >= MaxCount)) {
                         var drawPoints = new List<Point>();
+                        lock (_lock)
                         if (pointData.Points.Count >= MaxCount)
                         {
                             drawPoints.AddRange(pointData.Points.GetRange(0, MaxCount));
@@ -169,7 +177,8 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                         sb.Append("\"rgb\":" + stokeColor.ToArgb().ToString() + ",\"strokeWidth\":" + penWidth + "}]");
                         Console.WriteLine(sb.ToString());
                         AirService.Instance.SendAction(53, sb.ToString(), MiniServerType.TeacherBrush);
-                        if (pointData.IsEnd)
+                        lock (_lock)
+                        if (pointData.IsEnd && pointData.Points.Count == 0)
                         {
                             // A stroke stays at the head of the queue until its last chunk has
                             // been sent.
