@@ -520,6 +520,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
             DoDeviceUp(point);
 
             Mouse.Capture(null);
+            StylusPoints = null;
         }
         private DataSwitchingCenter _dataSwitchingCenter;
         private void InkChangeEvent(object sender, EventArgs args)
@@ -530,7 +531,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                 // ink has the given Info.Guid or the mode is EraserPoint, and syncing is on, the
                 // data switching center is started. _isStart keeps later events from starting it
                 // again.
-                if (InkChangeArgs?.ObjectInk != null)
+                if (InkChangeArgs?.ObjectInk != null && InkModeChangeArgs != null)
                 {
                     if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                     {
@@ -844,6 +845,10 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                     {
                         listList.Add(list);
                         list = new List<IObject>() { item };
+                        if (i == willMoveObjs.Count - 1)
+                        {
+                            listList.Add(list);
+                        }
                     }
                 }
             }
@@ -922,6 +927,10 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                     {
                         listList.Add(list);
                         list = new List<IObject>() { item };
+                        if (i == willMoveObjs.Count - 1)
+                        {
+                            listList.Add(list);
+                        }
                     }
                 }
             }
@@ -980,6 +989,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
             StylusPlugIns.Clear();
             m_IsWorking = false;
             _dataSwitchingCenter.StopWork();
+            _isStart = false;
         }
 
         internal void DoEraserDown(Point point)
@@ -1021,6 +1031,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
         }
 
         private bool _isStart;
+        private Point _dragPoint;
         private void DoDeviceDown(StylusDevice device, Point point)
         {
             try
@@ -1069,6 +1080,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                         break;
                     case InkMode.Select:
+                        _dragPoint = point;
                         ControllerAdorner.DoController(ControllerType.Ready);
                         ControllerAdorner.SelectObject();
                         ControllerAdorner.RefreshController(false);
@@ -1133,14 +1145,15 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                             // When every selected object is locked, nothing is moved.
                             if (!ControllerAdorner.ControllerObjectList.TrueForAll(item=>item.Editable.IsLock))
                             {
+                                Point current = StylusPoints[StylusPoints.Count - 1].ToPoint();
+                                Vector delta = current - _dragPoint;
+                                _dragPoint = current;
                                 ControllerAdorner.ControllerObjectList.ForEach(item =>
                                 {
                                     // The caller appends the new input to StylusPoints before this
-                                    // runs, so Count - 2 is the second-to-last collected point.
-                                    // Each move therefore applies only the increment since then.
-                                    // The down handler's first point guarantees at least two
-                                    // points here.
-                                    item.Move(point - StylusPoints[StylusPoints.Count - 2].ToPoint());
+                                    // runs. Each move applies only the increment from the last
+                                    // position already applied to the newest collected point.
+                                    item.Move(delta);
                                 });
                                 ControllerAdorner.RefreshController(false);
                             }
@@ -1211,9 +1224,9 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                             }
                             ControllerAdorner.ControllerObjectList.ForEach(item =>
                             {
-                                // Applies the last increment before the total is computed, so
-                                // objects end at the release point.
-                                item.Move(point - StylusPoints[StylusPoints.Count - 2].ToPoint());
+                                // Applies the increment from the last position already applied,
+                                // so objects end at the release point.
+                                item.Move(point - _dragPoint);
                             });
                             ControllerAdorner.RefreshController(false);
                             // The undo command needs the total displacement from the first
@@ -1221,11 +1234,10 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                             // and releasing at (25,40) records (15,30). A press without movement
                             // pushes no command.
                             Vector offset = point - StylusPoints[0].ToPoint();
-                            if (offset.X == 0 && offset.Y == 0)
+                            if (offset.X != 0 || offset.Y != 0)
                             {
-                                break;
+                                IPlug.Command.CommandManager.Instance.Push(new IPlug.Command.ObjectMoveCommand(ControllerAdorner.ControllerObjectList, offset));
                             }
-                            IPlug.Command.CommandManager.Instance.Push(new IPlug.Command.ObjectMoveCommand(ControllerAdorner.ControllerObjectList, offset));
                         }
 
                         // Not reached when every selected object is locked, because that branch
