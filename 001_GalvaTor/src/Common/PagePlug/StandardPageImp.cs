@@ -28,6 +28,7 @@ namespace GalvaTor.Common.PagePlug
         /// </summary>
         private EventWaitHandle m_LoadEventWaitHandle;
         private InkPanel.InkPanel m_CustomInkPanel;
+        private readonly object m_BatchLock = new object();
 
         public bool CanSelected { get; set; } = true;
 
@@ -235,8 +236,8 @@ namespace GalvaTor.Common.PagePlug
 
 
         /// <summary>
-        /// A new object gets ZIndex equal to the current count, which puts it on top. Example: with
-        /// 3 objects it gets 3. Returns false for null or when there is no panel.
+        /// A new object gets ZIndex one above the highest existing one, which puts it on top. Example:
+        /// with ZIndex 0,2 it gets 3. Returns false for null or when there is no panel.
         /// </summary>
         internal bool AddInternal(IObject @object)
         {
@@ -244,7 +245,7 @@ namespace GalvaTor.Common.PagePlug
                 return false;
             @object.CurrentPage = (IPage)this;
             @object.StartWork();
-            @object.Editable.ZIndex = ObjectList.Count;
+            @object.Editable.ZIndex = this.NextZIndex();
             this.m_CustomInkPanel.AddObjectVisual(@object.Visual);
             this.ObjectList.Add(@object);
             this.ObjectList.Sort((IComparer<IObject>)new ZIndexCompare());
@@ -295,6 +296,14 @@ namespace GalvaTor.Common.PagePlug
             return this.m_CustomInkPanel != null && @object != null;
         }
 
+        private int NextZIndex()
+        {
+            int next = 0;
+            foreach (IObject item in this.ObjectList)
+                next = Math.Max(next, item.Editable.ZIndex + 1);
+            return next;
+        }
+
         /// <summary>
         /// A null or empty list counts as invalid.
         /// </summary>
@@ -314,12 +323,14 @@ namespace GalvaTor.Common.PagePlug
             // Captured on the calling thread. Read on a pool thread, Dispatcher.CurrentDispatcher
             // would create a new dispatcher for that thread.
             Dispatcher currentDispatcher = Dispatcher.CurrentDispatcher;
-            this.m_LoadEventWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 
             ThreadPool.QueueUserWorkItem((WaitCallback)(obj =>
             {
+                // One batch at a time, since the wait handle is shared with LoadObjectCompeleteEvent.
+                lock (this.m_BatchLock)
                 try
                 {
+                    this.m_LoadEventWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
                     foreach (IObject item in objects)
                     {
                         // Reset for each item so that every wait needs its own Set.
@@ -338,12 +349,11 @@ namespace GalvaTor.Common.PagePlug
                             {
                                 item.StartWork();
                                 this.m_CustomInkPanel.AddObjectVisual(item.Visual);
+                                item.Editable.ZIndex = this.NextZIndex();
+                                this.ObjectList.Add(item);
+                                this.ObjectList.Sort((IComparer<IObject>)new ZIndexCompare());
                                 this.InvalidateMeasure();
                             }));
-
-                            item.Editable.ZIndex = this.ObjectList.Count;
-                            this.ObjectList.Add(item);
-                            this.ObjectList.Sort((IComparer<IObject>)new ZIndexCompare());
 
                             // Waits at most 5000 ms, then moves on to the next object even if no
                             // load event arrived.
