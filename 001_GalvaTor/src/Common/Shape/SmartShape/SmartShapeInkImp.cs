@@ -215,7 +215,7 @@ namespace GalvaTor.Common.Shape.SmartShape
             // The new transform carries the previous angle plus this one, e.g. 30 then 15 gives a
             // total of 45 about centerPoint.
             RotateTransform = new RotateTransform(_angle + angle, centerPoint.X, centerPoint.Y);
-            StrokeVisual.TransformStroke(RotateTransform.Value);
+            StrokeVisual.TransformStroke(new RotateTransform(angle, centerPoint.X, centerPoint.Y).Value);
 
         }
     }
