@@ -77,17 +77,15 @@ namespace GalvaTor.Common.Shape.Utils
         {
             try
             {
-                // The box's corner is the stroke's first point, while its size comes from the
-                // stroke's extents, which are never negative.
-                Point TopLeft = points.First().ToPoint();
-
+                // The box's corner and its size both come from the stroke's extents, so the
+                // size is never negative.
                 Point left = points.OrderBy(it => it.X).First().ToPoint();
                 Point top = points.OrderBy(it => it.Y).First().ToPoint();
                 Point right = points.OrderBy(it => it.X).LastOrDefault().ToPoint();
                 Point bottom = points.OrderBy(it => it.Y).LastOrDefault().ToPoint();
                 double w = (right.X - left.X);
                 double h = (bottom.Y - top.Y);
-                Rect boundBox = new Rect(TopLeft.X, TopLeft.Y, w, h);
+                Rect boundBox = new Rect(left.X, top.Y, w, h);
 
                 List<Point> pts = new List<Point>() { boundBox.TopLeft, boundBox.TopRight, boundBox.BottomRight, boundBox.BottomLeft };
                 PolyLineTo(dc, tool.InkBrush, tool.InkPen, pts, ref boundsRect);
@@ -447,9 +445,9 @@ namespace GalvaTor.Common.Shape.Utils
                     break;
                 }
                 //right top
-                if (direction1_abscissa < 0 && direction1_ordinate < 0)
+                if (direction1_abscissa < 0 && direction1_ordinate > 0)
                 {
-                    if (direction2_abscissa < 0 && direction2_ordinate < 0)
+                    if (direction2_abscissa < 0 && direction2_ordinate > 0)
                     {
                         continue;
                     }
