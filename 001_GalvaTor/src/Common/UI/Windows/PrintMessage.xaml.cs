@@ -32,6 +32,7 @@ namespace GalvaTor.Common.UI.Windows
 
         private void _timer_Tick(object sender, System.EventArgs e)
         {
+            _timer.Stop();
             Close();
         }
 
