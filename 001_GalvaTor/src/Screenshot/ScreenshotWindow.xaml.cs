@@ -146,6 +146,7 @@ namespace GalvaTor.Screenshot
             {
                 MessageBox.Show("截图失败");
                 Close();
+                return;
             }
             // The file is copied into memory so the Bitmap does not keep cap.bmp open, and the
             // next capture can overwrite the same path.
