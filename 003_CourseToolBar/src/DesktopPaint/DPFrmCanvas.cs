@@ -46,7 +46,7 @@ namespace CourseToolBar.DesktopPaint
 
             // mBitmap holds every stroke so Paint can redraw any region. DrawLine writes to it
             // first and then copies the changed area to the screen.
-            mBitmap = new Bitmap(this.Width, this.Height);
+            mBitmap = new Bitmap(SystemInformation.VirtualScreen.Width, SystemInformation.VirtualScreen.Height);
             mBMPGraphics = Graphics.FromImage(mBitmap);
             mGraphics = this.CreateGraphics();
 
