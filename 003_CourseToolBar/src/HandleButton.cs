@@ -714,6 +714,7 @@ namespace CourseToolBar
                 //本地保存文件
                 var directory =AppDomain.CurrentDomain.BaseDirectory+ $"user\\{_saveToolbarData.teacher_id}\\";
                 this.SerializerToFile(_saveToolbarData, directory, "toolbar");
+                Version = _saveToolbarData.version;
                 _saveToolbarData = null;
 
                 _toolsWindow?.GetHandleCenter()?.SendTrayInfo("工具条配置", "保存云端成功", 1);
@@ -732,7 +733,7 @@ namespace CourseToolBar
                 list.Add(new ButtonData(){ name=d.Name,text=d.Text,sort=d.Sort ,category=d.Category});
             }
             toolbar.teacher_id = TeacherId;
-            // Each save carries the current version plus one. Load applies only versions strictly
+            // Each server save carries the current version plus one. Load applies only versions strictly
             // greater than Version, so a layout saved from here is newer than the one on screen.
             toolbar.version = Version + 1;
             toolbar.data = list;
@@ -747,6 +748,7 @@ namespace CourseToolBar
             }
 
             var toolbar = GetToolBarData();
+            toolbar.version = Version;
             
             // The file path is user\<teacher id>\toolbar under the application directory, the same
             // path LoadFromFile reads.
