@@ -216,30 +216,33 @@ namespace CourseToolBar.Live
         #region ITRTCCloudCallback
         /// <summary>
         /// Only camera start, occupied and parameter errors change the UI; other error codes are
-        /// ignored here. This method touches controls directly without going through the
-        /// Dispatcher, unlike the other handlers.
+        /// ignored here. Like the other handlers, this method updates controls through the
+        /// Dispatcher.
         /// </summary>
         public void onError(TXLiteAVError errCode, string errMsg, IntPtr arg)
         {
             //摄像头启动失败
             if (errCode == TXLiteAVError.ERR_CAMERA_START_FAIL || errCode == TXLiteAVError.ERR_CAMERA_OCCUPY || errCode == TXLiteAVError.ERR_CAMERA_SET_PARAM_FAIL)
             {
-                loading.Visibility = Visibility.Collapsed;
-                VolumBar.Visibility = Visibility.Collapsed;
-                fail.Visibility = Visibility.Visible;
-                failText.Text = "";
-                if (errCode == TXLiteAVError.ERR_CAMERA_OCCUPY)
+                System.Windows.Application.Current.Dispatcher?.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    failText.Text = "摄像头正在被占用中，请关闭占用摄像头的软件后再试";
-                }
-                else if (errCode == TXLiteAVError.ERR_CAMERA_SET_PARAM_FAIL)
-                {
-                    failText.Text = "摄像头不支持当前参数";
-                }
-                else
-                {
-                    failText.Text = "打开摄像头失败";
-                }
+                    loading.Visibility = Visibility.Collapsed;
+                    VolumBar.Visibility = Visibility.Collapsed;
+                    fail.Visibility = Visibility.Visible;
+                    failText.Text = "";
+                    if (errCode == TXLiteAVError.ERR_CAMERA_OCCUPY)
+                    {
+                        failText.Text = "摄像头正在被占用中，请关闭占用摄像头的软件后再试";
+                    }
+                    else if (errCode == TXLiteAVError.ERR_CAMERA_SET_PARAM_FAIL)
+                    {
+                        failText.Text = "摄像头不支持当前参数";
+                    }
+                    else
+                    {
+                        failText.Text = "打开摄像头失败";
+                    }
+                }));
             }
         }
 
@@ -357,14 +360,18 @@ namespace CourseToolBar.Live
             DebugLogger.Debug("TeacherCameraWindow:onCameraDidReady");
             // The resolution change is deferred by one second, and only when the applied
             // resolution differs from LiveManager.T_VEP or there is no LiveManager. A new timer is
-            // made on each call, so the old reference is replaced.
+            // made on the UI thread on each call; the old one is stopped and replaced.
             if (_liveManager == null || _liveManager.CurrentLocalResolution != LiveManager.T_VEP.videoResolution)
             {
                 DebugLogger.Debug("TeacherCameraWindow:onCameraDidReady:delay change video resolution");
-                _delayTimerCameraParams = new DispatcherTimer();
-                _delayTimerCameraParams.Tick += new EventHandler(DelayTimerCameraParams_Tick);
-                _delayTimerCameraParams.Interval = new TimeSpan(0, 0, 1);
-                _delayTimerCameraParams.Start();
+                System.Windows.Application.Current.Dispatcher?.Invoke(DispatcherPriority.Normal, new Action(() =>
+                {
+                    _delayTimerCameraParams?.Stop();
+                    _delayTimerCameraParams = new DispatcherTimer();
+                    _delayTimerCameraParams.Tick += new EventHandler(DelayTimerCameraParams_Tick);
+                    _delayTimerCameraParams.Interval = new TimeSpan(0, 0, 1);
+                    _delayTimerCameraParams.Start();
+                }));
             }
         }
 
