@@ -737,7 +737,7 @@ namespace CourseToolBar
                         // may not have created its window yet. In that case the messages below
                         // have no target.
                         IntPtr hWnd = pLoadApp_process.MainWindowHandle;
-                        CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                        CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                         CourseToolBar.Utils.UtilTools.SetForegroundWindow(hWnd);
                     }
                     catch (Exception e)
@@ -772,7 +772,7 @@ namespace CourseToolBar
                         debugLogger.Debug("MainWindow:start LoadApp.exe");
                         pLoadApp_process = Process.Start(AppDomain.CurrentDomain.BaseDirectory + "\\airapp\\LoadApp\\LoadApp.exe");
                         IntPtr hWnd = pLoadApp_process.MainWindowHandle;
-                        CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                        CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                         CourseToolBar.Utils.UtilTools.SetForegroundWindow(hWnd);
                     }
                     catch (Exception e)
@@ -786,7 +786,7 @@ namespace CourseToolBar
             else//already start
             {
                 IntPtr hWnd = pLoadApp_process.MainWindowHandle;
-                CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                 CourseToolBar.Utils.UtilTools.SetForegroundWindow(hWnd);
             }
         }
@@ -832,7 +832,7 @@ namespace CourseToolBar
                 {
                     debugLogger.Debug("MainWindow:showWebBrowser:firefox process not null or exited");
                     IntPtr hWnd = pEbag_process.MainWindowHandle;
-                    CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                    CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                     CourseToolBar.Utils.UtilTools.SetForegroundWindow(hWnd);
                 }
                 else
@@ -844,7 +844,7 @@ namespace CourseToolBar
                     {
                         debugLogger.Debug("MainWindow:showWebBrowser:firefox process not null or exited");
                         IntPtr hWnd = pEbag_process.MainWindowHandle;
-                        CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                        CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                         CourseToolBar.Utils.UtilTools.SetForegroundWindow(hWnd);
                     }
                     else
@@ -880,7 +880,7 @@ namespace CourseToolBar
                     }
                     else
                     {
-                        UtilTools.SendMessage(handle, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                        UtilTools.SendMessage(handle, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                         UtilTools.SetForegroundWindow(handle);
                     }
 
@@ -900,7 +900,7 @@ namespace CourseToolBar
                         }
                         else
                         {
-                            UtilTools.SendMessage(handle, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                            UtilTools.SendMessage(handle, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                             UtilTools.SetForegroundWindow(handle);
                         }
                     }
@@ -1436,8 +1436,9 @@ namespace CourseToolBar
                         // characters map to the same file.
                         string filename = m.username.Trim();
                         filename = filename.Replace("/", "／").Replace("\\", "＼").Replace(":", "：").Replace("*", "＊").Replace("?", "？").Replace("\"", "＂").Replace("<", "＜").Replace(">", "＞").Replace("|", "｜");
-                        // A name that is blank after trimming falls back to a fixed file name.
-                        if (filename.Equals(""))
+                        // A name that is blank after trimming, or that names another existing file,
+                        // falls back to a fixed file name.
+                        if (filename.Equals("") || (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + filename) && !filename.Equals(mStudentScreenSync_ConfigFileName)))
                         {
                             filename = "studentscreensync.conf";
                         }
@@ -1477,9 +1478,10 @@ namespace CourseToolBar
                         tstartInfo.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
                         tstartInfo.CreateNoWindow = true;
                         tstartInfo.UseShellExecute = false;
-                        // Standard output is redirected but never read here.
+                        // Standard output is redirected and drained asynchronously.
                         tstartInfo.RedirectStandardOutput = true;
                         pStudentScreenSync_process = Process.Start(tstartInfo);
+                        pStudentScreenSync_process.BeginOutputReadLine();
                         // The watcher must start after the process object is assigned, because it
                         // polls that same field.
                         startStudentScreenSyncWatcher();
@@ -1593,7 +1595,7 @@ namespace CourseToolBar
             {
                 debugLogger.Debug("MainWindow:maxStudentScreenSync:studentScreenSync process not null or exited");
                 IntPtr hWnd = pStudentScreenSync_process.MainWindowHandle;
-                CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF010, 0);
+                CourseToolBar.Utils.UtilTools.SendMessage(hWnd, UtilTools.WM_SYSCOMMAND, 0xF030, 0);
                 CourseToolBar.Utils.UtilTools.SetForegroundWindow(hWnd);
             }
         }
