@@ -186,13 +186,13 @@ namespace CourseTray
                         return;
                 }
                 // The content is inserted as raw JSON, so an empty string becomes "{}" to keep the
-                // object valid. For cmd_id 5 this appends {"cmd_id":5,"source":<SRC_CLIENT
+                // object valid. For cmd_id 5 this appends the escaped form of {"cmd_id":5,"source":<SRC_CLIENT
                 // value>,"content":{}}.
                 if (content == "")
                 {
                     content = "{}";
                 }
-                url = url + "{\"cmd_id\":" + cmd_id.ToString() + ",\"source\":" + (int)MSAction.Source.SRC_CLIENT + ",\"content\":" + content + "}";
+                url = url + Uri.EscapeDataString("{\"cmd_id\":" + cmd_id.ToString() + ",\"source\":" + (int)MSAction.Source.SRC_CLIENT + ",\"content\":" + content + "}");
                 debugLogger.Debug("MiniServerCommManager:send action url:" + url);
                 // Each send gets its own client, so several sends can be in flight, each with its
                 // own BaseAddress and action.
