@@ -601,7 +601,7 @@ namespace CourseTray
                                     if (String.IsNullOrEmpty(strDeviceid) == false)
                                     {
                                         // Ids longer than 8 characters are taken as decimal and
-                                        // turned into uppercase hex. For example, "305419896"
+                                        // turned into 8-digit uppercase hex. For example, "305419896"
                                         // becomes "12345678". If parsing fails, the raw text is
                                         // kept and added unchanged. parseStudentList applies the
                                         // same rule, so whitelist ids and map keys match.
@@ -609,7 +609,7 @@ namespace CourseTray
                                         {
                                             try
                                             {
-                                                strDeviceid = Convert.ToString(long.Parse(strDeviceid), 16).ToUpper();
+                                                strDeviceid = Convert.ToString(long.Parse(strDeviceid), 16).ToUpper().PadLeft(8, '0');
                                             }
                                             catch (Exception ex)
                                             {
@@ -1004,7 +1004,7 @@ namespace CourseTray
             {
                 // The whole batch and question content travel as JSON inside the URL of a GET
                 // request. Their size is therefore bounded by URL length limits.
-                String strUrl = mDomain + "api_dist/?q=json/ebag/datiqi/saveRecord&info={%22userContent%22:" + userContent.ToString() + ",%22qtiContent%22:" + qtiContent.ToString() + "}";
+                String strUrl = mDomain + "api_dist/?q=json/ebag/datiqi/saveRecord&info={%22userContent%22:" + Uri.EscapeDataString(userContent.ToString()) + ",%22qtiContent%22:" + Uri.EscapeDataString(qtiContent.ToString()) + "}";
                 // Buzzer questions go to a separate endpoint. Only the first userid in the batch
                 // is sent, with course_hour_publish_id and instruction_id from the question
                 // content. instruction_id must be numeric text, or long.Parse throws and the try
@@ -1147,11 +1147,11 @@ namespace CourseTray
                                                 }                
                                                 break;
                                             case QUESTION_TYPE_SINGLECHOICE:
-                                                // Only the first key is kept, and "H" is removed. A
+                                                // "H" is removed, then only the first key is kept. A
                                                 // lone "H" becomes an empty answer.
                                                 if (ra.Key.Length > 1)
                                                 {
-                                                    ebaItem.Answer = ra.Key.Substring(0, 1).Replace("H", "");
+                                                    ebaItem.Answer = new string(ra.Key.Replace("H", "").Take(1).ToArray());
                                                 }
                                                 else
                                                 {
@@ -1271,8 +1271,8 @@ namespace CourseTray
 
         /// <summary>
         /// Builds the device-id-to-userid map with the same id conversion StartClass uses for the
-        /// whitelist. Students with no clicker id are left out. Two students with the same
-        /// converted id make Hashtable.Add throw.
+        /// whitelist. Students with no clicker id are left out. For two students with the same
+        /// converted id, the later one replaces the earlier one.
         /// </summary>
         private Hashtable parseStudentList()
         {
@@ -1296,7 +1296,7 @@ namespace CourseTray
                     {
                         try
                         {
-                            newdatiqi_id = Convert.ToString(long.Parse(newdatiqi_id), 16).ToUpper();
+                            newdatiqi_id = Convert.ToString(long.Parse(newdatiqi_id), 16).ToUpper().PadLeft(8, '0');
                         }
                         catch (Exception ex)
                         {
@@ -1304,7 +1304,7 @@ namespace CourseTray
                             errorLogger.Error("RFIDManager:parseStudentList datiqi_id parse error:" + ex);
                         }
                     }
-                    hash.Add(newdatiqi_id, si.userid);
+                    hash[newdatiqi_id] = si.userid;
                 }
             }
 
