@@ -289,6 +289,7 @@ namespace Ebook.Downloader
         #region IDispose 成员
         public void Dispose()
         {
+            Stop();
             _queueManager = null;
             _workThread = null;
         }
