@@ -117,6 +117,7 @@ namespace Ebook.Downloader
                     catch (Exception e)
                     {
                         LogHelper.Error(e.ToString());
+                        _downloadManager.OnMessageCallback(MessageType.DownlaodFailed, info.url);
                         return;
                     }
                 }
