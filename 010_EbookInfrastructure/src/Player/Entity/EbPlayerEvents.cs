@@ -3,14 +3,14 @@ using System;
 namespace Ebook.Infrastructure.Player.Entity
 {
     /// <summary>
-    /// Keeps the message and inner exception in private properties; the inner exception is not
+    /// Keeps the message and inner exception in private properties; the inner exception is also
     /// passed to the base constructor.
     /// </summary>
     public class EbookPlayerException : Exception
     {
         private string ErrorInfo { set; get; }
         /// <summary>
-        /// Hides Exception.InnerException, so the base property stays null.
+        /// Hides Exception.InnerException within this class; the base property holds the same value.
         /// </summary>
         private Exception InnerException { set; get; }
 
@@ -25,7 +25,7 @@ namespace Ebook.Infrastructure.Player.Entity
         }
 
         public EbookPlayerException(string msg, Exception innerException) :
-            base(msg)
+            base(msg, innerException)
         {
             InnerException = innerException;
             ErrorInfo = msg;
