@@ -44,7 +44,7 @@ namespace Ebook.Infrastructure
         protected void Enqueue(T t) 
         {
             Thread.Sleep(5);
-            _dataQueues.Enqueue(t);
+            lock (_dataQueues) _dataQueues.Enqueue(t);
             _semaphore.Release();
         }
 
@@ -86,7 +86,8 @@ namespace Ebook.Infrastructure
                         var num = _dataQueues.Count;
                         for (var i = 0; i < num; i++)
                         {
-                            var t = _dataQueues.Dequeue();
+                            T t;
+                            lock (_dataQueues) t = _dataQueues.Dequeue();
                             // Null entries are dropped and never reach ProcessDatas.
                             if (t != null)
                             {
@@ -142,8 +143,8 @@ namespace Ebook.Infrastructure
             _isRun = false;
             // Wakes the worker so it sees _isRun is false now rather than after Interval.
             _semaphore.Release();
-            _semaphore.Dispose();
             _disposeController.WaitOne();
+            _semaphore.Dispose();
             _disposeController = null;
         }
     }
