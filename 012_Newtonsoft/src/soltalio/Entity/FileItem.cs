@@ -63,7 +63,7 @@ namespace soltalio.Entity
         /// </summary>
         public bool NeedInstall
         {
-            get => !NeedDownload && !string.IsNullOrEmpty(DownloadFileMD5) && !DownloadFileMD5.Equals(LocalMD5, StringComparison.OrdinalIgnoreCase);
+            get => Downloaded && !string.IsNullOrEmpty(DownloadFileMD5) && !DownloadFileMD5.Equals(LocalMD5, StringComparison.OrdinalIgnoreCase);
         }
 
         public bool Installed { get; private set; }
