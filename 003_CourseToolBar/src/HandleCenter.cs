@@ -602,8 +602,8 @@ namespace CourseToolBar
                         _debugLogger.Debug("MainWindow:write anoahstudentsync config file");
                         // Characters not allowed in Windows file names are swapped for full-width
                         // look-alikes, so any user name gives a valid file name. For example
-                        // "a/b:c" becomes "a／b：c". A name that is empty after trimming falls back
-                        // to studentscreensync.conf.
+                        // "a/b:c" becomes "a／b：c". A name that is empty after trimming, or that
+                        // names another existing file, falls back to studentscreensync.conf.
                         string fileName = content.username.Trim();
                         fileName = fileName.Replace("/", "／")
                                 .Replace(@"\", "＼")
@@ -614,7 +614,7 @@ namespace CourseToolBar
                                 .Replace("<", "＜")
                                 .Replace(">", "＞")
                                 .Replace("|", "｜");
-                        if (fileName.Equals(""))
+                        if (fileName.Equals("") || (System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + fileName) && !fileName.Equals(_studentScreenSyncConfigFileName)))
                         {
                             fileName = "studentscreensync.conf";
                         }
@@ -661,6 +661,8 @@ namespace CourseToolBar
                         info.RedirectStandardOutput = true;
 
                         _pStudentScreenSyncProcess = Process.Start(info);
+                        // The redirected output is drained, so the viewer never blocks on a full pipe.
+                        _pStudentScreenSyncProcess.BeginOutputReadLine();
                         // Started only after Process.Start, so the watcher's first check already
                         // sees the new process. When the viewer exits, the watcher deletes the
                         // config and sends action 40 once.
