@@ -148,6 +148,7 @@ namespace Ebook.Downloader
         #region IDispose 成员
         public void Dispose()
         {
+            Stop();
             _waitHandle = null;
             _encryptQueue = null;
         }
