@@ -53,6 +53,10 @@ namespace Course.Tests.CourseTray
                     Assert.True(sent.Wait(5000));
                     Assert.False(sendResult.error);
 
+                    // The action reaches the service whole, whatever characters its content holds.
+                    manager.sendAction(57, "{\"teacher_id\":\"t+1&2\"}", 4);
+                    Assert.Equal("t+1&2", (string)JObject.Parse(service.Next("/sendopcmd").Request.QueryString["info"])["content"]["teacher_id"]);
+
                     // An empty content goes as {}; an unknown target sends nothing and reports an error.
                     manager.sendAction(78, "", 1);
                     Assert.EndsWith("\"content\":{}}", service.Next("/sendopcmd?type=1&").Url);
@@ -95,11 +99,14 @@ namespace Course.Tests.CourseTray
                 var rfid = new RFIDManager();
                 rfid.StudentList = new List<StudentInfo>
                 {
+                    new StudentInfo { userid = "u0", datiqi_id = "0A0B0C0D" }, // the same clicker given twice: the later student keeps it
                     new StudentInfo { userid = "u1", datiqi_id = "0A0B0C0D" },
                     new StudentInfo { userid = "u2", datiqi_id = "305419896" }, // decimal id of clicker 12345678
                     new StudentInfo { userid = "u3", datiqi_id = "" },
+                    new StudentInfo { userid = "u4", datiqi_id = "100000000" }, // decimal id of clicker 05F5E100
                 };
                 var map = typeof(RFIDManager).GetMethod("parseStudentList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(rfid, null);
+                Assert.Equal("u4", ((System.Collections.Hashtable)map)["05F5E100"]);
                 typeof(RFIDManager).GetField("m_hashDeviceidWithUserid", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, map);
 
                 Func<int, string, JArray, string> ask = (type, keys, users) =>
@@ -124,6 +131,7 @@ namespace Course.Tests.CourseTray
                 var single = Answers(ask(RFIDManager.QUESTION_TYPE_SINGLECHOICE, twoClickers.Replace("%", "BA"), new JArray("u2")));
                 Assert.Equal(new[] { "u2" }, single.Keys.ToArray());
                 Assert.Equal("B", single["u2"]);
+                Assert.Equal("B", Answers(ask(RFIDManager.QUESTION_TYPE_SINGLECHOICE, twoClickers.Replace("%", "HB"), new JArray("u2")))["u2"]);
 
                 // The buzzer takes the first "H" and goes to the responder API.
                 string quiz = ask(RFIDManager.QUESTION_TYPE_QUIZ, twoClickers.Replace("CAH", "H").Replace("%", "H"), new JArray());

@@ -58,6 +58,9 @@ namespace Course.Tests.Soltalio
         {
             File.WriteAllText(App("changed.dll"), "old");
             File.WriteAllText(App("same.dll"), "same");
+            // A download left from an earlier run of a file that is now up to date is not installed.
+            Directory.CreateDirectory(Path.Combine(_dir, "dl"));
+            File.WriteAllText(Path.Combine(_dir, "dl", "same.dll"), "stale");
             Publish(("changed.dll", "new", "new"), ("same.dll", "same", "same"), ("broken.dll", "good", "corrupt"));
             var manager = new UpdateManager();
 
@@ -78,6 +81,7 @@ namespace Course.Tests.Soltalio
             foreach (var item in setting.FileItems.Where(item => item.NeedInstall))
                 Assert.True(item.Install(null));
             Assert.Equal("new", File.ReadAllText(App("changed.dll")));
+            Assert.Equal("same", File.ReadAllText(App("same.dll")));
             Assert.Equal("old", File.ReadAllText(Path.Combine(_dir, "bak", "changed.dll")));
             Assert.False(File.Exists(Path.Combine(_dir, "dl", "changed.dll")));
             Assert.False(File.Exists(App("broken.dll")));
