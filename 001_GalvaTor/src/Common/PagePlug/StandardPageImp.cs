@@ -75,7 +75,7 @@ namespace GalvaTor.Common.PagePlug
                 this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Add(@object);
                 this.m_CustomInkPanel.ControllerAdorner.RefreshController();
                 if (isChangeMode)
-                    GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", (object)this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
+                    GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
             }
             CommandManager.Instance.Push(new AddObjectCommand(this, @object));
             this.InvalidateMeasure();
@@ -90,14 +90,14 @@ namespace GalvaTor.Common.PagePlug
             if (!isSelect)
                 this.BeginAdd(new List<IObject>() { @object }, addCompelete, null);
             else
-                this.BeginAdd(new List<IObject>() { @object }, addCompelete, (Action)(() => this.m_CustomInkPanel.Dispatcher.Invoke((Action)(() =>
+                this.BeginAdd(new List<IObject>() { @object }, addCompelete, () => this.m_CustomInkPanel.Dispatcher.Invoke(() =>
                 {
                     this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Clear();
                     this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Add(@object);
                     this.m_CustomInkPanel.ControllerAdorner.RefreshController();
                     if (isChangeMode)
-                        GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", (object)this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
-                }))));
+                        GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
+                }));
             CommandManager.Instance.Push(new AddObjectCommand(this, @object));
         }
 
@@ -108,7 +108,7 @@ namespace GalvaTor.Common.PagePlug
             if (isSelect)
             {
                 this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Clear();
-                this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.AddRange((IEnumerable<IObject>)objects);
+                this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.AddRange(objects);
                 this.m_CustomInkPanel.ControllerAdorner.RefreshController();
             }
             CommandManager.Instance.Push(new AddObjectCommand(this, objects));
@@ -124,12 +124,12 @@ namespace GalvaTor.Common.PagePlug
             if (!isSelect)
                 this.BeginAdd(objects, addCompelete, null);
             else
-                this.BeginAdd(objects, addCompelete, (Action)(() => this.m_CustomInkPanel.Dispatcher.Invoke((Action)(() =>
+                this.BeginAdd(objects, addCompelete, () => this.m_CustomInkPanel.Dispatcher.Invoke(() =>
                 {
                     this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Clear();
-                    this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.AddRange((IEnumerable<IObject>)objects);
+                    this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.AddRange(objects);
                     this.m_CustomInkPanel.ControllerAdorner.RefreshController();
-                }))));
+                }));
             CommandManager.Instance.Push(new AddObjectCommand(this, objects));
         }
 
@@ -142,7 +142,7 @@ namespace GalvaTor.Common.PagePlug
         {
             if (!this.CheckParam(@object))
                 return;
-            @object.CurrentPage = (IPage)this;
+            @object.CurrentPage = this;
             @object.StartWork();
             @object.Editable.ZIndex = index;
             // Runs before ObjectList.Insert, so only the objects already there are shifted, not
@@ -243,12 +243,12 @@ namespace GalvaTor.Common.PagePlug
         {
             if (!this.CheckParam(@object))
                 return false;
-            @object.CurrentPage = (IPage)this;
+            @object.CurrentPage = this;
             @object.StartWork();
             @object.Editable.ZIndex = this.NextZIndex();
             this.m_CustomInkPanel.AddObjectVisual(@object.Visual);
             this.ObjectList.Add(@object);
-            this.ObjectList.Sort((IComparer<IObject>)new ZIndexCompare());
+            this.ObjectList.Sort(new ZIndexCompare());
             return true;
         }
 
@@ -273,12 +273,12 @@ namespace GalvaTor.Common.PagePlug
             if (!this.CheckParam(@object))
                 return false;
             @object.StopWork();
-            @object.CurrentPage = (IPage)null;
+            @object.CurrentPage = null;
             this.m_CustomInkPanel.RemoveObjectVisual(@object.Visual);
             this.ObjectList.Remove(@object);
             // Refreshes the selection adorner so it no longer tracks the removed visual.
             this.m_CustomInkPanel.ControllerAdorner.RefreshController();
-            this.ObjectList.Sort((IComparer<IObject>)new ZIndexCompare());
+            this.ObjectList.Sort(new ZIndexCompare());
             return true;
         }
 
@@ -324,7 +324,7 @@ namespace GalvaTor.Common.PagePlug
             // would create a new dispatcher for that thread.
             Dispatcher currentDispatcher = Dispatcher.CurrentDispatcher;
 
-            ThreadPool.QueueUserWorkItem((WaitCallback)(obj =>
+            ThreadPool.QueueUserWorkItem(obj =>
             {
                 // One batch at a time, since the wait handle is shared with LoadObjectCompeleteEvent.
                 lock (this.m_BatchLock)
@@ -342,18 +342,18 @@ namespace GalvaTor.Common.PagePlug
                             // StartWork still signals.
                             item.LoadObjectCompeleteEvent += this.LoadObjectCompeleteEvent;
 
-                            item.CurrentPage = (IPage)this;
+                            item.CurrentPage = this;
                             // Invoke is synchronous, so the visual exists before the object enters
                             // ObjectList.
-                            this.m_CustomInkPanel.Dispatcher.Invoke((Action)(() =>
+                            this.m_CustomInkPanel.Dispatcher.Invoke(() =>
                             {
                                 item.StartWork();
                                 this.m_CustomInkPanel.AddObjectVisual(item.Visual);
                                 item.Editable.ZIndex = this.NextZIndex();
                                 this.ObjectList.Add(item);
-                                this.ObjectList.Sort((IComparer<IObject>)new ZIndexCompare());
+                                this.ObjectList.Sort(new ZIndexCompare());
                                 this.InvalidateMeasure();
-                            }));
+                            });
 
                             // Waits at most 5000 ms, then moves on to the next object even if no
                             // load event arrived.
@@ -361,7 +361,7 @@ namespace GalvaTor.Common.PagePlug
                         }
                     }
 
-                    currentDispatcher.Invoke((Action)(() => this.m_LoadEventWaitHandle = (EventWaitHandle)null));
+                    currentDispatcher.Invoke((Action)(() => this.m_LoadEventWaitHandle = null));
 
                     // Both callbacks run on the pool thread. The select callback marshals back to
                     // the panel dispatcher itself.
@@ -372,9 +372,9 @@ namespace GalvaTor.Common.PagePlug
                 }
                 catch (Exception)
                 {
-                    this.m_LoadEventWaitHandle = (EventWaitHandle)null;
+                    this.m_LoadEventWaitHandle = null;
                 }
-            }));
+            });
         }
 
         /// <summary>
