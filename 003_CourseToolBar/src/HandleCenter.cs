@@ -765,9 +765,9 @@ namespace CourseToolBar
             {
                 _debugLogger.Debug("HandleCenter:maxStudentScreenSync:studentScreenSync process not null or exited");
                 IntPtr winHandle = _pStudentScreenSyncProcess.MainWindowHandle;
-                // 0x0112 is WM_SYSCOMMAND and 0xF030 is SC_MAXIMIZE. MainWindowHandle is zero
+                // 0xF030 is SC_MAXIMIZE. MainWindowHandle is zero
                 // while the viewer has no main window yet.
-                UtilTools.SendMessage(winHandle, 0x0112, (IntPtr)0xF030, (IntPtr)0);
+                UtilTools.SendMessage(winHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xF030, (IntPtr)0);
                 UtilTools.SetForegroundWindow(winHandle);
             }
         }
@@ -844,7 +844,7 @@ namespace CourseToolBar
             {
                 _debugLogger.Debug("HandleCenter:showWebBrowser:firefox process not null or exited");
                 IntPtr winHandle = _pEbagProcess.MainWindowHandle;
-                UtilTools.SendMessage(winHandle, 0x0112, (IntPtr)0xF030, (IntPtr)0);
+                UtilTools.SendMessage(winHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xF030, (IntPtr)0);
                 UtilTools.SetForegroundWindow(winHandle);
             }
             else
@@ -855,7 +855,7 @@ namespace CourseToolBar
                 {
                     _debugLogger.Debug("HandleCenter:showWebBrowser:firefox process not null or exited");
                     IntPtr winHandle = _pEbagProcess.MainWindowHandle;
-                    UtilTools.SendMessage(winHandle, 0x0112, (IntPtr)0xF030, (IntPtr)0);
+                    UtilTools.SendMessage(winHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xF030, (IntPtr)0);
                     UtilTools.SetForegroundWindow(winHandle);
                 }
                 else
@@ -883,7 +883,7 @@ namespace CourseToolBar
                 _debugLogger.Debug("HandleCenter:showWebBrowser:firefox process not null or exited");
                 IntPtr winHandle = _pEbagProcess.MainWindowHandle;
                 //最小化浏览器
-                UtilTools.SendMessage(winHandle, 0x112, (IntPtr)0xf020, (IntPtr)0);
+                UtilTools.SendMessage(winHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xf020, (IntPtr)0);
                 UtilTools.SetForegroundWindow(winHandle);
             }
             else
@@ -894,7 +894,7 @@ namespace CourseToolBar
                 {
                     _debugLogger.Debug("HandleCenter:showWebBrowser:firefox process not null or exited");
                     IntPtr winHandle = _pEbagProcess.MainWindowHandle;
-                    UtilTools.SendMessage(winHandle, 0x112, (IntPtr)0xf020, (IntPtr)0);
+                    UtilTools.SendMessage(winHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xf020, (IntPtr)0);
                     UtilTools.SetForegroundWindow(winHandle);
                 }
                 else
@@ -925,11 +925,11 @@ namespace CourseToolBar
                 IntPtr topWin = UtilTools.GetForegroundWindow();
                 if(firefoxHandle == activeHandle || UtilTools.IsZoomed(firefoxHandle))
                 {
-                     UtilTools.SendMessage(firefoxHandle, 0x112, (IntPtr)0xf020, (IntPtr)0);
+                     UtilTools.SendMessage(firefoxHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xf020, (IntPtr)0);
                 }
                 else
                 {
-                     UtilTools.SendMessage(firefoxHandle, 0x0112, (IntPtr)0xF030, (IntPtr)0);
+                     UtilTools.SendMessage(firefoxHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xF030, (IntPtr)0);
                      UtilTools.SetForegroundWindow(firefoxHandle);
                 }
             }
@@ -944,11 +944,11 @@ namespace CourseToolBar
                     IntPtr activeHandle = UtilTools.GetActiveWindow();
                     if (firefoxHandle == activeHandle || UtilTools.IsZoomed(firefoxHandle))
                     {
-                        UtilTools.SendMessage(firefoxHandle, 0x112, (IntPtr)0xf020, (IntPtr)0);
+                        UtilTools.SendMessage(firefoxHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xf020, (IntPtr)0);
                     }
                     else
                     {
-                        UtilTools.SendMessage(firefoxHandle, 0x0112, (IntPtr)0xF030, (IntPtr)0);
+                        UtilTools.SendMessage(firefoxHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xF030, (IntPtr)0);
                         UtilTools.SetForegroundWindow(firefoxHandle);
                     }
                 }
