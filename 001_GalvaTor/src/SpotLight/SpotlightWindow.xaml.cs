@@ -9,7 +9,7 @@ namespace GalvaTor.SpotLight
     /// </summary>
     public partial class SpotlightWindow : Window
     {
-        public SpotLightControl_2 SpotLightControl_2 { get; private set; }
+        public SpotLightScreenControl SpotLightScreenControl { get; private set; }
         public SpotlightWindow()
         {
             InitializeComponent();
@@ -17,17 +17,17 @@ namespace GalvaTor.SpotLight
             this.Top = 0;
             this.Left = 0;
 
-            m_SpotLightControl_2.SpotLightControl_1.CloseEvent += new Action(CloseEvent);
+            m_SpotLightScreenControl.SpotLightSpotControl.CloseEvent += new Action(CloseEvent);
 
             m_MainGrid.Width = SystemParameters.PrimaryScreenWidth;
             m_MainGrid.Height = SystemParameters.PrimaryScreenHeight;
 
-            m_SpotLightControl_2.Width = SystemParameters.PrimaryScreenWidth;
-            m_SpotLightControl_2.Height = SystemParameters.PrimaryScreenHeight;
+            m_SpotLightScreenControl.Width = SystemParameters.PrimaryScreenWidth;
+            m_SpotLightScreenControl.Height = SystemParameters.PrimaryScreenHeight;
 
             this.Loaded += new RoutedEventHandler(SpotlightWindow_Loaded);
 
-            SpotLightControl_2 = m_SpotLightControl_2;
+            SpotLightScreenControl = m_SpotLightScreenControl;
         }
 
         public double OffX { get; private set; }

@@ -5,12 +5,12 @@ using System.Windows.Media;
 namespace GalvaTor.SpotLight
 {
     /// <summary>
-    /// The screen darkened all but the spot (SpotLightControl_1); with the light off it is dark
+    /// The screen darkened all but the spot (SpotLightSpotControl); with the light off it is dark
     /// all over.
     /// </summary>
-    public partial class SpotLightControl_2 : UserControl
+    public partial class SpotLightScreenControl : UserControl
     {
-        public SpotLightControl_2()
+        public SpotLightScreenControl()
         {
             InitializeComponent();
             m_Spot.ChangedEvent += UpdateShade;
@@ -24,7 +24,7 @@ namespace GalvaTor.SpotLight
             };
         }
 
-        public SpotLightControl_1 SpotLightControl_1
+        public SpotLightSpotControl SpotLightSpotControl
         {
             get { return m_Spot; }
         }

@@ -9,11 +9,11 @@ namespace GalvaTor.SpotLight
     /// The spot of the spotlight on its canvas: dragged to move, resized at its corners, its
     /// shape (circle or rectangle) and light switched by its buttons.
     /// </summary>
-    public partial class SpotLightControl_1 : UserControl
+    public partial class SpotLightSpotControl : UserControl
     {
         private const double MinSize = 60;
 
-        public SpotLightControl_1()
+        public SpotLightSpotControl()
         {
             InitializeComponent();
         }
