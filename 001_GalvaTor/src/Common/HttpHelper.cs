@@ -436,10 +436,7 @@ namespace GalvaTor.Common
                 var fileName = CommonConst.BlackboardImagCachPath + Guid.NewGuid() + ".png";
                 using (var image = Image.FromStream(stream))
                 {
-                    var result = new MemoryStream();
                     image.Save(fileName, format);
-                    result.Close();
-                    result.Dispose();
                 }
                 stream.Close();
                 stream.Dispose();
