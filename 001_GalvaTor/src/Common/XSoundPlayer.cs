@@ -102,7 +102,6 @@ namespace GalvaTor.Common
         private Stream GetResourceStream(string fileName)
         {
             Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
-            var names = asm.GetManifestResourceNames();
             // The resource name is "<assembly name>.Resources.<fileName>", so "a.mp3" in assembly
             // X resolves to "X.Resources.a.mp3". A missing resource yields null, and the
             // Mp3FileReader failure is caught below.

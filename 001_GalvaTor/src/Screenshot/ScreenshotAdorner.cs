@@ -1050,7 +1050,7 @@ namespace GalvaTor.Screenshot
         private void _host_Closed(object sender, EventArgs e)
         {
             //停止白板截屏
-            ((IWork)_currentPage)?.StopWork();
+            _currentPage?.StopWork();
         }
 
         void BtnPurple_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -1396,7 +1396,7 @@ namespace GalvaTor.Screenshot
 
                 _currentPage = CreateDefaultPage();
                 _pageCanvas.Children.Add(_currentPage.UIElement);
-                ((IWork)_currentPage).StartWork();
+                _currentPage.StartWork();
                 // The page model is sized to the whole screen, while its element is cut down to
                 // the region.
                 _currentPage.UIElement.Width = _currentRect.Width;

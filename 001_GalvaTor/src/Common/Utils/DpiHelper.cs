@@ -106,7 +106,7 @@ namespace GalvaTor.Common.Utils {
                     //获取真实宽度
                     Width = GetDeviceCaps(hdc, DESKTOPHORZRES),
                     //获取真实高度
-                    Height = GetDeviceCaps(hdc, VERTRES == 10 ? DESKTOPVERTRES : DESKTOPVERTRES)
+                    Height = GetDeviceCaps(hdc, DESKTOPVERTRES)
                 };
                 ReleaseDC(IntPtr.Zero, hdc);
 

@@ -80,7 +80,7 @@ namespace GalvaTor.Common.PagePlug.Control
                     imgTextButton.Tag as List<IObjectOperate<IObjectOperateElement>>;
                 if (list == null || list.Count == 0)
                     continue;
-                imgTextButton.UnSelect(new SolidColorBrush(Color.FromArgb(255, 51, 51, 51)), Brushes.White, ((List<IObjectOperate<IObjectOperateElement>>)(imgTextButton.Tag)).First<IObjectOperate<IObjectOperateElement>>().Info.ImagePath);
+                imgTextButton.UnSelect(new SolidColorBrush(Color.FromArgb(255, 51, 51, 51)), Brushes.White, ((List<IObjectOperate<IObjectOperateElement>>)(imgTextButton.Tag)).First().Info.ImagePath);
                 imgTextButton.HideChild();
             }
         }

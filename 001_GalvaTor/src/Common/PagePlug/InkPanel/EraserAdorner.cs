@@ -52,14 +52,14 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                     var ink = DataConverter.FormatObj<IObjectInk>(obj);
                     // Only strokes not already held are added, because adding one twice would
                     // throw.
-                    if (!m_Strokes.Contains(ink.StrokeVisual.Stroke as Stroke))
+                    if (!m_Strokes.Contains(ink.StrokeVisual.Stroke))
                     {
-                        m_Strokes.Add(ink.StrokeVisual.Stroke as Stroke);
+                        m_Strokes.Add(ink.StrokeVisual.Stroke);
                     }
                 }
             }
             RectangleStylusShape shape = new RectangleStylusShape(48, 48);
-            m_EraserTester = m_Strokes.GetIncrementalStrokeHitTester(shape) as IncrementalStrokeHitTester;
+            m_EraserTester = m_Strokes.GetIncrementalStrokeHitTester(shape);
             m_EraserTester.StrokeHit += EraserTester_StrokeHit;
             AddPointsToEraserHitTester(point);
         }
@@ -144,7 +144,6 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                 StrokeCollection sc = args.GetPointEraseResults();
                 if (sc.Count > 0)
                 {
-                    var objs = new List<IObject>();
                     foreach (Stroke s in sc)
                     {
                         // StrokeCollection.Add throws on a stroke it already holds.
@@ -152,24 +151,23 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                         {
                             var newObj = PlugFactory.CloneObject<IObjectInk>(objInk);
                             newObj.InkInfo.StylusPointCollection = s.StylusPoints;
-                            objs.Add((IObject)newObj);
                             m_InkPanel.AddObjectVisual(newObj.StrokeVisual);
-                            m_NewInk.Add((IObject)newObj);
+                            m_NewInk.Add(newObj);
                             // The hit tester watches m_Strokes, so new pieces can be hit again
                             // later in the same drag.
-                            m_Strokes.Add((Stroke)newObj.StrokeVisual.Stroke);
+                            m_Strokes.Add(newObj.StrokeVisual.Stroke);
                         }
                     }
                     m_InkPanel.RemoveObjectVisual(objInk.StrokeVisual);
                     // Taking the original out of m_Strokes stops further hits on it.
-                    m_Strokes.Remove((Stroke)objInk.StrokeVisual.Stroke);
-                    m_OldInk.Add((IObject)objInk);
+                    m_Strokes.Remove(objInk.StrokeVisual.Stroke);
+                    m_OldInk.Add(objInk);
                 }
                 else
                 {
                     m_InkPanel.RemoveObjectVisual(objInk.StrokeVisual);
-                    m_Strokes.Remove((Stroke)objInk.StrokeVisual.Stroke);
-                    m_OldInk.Add((IObject)objInk);
+                    m_Strokes.Remove(objInk.StrokeVisual.Stroke);
+                    m_OldInk.Add(objInk);
                 }
             }
         }

@@ -233,12 +233,12 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                         // 30 + its width.
                         if (top + (int)element.DesiredSize.Height > Height)
                         {
-                            left += (int)sub + (int)element.DesiredSize.Width;
+                            left += sub + (int)element.DesiredSize.Width;
                             top = 50;
                         }
 
                         element.Arrange(new Rect(new Point(left, top), element.DesiredSize));
-                        top += (int)sub + (int)element.DesiredSize.Height;
+                        top += sub + (int)element.DesiredSize.Height;
                     }
                 }
             }

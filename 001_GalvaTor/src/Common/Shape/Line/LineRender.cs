@@ -21,7 +21,7 @@ namespace GalvaTor.Common.Shape.Line
             {
                 InkBrush = new SolidColorBrush(m_IInkInfo.BoderColor),
                 InkPen = m_Pen,
-                StrokeWidth = (double)m_IInkInfo.StrokeWidth
+                StrokeWidth = m_IInkInfo.StrokeWidth
             };
 
             // PreviousPoint is where the line starts; the stylus points supply the rest.

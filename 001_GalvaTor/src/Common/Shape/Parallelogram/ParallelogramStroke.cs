@@ -22,7 +22,6 @@ namespace GalvaTor.Common.Shape.Parallelogram {
         /// </summary>
         protected override void DrawCore(DrawingContext drawingContext, DrawingAttributes drawingAttributes) {
             CreateBrush();
-            Point objLefUpPnt = (Point) StylusPoints.First();
             Utils.DrawCore.DrawParallelogram(new MyInkData {
                 InkBrush = m_Brush,
                 InkPen = m_Pen

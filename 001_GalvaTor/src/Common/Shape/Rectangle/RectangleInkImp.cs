@@ -38,7 +38,7 @@ namespace GalvaTor.Common.Shape.Rectangle
             // Rect normalises a negative vector, so the drag direction does not matter. For
             // example, start (50,80) and end (10,20) give vector (-40,-60) and a rect at (10,20)
             // sized 40x60.
-            Rect rect = new Rect((Point)startPoint, diagonalVector);
+            Rect rect = new Rect(startPoint, diagonalVector);
             StylusPointCollection stylusPoints2 = new StylusPointCollection();
             // Corners are stored clockwise on screen, starting at the top left. A zero-length drag
             // yields four identical points.

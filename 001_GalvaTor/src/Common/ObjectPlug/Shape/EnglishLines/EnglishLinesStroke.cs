@@ -20,7 +20,6 @@ namespace GalvaTor.Common.ObjectPlug.Shape.EnglishLines
         protected override void DrawCore(DrawingContext drawingContext, DrawingAttributes drawingAttributes)
         {
             CreateBrush();
-            var pt = StylusPoints.First();
 
             // StrokeWidth comes from the object's ink info, and m_BoundsRect is updated through
             // the ref argument.

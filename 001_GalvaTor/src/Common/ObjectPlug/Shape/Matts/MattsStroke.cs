@@ -23,7 +23,6 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Matts
             // settings.
             CreateBrush();
 
-            Point startPoint = (Point)StylusPoints.First();
             MyInkData myInkData = new MyInkData
             {
                 InkBrush = m_Brush,

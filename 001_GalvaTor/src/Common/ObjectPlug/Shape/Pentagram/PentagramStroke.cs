@@ -20,7 +20,6 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Pentagram
         protected override void DrawCore(DrawingContext drawingContext, DrawingAttributes drawingAttributes)
         {
             CreateBrush();
-            var pt = StylusPoints.First();
 
             // Unlike the rhombus, this call also passes StrokeWidth from the object's ink info
             // into DrawPentagram.

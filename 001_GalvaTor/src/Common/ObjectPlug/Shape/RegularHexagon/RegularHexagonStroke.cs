@@ -19,10 +19,6 @@ namespace GalvaTor.Common.ObjectPlug.Shape.RegularHexagon
         protected override void DrawCore(DrawingContext drawingContext, DrawingAttributes drawingAttributes)
         {
             CreateBrush();
-            var pt = StylusPoints.First();
-            MyInkData data = new MyInkData();
-            data.InkBrush = m_Brush;
-            data.InkPen = m_Pen;
             // The stored corners are passed as plain Points to PolyLineTo, which also updates
             // m_BoundsRect.
             GalvaTor.Common.Shape.Utils.DrawCore.PolyLineTo(drawingContext, m_Brush, m_Pen, ((Point[])StylusPoints).ToList(), ref m_BoundsRect);

@@ -24,7 +24,6 @@ namespace GalvaTor.Common.ObjectPlug.Shape.Rhombus
         protected override void DrawCore(DrawingContext drawingContext, DrawingAttributes drawingAttributes)
         {
             CreateBrush();
-            var pt = StylusPoints.First();
 
             GalvaTor.Common.Shape.Utils.DrawCore.DrawRhombus(new MyInkData()
             {
