@@ -374,8 +374,8 @@ namespace GalvaTor.Blackboard
             {
                 return;
             }
-            EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", sender, new InkModeChangeEventArgs(InkMode.Ink, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
-            EventPool.Instance.DoEvent("06FD5212-F932-45B7-9270-A83A102FFA14", sender, new InkChangeEventArgs(_currentObjectInk, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
+            EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, sender, new InkModeChangeEventArgs(InkMode.Ink, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
+            EventPool.Instance.DoEvent(InkChangeEventArgs.EVENT_ID, sender, new InkChangeEventArgs(_currentObjectInk, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
         }
 
         private void RegistBlackboardMenuEvents()
@@ -423,7 +423,7 @@ namespace GalvaTor.Blackboard
             _blackboardWindow.BlackboardMenu.BtnEnglishLines.Click += BtnEnglishLines_Click;
 
 
-            EventPool.Instance.RegisterEvent("54FA4382-9F77-434D-AFA9-1094D869F9FD", OutInkModeChangeEvent);
+            EventPool.Instance.RegisterEvent(OutInkModeChangeEventArgs.EVENT_ID, OutInkModeChangeEvent);
         }
 
 
@@ -629,7 +629,7 @@ namespace GalvaTor.Blackboard
             _blackboardWindow.BlackboardMenu.BtnEraser.Select();
             // Erasers leave the ink object alone. The mode is announced here directly, because
             // DoEvent raises nothing outside Ink mode.
-            EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this, new InkModeChangeEventArgs(_currentMode, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
+            EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this, new InkModeChangeEventArgs(_currentMode, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
         }
         #endregion
 
@@ -835,7 +835,7 @@ namespace GalvaTor.Blackboard
         {
             // Clears focus before the current page is swapped out. The new page then starts with
             // the pen at the stored size.
-            EventPool.Instance.DoEvent("D1FB3278-7567-4219-BBDA-D2AD21AA4883", this, new FocusChangeEventArgs(null));
+            EventPool.Instance.DoEvent(FocusChangeEventArgs.EVENT_ID, this, new FocusChangeEventArgs(null));
             CreateNewPage(false);
             DoSelect(SelectType.BrushSize);
             DoSize(_currentSizeType, true,true);
@@ -848,7 +848,7 @@ namespace GalvaTor.Blackboard
 
         private void BtnMoveTool_Click(object sender, RoutedEventArgs e)
         {
-            EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", sender, new InkModeChangeEventArgs(InkMode.Select, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
+            EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, sender, new InkModeChangeEventArgs(InkMode.Select, "C9E01D79-68C5-44B5-A419-CC28F28ADF7A"));
             DoSelect(SelectType.MoveTool);
         }
 
@@ -902,7 +902,7 @@ namespace GalvaTor.Blackboard
 
         private void BtnClose_Click(object sender, RoutedEventArgs e)
         {
-            EventPool.Instance.DoEvent("D1FB3278-7567-4219-BBDA-D2AD21AA4883", this, new FocusChangeEventArgs(null));
+            EventPool.Instance.DoEvent(FocusChangeEventArgs.EVENT_ID, this, new FocusChangeEventArgs(null));
 
             // The uploading notice is shown before the worker starts and is hidden in DoClose. The
             // pen settings are saved synchronously before any upload runs.
@@ -1100,7 +1100,7 @@ namespace GalvaTor.Blackboard
         private void ChangePage(IPage page)
         {
             // Focus is cleared even when the page does not change.
-            EventPool.Instance.DoEvent("D1FB3278-7567-4219-BBDA-D2AD21AA4883", this, new FocusChangeEventArgs(null));
+            EventPool.Instance.DoEvent(FocusChangeEventArgs.EVENT_ID, this, new FocusChangeEventArgs(null));
             if (page == null || page == _currentPage)
             {
                 return;

@@ -210,9 +210,9 @@ namespace GalvaTor.ScreenBrush
             if (_currentObjectInk == null || _currentMode != InkMode.Ink)
                 return;
 
-            EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", sender,
+            EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, sender,
                                new InkModeChangeEventArgs(InkMode.Ink, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1") { IsSynData = true });
-            EventPool.Instance.DoEvent("06FD5212-F932-45B7-9270-A83A102FFA14", sender, new InkChangeEventArgs(_currentObjectInk, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1"));
+            EventPool.Instance.DoEvent(InkChangeEventArgs.EVENT_ID, sender, new InkChangeEventArgs(_currentObjectInk, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1"));
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace GalvaTor.ScreenBrush
                     // The page is switched to ink mode before the stroke is added, and the finally
                     // block puts back _currentMode. Pad strokes therefore never change the
                     // teacher's own tool.
-                    EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this,
+                    EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this,
                                new InkModeChangeEventArgs(InkMode.Ink, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1") { IsSynData = true });
 
                     // The first packet of a stroke adds it to the page. Later packets append to
@@ -369,7 +369,7 @@ namespace GalvaTor.ScreenBrush
                 }
                 else if (style == "1")
                 {
-                    EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this,
+                    EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this,
                                new InkModeChangeEventArgs(InkMode.EraserPoint, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1") { IsSynData = true });
                     // The eraser path drives the page directly and needs its UIElement to be an
                     // InkPanel. Any other type throws here and is logged by the catch.
@@ -414,7 +414,7 @@ namespace GalvaTor.ScreenBrush
             {
                 // This runs on success and on failure, so a bad packet cannot leave the page in
                 // the pad's mode.
-                EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this,
+                EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this,
                                new InkModeChangeEventArgs(_currentMode, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1") { IsSynData = true });
             }
         }
@@ -516,7 +516,7 @@ namespace GalvaTor.ScreenBrush
             // use the point eraser.
             _brushMenu.PopupEraser.IsOpen = false;
 
-            EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this,
+            EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this,
                                new InkModeChangeEventArgs(InkMode.EraserPoint, "199FF2B2-F6D7-4F84-96EB-2B3EBC3C14B1") { IsSynData = true });
         }
 

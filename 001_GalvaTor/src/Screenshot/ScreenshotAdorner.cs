@@ -1434,8 +1434,8 @@ namespace GalvaTor.Screenshot
             }
             // The ink-mode event and the ink-change event are raised in this order. Both carry the
             // same app token that CreateDefaultPage gives the page.
-            EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", sender, new InkModeChangeEventArgs(InkMode.Ink, "A7FD383C-2311-49A6-B4FD-BBBCE0C46E95"));
-            EventPool.Instance.DoEvent("06FD5212-F932-45B7-9270-A83A102FFA14", sender, new InkChangeEventArgs(_currentObjectInk, "A7FD383C-2311-49A6-B4FD-BBBCE0C46E95"));
+            EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, sender, new InkModeChangeEventArgs(InkMode.Ink, "A7FD383C-2311-49A6-B4FD-BBBCE0C46E95"));
+            EventPool.Instance.DoEvent(InkChangeEventArgs.EVENT_ID, sender, new InkChangeEventArgs(_currentObjectInk, "A7FD383C-2311-49A6-B4FD-BBBCE0C46E95"));
         }
         #endregion 菜单事件
     }

@@ -75,7 +75,7 @@ namespace GalvaTor.Common.PagePlug
                 this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Add(@object);
                 this.m_CustomInkPanel.ControllerAdorner.RefreshController();
                 if (isChangeMode)
-                    GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
+                    GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
             }
             CommandManager.Instance.Push(new AddObjectCommand(this, @object));
             this.InvalidateMeasure();
@@ -96,7 +96,7 @@ namespace GalvaTor.Common.PagePlug
                     this.m_CustomInkPanel.ControllerAdorner.ControllerObjectList.Add(@object);
                     this.m_CustomInkPanel.ControllerAdorner.RefreshController();
                     if (isChangeMode)
-                        GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
+                        GalvaTor.Common.Utils.Communicate.EventPool.Instance.DoEvent(InkModeChangeEventArgs.EVENT_ID, this, new InkModeChangeEventArgs(InkMode.Select, this.PageInfo?.AppToken));
                 }));
             CommandManager.Instance.Push(new AddObjectCommand(this, @object));
         }

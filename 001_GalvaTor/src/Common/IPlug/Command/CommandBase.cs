@@ -21,7 +21,7 @@ namespace GalvaTor.Common.IPlug.Command
         protected bool IsCurrentPage(IPage page)
         {
             IsCurrentPageEventArgs args = new IsCurrentPageEventArgs(page);
-            EventPool.Instance.DoEvent("34E568ED-29BA-4A83-B6A1-6C994118EFC8", this, args);
+            EventPool.Instance.DoEvent(IsCurrentPageEventArgs.EVENT_ID, this, args);
 
             return args.IsCurrentPage;
         }

@@ -64,7 +64,7 @@ namespace GalvaTor.Common.IPlug.Windows
 
             // 子窗口关闭事件
             EventPool.Instance.RegisterEvent(
-                "F043DCA3-5A20-4B4D-967E-52C65C9AF888", CloseWindowEvent);
+                WindowManagerCloseWindowEventArgs.EVENT_ID, CloseWindowEvent);
         }
 
         #region 公共方法

@@ -96,7 +96,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
     {
       // The constructor subscribes to the shared focus-change event by its key, so that when
       // another element takes focus this selection is dropped.
-      EventPool.Instance.RegisterEvent("D1FB3278-7567-4219-BBDA-D2AD21AA4883", FocusChangeEvent);
+      EventPool.Instance.RegisterEvent(FocusChangeEventArgs.EVENT_ID, FocusChangeEvent);
       m_DragChildren = new VisualCollection(this);
       m_OperateChildren = new VisualCollection(this);
       m_EditorChildren = new VisualCollection(this);
@@ -1141,7 +1141,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
       thumb.DragCompleted += DragThumb_DragCompleted;
       m_InkPanel.MinimiziVisual.Add(thumb);
       @object.Hide();
-      EventPool.Instance.DoEvent("7BEDB095-CE29-4B53-83F2-232552716998", this, new ObjectMinimizeEventArgs(@object));
+      EventPool.Instance.DoEvent(ObjectMinimizeEventArgs.EVENT_ID, this, new ObjectMinimizeEventArgs(@object));
     }
 
     private void DragThumb_DragStarted(object sender, DragStartedEventArgs e)

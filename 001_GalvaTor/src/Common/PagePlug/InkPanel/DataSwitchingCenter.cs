@@ -176,7 +176,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                         var stokeColor = System.Drawing.Color.FromArgb(pointData.Color.R, pointData.Color.G, pointData.Color.B);
                         sb.Append("\"rgb\":" + stokeColor.ToArgb().ToString() + ",\"strokeWidth\":" + penWidth + "}]");
                         Console.WriteLine(sb.ToString());
-                        AirService.Instance.SendAction(53, sb.ToString(), MiniServerType.TeacherBrush);
+                        AirService.Instance.SendAction((int)CommandIdType.BrushData, sb.ToString(), MiniServerType.TeacherBrush);
                         lock (_lock)
                         if (pointData.IsEnd && pointData.Points.Count == 0)
                         {

@@ -84,8 +84,8 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
             // The mode and ink events stay subscribed from construction on; the handlers filter by
             // AppToken.
-            EventPool.Instance.RegisterEvent("37d998d5-2628-4723-9f41-e78fdb8243eb", InkModeChangeEvent);
-            EventPool.Instance.RegisterEvent("06FD5212-F932-45B7-9270-A83A102FFA14", InkChangeEvent);
+            EventPool.Instance.RegisterEvent(InkModeChangeEventArgs.EVENT_ID, InkModeChangeEvent);
+            EventPool.Instance.RegisterEvent(InkChangeEventArgs.EVENT_ID, InkChangeEvent);
         }
 
         private void Bind()
@@ -299,13 +299,13 @@ namespace GalvaTor.Common.PagePlug.InkPanel
         {
             // Hotkeys are subscribed in Start and removed in Stop, so they are handled only while
             // the panel is working.
-            EventPool.Instance.RegisterEvent("154ff693-eda6-4e9f-8b82-56b973fbfc03", HotKeyEvent);
+            EventPool.Instance.RegisterEvent(HotKeyEventArgs.EVENT_ID, HotKeyEvent);
 
         }
 
         public void UnRegisterEvent()
         {
-            EventPool.Instance.UnregisterEvent("154ff693-eda6-4e9f-8b82-56b973fbfc03", HotKeyEvent);
+            EventPool.Instance.UnregisterEvent(HotKeyEventArgs.EVENT_ID, HotKeyEvent);
         }
 
         #endregion
@@ -533,7 +533,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                 // again.
                 if (InkChangeArgs?.ObjectInk != null && InkModeChangeArgs != null)
                 {
-                    if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                    if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                     {
 
                         if (InkModeChangeArgs.IsSynData)
@@ -1045,7 +1045,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                 // The focus-change event is raised and keyboard focus taken before the mode is
                 // handled.
-                EventPool.Instance.DoEvent("D1FB3278-7567-4219-BBDA-D2AD21AA4883", this, new FocusChangeEventArgs(this));
+                EventPool.Instance.DoEvent(FocusChangeEventArgs.EVENT_ID, this, new FocusChangeEventArgs(this));
                 Focus();
 
                 switch (InkModeChangeArgs.InkMode)
@@ -1066,7 +1066,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                         if (InkChangeArgs?.ObjectInk != null)
                         {
-                            if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                            if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                             {
 
                                 if (InkModeChangeArgs.IsSynData)
@@ -1092,7 +1092,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                         if (InkChangeArgs?.ObjectInk != null)
                         {
-                            if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                            if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                             {
                                 if (InkModeChangeArgs.IsSynData)
                                 {
@@ -1128,7 +1128,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                     case InkMode.Ink:
                         if (InkChangeArgs?.ObjectInk != null)
                         {
-                            if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                            if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                             {
                                 if (InkModeChangeArgs.IsSynData)
                                 {
@@ -1166,7 +1166,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                         if (InkChangeArgs?.ObjectInk != null)
                         {
-                            if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                            if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                             {
                                 if (InkModeChangeArgs.IsSynData)
                                 {
@@ -1206,7 +1206,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                         if (InkChangeArgs?.ObjectInk != null)
                         {
-                            if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                            if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                             {
                                 if (InkModeChangeArgs.IsSynData)
                                 {
@@ -1251,7 +1251,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
 
                         if (InkChangeArgs?.ObjectInk != null)
                         {
-                            if (InkChangeArgs.ObjectInk.Info.Guid == "268E3C03-1108-4D67-A64D-C1FD4C94E2B1" || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
+                            if (InkChangeArgs.ObjectInk.Info.Guid == PlugGuid.StandradInk || InkModeChangeArgs.InkMode == InkMode.EraserPoint)
                             {
                                 if (InkModeChangeArgs.IsSynData)
                                 {
@@ -1286,7 +1286,7 @@ namespace GalvaTor.Common.PagePlug.InkPanel
             if (selected)
             {
                 // After a new shape is selected, the app is told to switch to Select mode.
-                EventPool.Instance.DoEvent("54FA4382-9F77-434D-AFA9-1094D869F9FD", this, new OutInkModeChangeEventArgs(InkMode.Select));
+                EventPool.Instance.DoEvent(OutInkModeChangeEventArgs.EVENT_ID, this, new OutInkModeChangeEventArgs(InkMode.Select));
             }
         }
 
