@@ -22,9 +22,9 @@ namespace GalvaTor.Common.Depends {
         /// These are static fields rather than constants because they depend on the install folder
         /// at runtime. The .cur files must exist in a Depends subfolder there.
         /// </summary>
-        public static string CurPath1 = BaseDir + @"Depends\brush-64.cur"; //钢笔样式
-        public static string CurPath2 = BaseDir + @"Depends\rubber-64.cur"; //橡皮样式
-        public static string CurPath3 = BaseDir + @"Depends\rub-object-64.cur"; //橡皮擦样式
+        public static string BrushCurPath = BaseDir + @"Depends\brush-64.cur"; //钢笔样式
+        public static string RubberCurPath = BaseDir + @"Depends\rubber-64.cur"; //橡皮样式
+        public static string RubObjectCurPath = BaseDir + @"Depends\rub-object-64.cur"; //橡皮擦样式
 
         /// <summary>
         ///菜单条图片路劲

@@ -387,10 +387,10 @@ namespace GalvaTor.Common.PagePlug.InkPanel
                 _isSingleFingerFlag = 1;
                 e.StylusDevice.Capture(this);
                 StylusPoints = new StylusPointCollection();
-                StylusPointCollection points23 = e.StylusDevice.GetStylusPoints(this, StylusPoints.Description);
-                StylusPoints.Add(points23);
-                PageLogHelper.Instance.WriteLog(LogLevel.Info, string.Format("【丢失触笔按下，重新构造】:{0}", ((Point[])points23).FirstOrDefault()) + string.Format("单指标志:{0}", _isSingleFingerFlag) + string.Format("触笔设备id:{0}", e.StylusDevice.Id));
-                DoDeviceDown(e.StylusDevice, ((Point[])points23).First());
+                StylusPointCollection recoveredPoints = e.StylusDevice.GetStylusPoints(this, StylusPoints.Description);
+                StylusPoints.Add(recoveredPoints);
+                PageLogHelper.Instance.WriteLog(LogLevel.Info, string.Format("【丢失触笔按下，重新构造】:{0}", ((Point[])recoveredPoints).FirstOrDefault()) + string.Format("单指标志:{0}", _isSingleFingerFlag) + string.Format("触笔设备id:{0}", e.StylusDevice.Id));
+                DoDeviceDown(e.StylusDevice, ((Point[])recoveredPoints).First());
                 return;
             }
 

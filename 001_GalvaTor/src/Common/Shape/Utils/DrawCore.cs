@@ -107,7 +107,7 @@ namespace GalvaTor.Common.Shape.Utils
         /// <param name="dc"></param>
         /// <param name="points"></param>
         /// <param name="boundsRect"></param>
-        internal static void DrawTrapezoid_1(MyInkData tool, DrawingContext dc, StylusPointCollection points, ref Rect boundsRect)
+        internal static void DrawTrapezoidByNodes(MyInkData tool, DrawingContext dc, StylusPointCollection points, ref Rect boundsRect)
         {
             try
             {
