@@ -922,7 +922,6 @@ namespace CourseToolBar
                 _debugLogger.Debug("HandleCenter:SwitchWebBrowser:firefox process not null or exited");
                 IntPtr firefoxHandle = _pEbagProcess.MainWindowHandle;
                 IntPtr activeHandle = UtilTools.GetActiveWindow();
-                IntPtr topWin = UtilTools.GetForegroundWindow();
                 if(firefoxHandle == activeHandle || UtilTools.IsZoomed(firefoxHandle))
                 {
                      UtilTools.SendMessage(firefoxHandle, UtilTools.WM_SYSCOMMAND, (IntPtr)0xf020, (IntPtr)0);
@@ -1135,7 +1134,7 @@ namespace CourseToolBar
                             {
                                 // The content of action 4 is sent back to the MiniServer unchanged
                                 // before the browser is shown.
-                                this.MiniServerCommManager.sendAction(4, ((object)action.content).ToString(), 1);
+                                this.MiniServerCommManager.sendAction(4, action.content.ToString(), 1);
                                 ShowWebBrowser();
                             }));
                             break;
@@ -1275,7 +1274,7 @@ namespace CourseToolBar
                             break;
                         // The reply goes to the save manager first. Only when that one does not
                         // claim it does the pull manager see it.
-                        case 91:
+                        case SendManager.CmdRequest:
                             // save data or pullServerData response
                             Win.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                             {
@@ -2228,7 +2227,7 @@ namespace CourseToolBar
             obj.Add("userId", userid);
             string content = JsonConvert.SerializeObject(obj);
             _debugLogger.Debug("HandleCenter:SendStartConverse cmd content:" + content);
-            this.MiniServerCommManager.sendAction(200, content, 1);
+            this.MiniServerCommManager.sendAction((int)TaskFlag.TASK_A2Z, content, 1);
 
             var roommsgobj = new JObject();
             roommsgobj.Add("actionId", 2);
@@ -2257,7 +2256,7 @@ namespace CourseToolBar
             objsend.Add("userId", userid);
             string content = JsonConvert.SerializeObject(objsend);
             _debugLogger.Debug("HandleCenter:SendStopConverse cmd content:" + content);
-            this.MiniServerCommManager.sendAction(200, content, 1);
+            this.MiniServerCommManager.sendAction((int)TaskFlag.TASK_A2Z, content, 1);
 
             var roommsgobj = new JObject();
             roommsgobj.Add("actionId", 3);
@@ -2278,7 +2277,7 @@ namespace CourseToolBar
             obj.Add("userId", "");
             string content = JsonConvert.SerializeObject(obj);
             _debugLogger.Debug("HandleCenter:SendClearConverseApply:" + content);
-            this.MiniServerCommManager.sendAction(200, content, 1);
+            this.MiniServerCommManager.sendAction((int)TaskFlag.TASK_A2Z, content, 1);
         }
 
         /// <summary>

@@ -182,8 +182,7 @@ namespace CourseToolBar
                             }));
                         Thread.Sleep(5000);
                     }
-                }))
-                { };
+                }));
                 topmost_thread.Start();
             }
             catch (Exception exc)
@@ -870,7 +869,6 @@ namespace CourseToolBar
                     debugLogger.Debug("MainWindow:SwitchWebBrowser:firefox process not null or exited");
                     IntPtr handle = pEbag_process.MainWindowHandle;
                     IntPtr combon = UtilTools.GetActiveWindow();
-                    IntPtr foreground = UtilTools.GetForegroundWindow();
                     // Toggle behaviour: if the browser window is already active or maximised, one
                     // system command is sent. Otherwise the other command is sent and the window
                     // is brought to the foreground.
@@ -1343,8 +1341,7 @@ namespace CourseToolBar
                         Thread.Sleep(1000);
                     }
                     debugLogger.Debug("MainWindow:ScreenSync watcher thread exit");
-                }))
-            { };
+                }));
             syncScreenWatcher_thread.Start();
         }
 
@@ -1561,8 +1558,7 @@ namespace CourseToolBar
                     // startStudentScreenSync polls this flag.
                     mbIsStudentScreenSyncWatcherRunning = false;
                     debugLogger.Debug("MainWindow:startStudentScreenSyncWatcher thread exit");
-                }))
-            { };
+                }));
             StudentScreenSyncWatcher_thread.Start();
         }
 

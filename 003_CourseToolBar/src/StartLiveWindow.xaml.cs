@@ -401,9 +401,7 @@ namespace CourseToolBar
             Task.Factory.StartNew(() =>
             {
                 //创建会议
-                Live.CreateLiveRoomData res = null;
-
-                res = this.CreateLiveRoom(definition, playback);
+                Live.CreateLiveRoomData res = this.CreateLiveRoom(definition, playback);
                 // Null covers a non-1 status, a missing recordset and four failed attempts.
                 if (res == null)
                 {
@@ -503,9 +501,8 @@ namespace CourseToolBar
 
             JObject param = new JObject();
             param.Add("class_id", this._handleCenter.ClassId);
-            JObject paramNew = param;
             // The parameters go in the query string as raw serialized JSON.
-            string url = Global.API_HOST + "/api/?q=json/apps/live/auth/getLiveAuthStatus&info=" + JsonConvert.SerializeObject(paramNew);
+            string url = Global.API_HOST + "/api/?q=json/apps/live/auth/getLiveAuthStatus&info=" + JsonConvert.SerializeObject(param);
 
             // Four attempts with a 3000 ms timeout each. Only exceptions are retried; a reply with
             // a non-1 status returns null at once.
@@ -545,9 +542,8 @@ namespace CourseToolBar
 
             JObject param = new JObject();
             param.Add("class_id", this._handleCenter.ClassId);
-            JObject paramNew = param;
             // This endpoint is under /api_cache rather than /api, unlike the other calls.
-            string url = Global.API_HOST + "/api_cache/?q=json/user/group/getUserListByClassId&info=" + JsonConvert.SerializeObject(paramNew);
+            string url = Global.API_HOST + "/api_cache/?q=json/user/group/getUserListByClassId&info=" + JsonConvert.SerializeObject(param);
 
             for (int i = 0; i <= 3; i++)
             {
@@ -599,13 +595,12 @@ namespace CourseToolBar
                 new JProperty("definition", definition),
                 new JProperty("playback", playback)
             });
-            JObject paramNew = param;
 
-            DebugLogger.Debug(String.Format("StartLiveWindow:CreateLiveRoom---param:{0}", paramNew.ToString()));
+            DebugLogger.Debug(String.Format("StartLiveWindow:CreateLiveRoom---param:{0}", param.ToString()));
             // The form body is built once, outside the loop, and every retry sends the same
             // prepared data.
             Live.MultiPartFormData multipartFormData = new Live.MultiPartFormData();
-            multipartFormData.AddFormText("info", JsonConvert.SerializeObject(paramNew));
+            multipartFormData.AddFormText("info", JsonConvert.SerializeObject(param));
             multipartFormData.PrepareFormData();
             string url = Global.API_HOST + "/api/?q=json/apps/live/room/create";
 
@@ -646,11 +641,10 @@ namespace CourseToolBar
 
             JObject param = new JObject();
             param.Add("live_id", this._liveManager.RoomId);
-            JObject paramNew = param;
 
             //参数
             Live.MultiPartFormData multipartFormData = new Live.MultiPartFormData();
-            multipartFormData.AddFormText("info", JsonConvert.SerializeObject(paramNew));
+            multipartFormData.AddFormText("info", JsonConvert.SerializeObject(param));
             multipartFormData.PrepareFormData();
             string url = Global.API_HOST + "/api/?q=json/apps/live/room/start";
 
@@ -728,8 +722,7 @@ namespace CourseToolBar
 
             JObject param = new JObject();
             param.Add("user_id", userid);
-            JObject paramNew = param;
-            string url = Global.API_HOST + "/api/?q=json/apps/live/room/getLiveSign&info=" + JsonConvert.SerializeObject(paramNew);
+            string url = Global.API_HOST + "/api/?q=json/apps/live/room/getLiveSign&info=" + JsonConvert.SerializeObject(param);
 
             for (int i = 0; i <= 3; i++)
             {

@@ -289,10 +289,10 @@ namespace CourseTray
                                     if (null != action.content)
                                     {
 
-                                        string users = ((JObject)action.content)["users"].ToString();
+                                        string users = action.content["users"].ToString();
                                         if (users == "")
                                         {
-                                            ((JObject)action.content)["users"] = new JArray();
+                                            action.content["users"] = new JArray();
                                         }
                                         debugLogger.Debug("MainWindow:users:" + users);
 
@@ -407,7 +407,7 @@ namespace CourseTray
                                 {
                                     errorLogger.Error("MainWindow:MiniServerCommManager get action completed parse startanswer content to json error:" + ex);
                                 }
-                                debugLogger.Debug("MainWindow:get action cmd_id:" + ((int)71).ToString() + ",ip:" + ip);
+                                debugLogger.Debug("MainWindow:get action cmd_id:" + 71.ToString() + ",ip:" + ip);
                                 if (null != mHWPadManager)
                                 {
                                     mHWPadManager.NotifyNetworkChanged(ip);
@@ -416,7 +416,7 @@ namespace CourseTray
                             }
                         case 72:
                             {
-                                debugLogger.Debug("MainWindow:get action cmd_id:" + ((int)72).ToString());
+                                debugLogger.Debug("MainWindow:get action cmd_id:" + 72.ToString());
                                 string classId = "";
                                 string domain = Global.API_HOST;
 
@@ -938,7 +938,7 @@ namespace CourseTray
             debugLogger.Debug("MainWindow:HandleTooBar");
             try
             {
-                JObject contentObj = ((JToken)action.content).ToObject<JObject>();
+                JObject contentObj = action.content.ToObject<JObject>();
                 if (contentObj != null && contentObj["teacher_id"] != null)
                 {
                     var teacher_id = contentObj["teacher_id"].ToString();

@@ -128,7 +128,7 @@ namespace CourseTray
 
                 try
                 {
-                    byte[] data = (byte[])e.Result;
+                    byte[] data = e.Result;
                     str = Encoding.UTF8.GetString(data);
                     // The download was started from the polling thread, so handlers run on a
                     // worker thread, not the UI thread. Exceptions from handlers are caught and
@@ -241,7 +241,7 @@ namespace CourseTray
             {
                 try
                 {
-                    byte[] data = (byte[])e.Result;
+                    byte[] data = e.Result;
                     string resutStr = Encoding.UTF8.GetString(data);
                     SendActionCompletedEvent(
                         new SendActionCompletedEventArgs(

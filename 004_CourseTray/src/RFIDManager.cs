@@ -468,7 +468,7 @@ namespace CourseTray
                 byte[] barr = RFIDManager.StrToToHexByte(strHex);
                 // Waits 100 ms between receiver commands. The same pause sits between the other
                 // native calls in this class.
-                System.Threading.Thread.Sleep(RFIDManager.QUESTION_TYPE_SINGLEVOTE);
+                System.Threading.Thread.Sleep(100);
 
                 // The count passed is the number of ids, not the number of bytes.
                 if(!SWHidApi.SWHid_WriteWhiteList(barr, (ushort)WebWhiteListJArray.Count()))
@@ -491,12 +491,12 @@ namespace CourseTray
         public bool StartRead()
         {
             debugLogger.Debug("RFIDManager:StartRead");
-            System.Threading.Thread.Sleep(RFIDManager.QUESTION_TYPE_SINGLEVOTE);
+            System.Threading.Thread.Sleep(100);
 
             if (SWHidApi.SWHid_StartRead())
             {
                 debugLogger.Debug("SWHid_StartRead成功");
-                System.Threading.Thread.Sleep(RFIDManager.QUESTION_TYPE_SINGLEVOTE);
+                System.Threading.Thread.Sleep(100);
                 if(SWHidApi.SWHid_InitCallBack())
                 {
                     debugLogger.Debug("SWHid_InitCallBack成功");
@@ -767,12 +767,12 @@ namespace CourseTray
             // An empty id always matches the check in StopAnswer, so any current question is
             // ended.
             StopAnswer("");
-            System.Threading.Thread.Sleep(RFIDManager.QUESTION_TYPE_SINGLEVOTE);
+            System.Threading.Thread.Sleep(100);
             if (!SWHidApi.SWHid_ReleaseCallBack())
             {
                 debugLogger.Debug("RFIDManager:StopClass---SWHid_ReleaseCallBack return false");
             }
-            System.Threading.Thread.Sleep(RFIDManager.QUESTION_TYPE_SINGLEVOTE);
+            System.Threading.Thread.Sleep(100);
             if (!SWHidApi.SWHid_StopRead())
             {
                 debugLogger.Debug("RFIDManager:StopClass---SWHid_StopRead return false");
@@ -787,7 +787,7 @@ namespace CourseTray
         {
             debugLogger.Debug("RFIDManager:Exit");
             StopClass();
-            System.Threading.Thread.Sleep(RFIDManager.QUESTION_TYPE_SINGLEVOTE);
+            System.Threading.Thread.Sleep(100);
             SWHidApi.SWHid_CloseDevice();
         }
 

@@ -40,15 +40,15 @@ namespace CourseToolBar.Praise
 
             switch (_praiseType)
             {
-                case 1:
+                case (int)PraiseType.GoodAnswer:
                     grid_type.Background = new ImageBrush(Properties.Resources.praise_good.BitmapToImageSource());
                     soundPlayer.Stream = Properties.Resources.good;
                     break;
-                case 2:
+                case (int)PraiseType.BeProactive:
                     grid_type.Background = new ImageBrush(Properties.Resources.praise_positive.BitmapToImageSource());
                     soundPlayer.Stream = Properties.Resources.positive;
                     break;
-                case 3:
+                case (int)PraiseType.TeamWork:
                     grid_type.Background = new ImageBrush(Properties.Resources.praise_cooperate.BitmapToImageSource());
                     soundPlayer.Stream = Properties.Resources.cooperate;
                     break;
