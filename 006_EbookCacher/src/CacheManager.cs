@@ -242,7 +242,7 @@ namespace Ebook.Cacher
                     {
                         if (null != this.DownloadErrorEvent)
                         {
-                            this.DownloadErrorEvent(2);
+                            this.DownloadErrorEvent((int)MessageType.DownloadThreadStopped);
                         }
                         LogHelper.Debug("Download thread stopped");
                         break;

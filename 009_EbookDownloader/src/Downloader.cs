@@ -165,7 +165,7 @@ namespace Ebook.Downloader
 
                 webResponse = (HttpWebResponse)webRequest.GetResponse();
                 netStream = webResponse.GetResponseStream();
-                string savefile = HttpHelper.GetEtag(webResponse).Trim(new char[] { '"' });
+                string etag = HttpHelper.GetEtag(webResponse).Trim(new char[] { '"' });
 
                 double totalBytes = HttpHelper.GetContentLength(webResponse);
                 byte[] buffer = new byte[BufferSize];
@@ -187,7 +187,7 @@ namespace Ebook.Downloader
                 }
                 if (currBytes == totalBytes)
                 {
-                    data.etag = savefile;
+                    data.etag = etag;
                     data.download_path = savePath;
                     ret = 0;
                 }

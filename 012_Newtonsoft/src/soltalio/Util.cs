@@ -278,7 +278,7 @@ namespace soltalio {
                         // State 9 fires before the local file is opened, so fileStream and
                         // fileInfo are null; totalDownloadBytes is reset to 0 right after it, so
                         // any value the callback writes there is discarded.
-                        download.Callback(ref totalBytes, ref totalDownloadBytes, responseStream, null, response, null, 9, null);
+                        download.Callback(ref totalBytes, ref totalDownloadBytes, responseStream, null, response, null, (int)DownloadStatus.Start, null);
                     }
                     // FileMode.Create truncates any existing file at localPath.
                     using (Stream stream = new FileStream(localPath, FileMode.Create))
@@ -288,7 +288,7 @@ namespace soltalio {
                         int size;
                         if (responseStream != null)
                         {
-                            size = responseStream.Read(bArr, 0, (int)bArr.Length);
+                            size = responseStream.Read(bArr, 0, bArr.Length);
                             while (size > 0)
                             {
                                 totalDownloadBytes += size;
@@ -297,9 +297,9 @@ namespace soltalio {
                                 {
                                     // State 0 fires after every chunk of up to 1024 bytes; the ref
                                     // counters let the callback read or adjust the running totals.
-                                    download.Callback(ref totalBytes, ref totalDownloadBytes, responseStream, stream, response, new System.IO.FileInfo(localPath), 0, null);
+                                    download.Callback(ref totalBytes, ref totalDownloadBytes, responseStream, stream, response, new System.IO.FileInfo(localPath), (int)DownloadStatus.ICING, null);
                                 }
-                                size = responseStream.Read(bArr, 0, (int)bArr.Length);
+                                size = responseStream.Read(bArr, 0, bArr.Length);
                             }
                         }
                         stream.Flush();
@@ -317,7 +317,7 @@ namespace soltalio {
                 {
                     // State 1 fires only after both streams and the response are closed, so the
                     // response passed here can no longer be read.
-                    download.Callback(ref totalBytes, ref totalDownloadBytes, null, null, response, new System.IO.FileInfo(localPath), 1, null);
+                    download.Callback(ref totalBytes, ref totalDownloadBytes, null, null, response, new System.IO.FileInfo(localPath), (int)DownloadStatus.End, null);
                 }
             }
             catch (Exception ex)

@@ -167,7 +167,7 @@ namespace soltalio.Entity
         public void Callback(ref long totalBytes, ref long totalDownloadBytes, Stream netStream, Stream fileStream, System.Net.HttpWebResponse httpWebResponse, FileInfo fileInfo, int state, Exception ex)
         {
             _mainWindowUI?.SetFileProgress(this, totalBytes, totalDownloadBytes, state);
-            if (state == 1 && File.Exists(DownloadFile))
+            if (state == (int)DownloadStatus.End && File.Exists(DownloadFile))
             {
                 DownloadFileMD5 = Util.GetFileMD5(DownloadFile);
                 LogHelper.WriteLine("Download OK:" + DownloadFile);
