@@ -217,10 +217,14 @@ namespace Ebook.Adapter
             var urlList = BuidBookResource(onwerPages, true);
             var resDictionary = AdapterDataProvider.GetBookResource(_bookId, urlList);
             // Paths the cache already holds fill their pending entries now. An empty value leaves
-            // that URL pending until its completed event arrives.
+            // that URL pending until its completed event arrives, and never clears a path that
+            // event has already filled.
             foreach (var key in resDictionary.Keys)
             {
-                _downloadDictionary[key] = resDictionary[key];
+                if (!string.IsNullOrEmpty(resDictionary[key]))
+                {
+                    _downloadDictionary[key] = resDictionary[key];
+                }
             }
 
             SetBookResource(ref onwerPages, resDictionary);
@@ -257,7 +261,10 @@ namespace Ebook.Adapter
             var resDictionary = AdapterDataProvider.GetBookResource(_bookId, urlList);
             foreach (var key in resDictionary.Keys)
             {
-                _downloadDictionary[key] = resDictionary[key];
+                if (!string.IsNullOrEmpty(resDictionary[key]))
+                {
+                    _downloadDictionary[key] = resDictionary[key];
+                }
             }
             SetBookResource(ref onwerPages, resDictionary);
             CheckDownloadCompeleted();
@@ -299,7 +306,10 @@ namespace Ebook.Adapter
             var resDictionary = AdapterDataProvider.GetBookResource(_bookId, urlList);
             foreach (var key in resDictionary.Keys)
             {
-                _downloadDictionary[key] = resDictionary[key];
+                if (!string.IsNullOrEmpty(resDictionary[key]))
+                {
+                    _downloadDictionary[key] = resDictionary[key];
+                }
             }
 
             SetBookResource(ref onwerPages, resDictionary);
@@ -443,8 +453,8 @@ namespace Ebook.Adapter
 
         /// <summary>
         /// Writes each cover's image path and each file's local path from the url-to-path map. URLs
-        /// missing from the map stay null. Every page needs non-null Content; any exception is
-        /// logged and leaves the remaining files unfilled.
+        /// missing from the map stay null. A page without Content gets only its cover; any
+        /// exception is logged and leaves the remaining files unfilled.
         /// </summary>
         private void SetBookResource(ref List<IEbPage> pages, Dictionary<string, string> resDictionary)
         {
@@ -455,6 +465,10 @@ namespace Ebook.Adapter
                     if (page.Cover?.Url != null && page.Cover.ImagePath == null && resDictionary.ContainsKey(page.Cover.Url))
                     {
                         page.Cover.ImagePath = resDictionary[page.Cover.Url];
+                    }
+                    if (page.Content == null)
+                    {
+                        continue;
                     }
                     foreach (IEbContent t in page.Content)
                     {

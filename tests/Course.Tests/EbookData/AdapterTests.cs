@@ -85,6 +85,11 @@ namespace Course.Tests.EbookData
                 Assert.True(Task.Run(() => second.GetResourceBySyn(0, 1, receiver.Pages)).Wait(20000));
                 Assert.False(receiver.Error);
                 Assert.Equal(file.AudioPath, receiver.Pages[0].Content[0].Link[0].Files[0].AudioPath);
+                // A page without content leaves the pages after it their paths.
+                second.GetPages(0, 1);
+                receiver.Pages[0].Content = null;
+                second.GetResource(0, 1, receiver.Pages);
+                Assert.NotNull(receiver.Pages[1].Content[0].Link[0].Files[0].AudioPath);
                 Assert.Empty(second.AdapterDataProvider.GetBookResource(book, null));
             }
             finally
