@@ -45,10 +45,13 @@ namespace Ebook.Adapter.PlayerEntitys
                 foreach (var jp in jps)
                 {
                     EbContent c = new EbContent(jp.Value, this);
-                    Content.Add(c);
+                    // A content whose Load failed has a null Region and is left out.
+                    if (c.Region != null)
+                    {
+                        Content.Add(c);
+                    }
                 }
-                // Contents are ordered by region sequence, not by key order. A content whose Load
-                // failed has a null Region and makes this sort throw.
+                // Contents are ordered by region sequence, not by key order.
                 Content = Content.OrderBy(p => p.Region.Seq).ToList();
             }
         }

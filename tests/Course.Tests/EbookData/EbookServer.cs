@@ -70,10 +70,11 @@ namespace Course.Tests.EbookData
                 else if (path == "/api/ebook/page_info")
                 {
                     var pages = new StringBuilder();
+                    // Each page also holds a content entry without region or type, which the reader leaves out.
                     for (int n = int.Parse(q["start_page"]); n <= int.Parse(q["end_page"]); n++)
                         pages.Append(pages.Length > 0 ? "," : "").Append("{\"id\":\"p" + n + "\",\"cover\":{\"id\":\"c" + n + "\",\"url\":\"" + Base + "/media/c" + n + ".png\",\"width\":8,\"height\":8,\"url_thumb\":\"\"}," +
                             "\"origin\":[" + n + "],\"page_no\":" + n + ",\"content\":{\"k\":{\"id\":\"a" + n + "\",\"link\":[{\"type\":\"click\",\"files\":[{\"url\":\"" + Base + "/media/a" + n + ".mp3\"}]}]," +
-                            "\"refer\":[],\"region\":{\"type\":\"rect\",\"seq\":1,\"space\":[0,0,1,1]},\"type\":\"audio\"}}}");
+                            "\"refer\":[],\"region\":{\"type\":\"rect\",\"seq\":1,\"space\":[0,0,1,1]},\"type\":\"audio\"},\"x\":{\"id\":\"x" + n + "\",\"link\":[],\"refer\":[]}}}");
                     body = Encoding.UTF8.GetBytes("{\"recordset\":{\"pageInfos\":[" + pages + "]}}");
                 }
                 else if (path.StartsWith("/media/") && !path.Contains("missing"))
