@@ -183,7 +183,8 @@ namespace Course.Tests.CourseTray
             {
                 var pads = new PendoPadManager();
                 pads.SetWhiteList(new List<HWDeviceInfo> { new HWDeviceInfo { DeviceMac = "AA", UserId = "u1" }, new HWDeviceInfo { DeviceMac = "BB", UserId = "u2" } });
-                var qti = JObject.Parse("{\"qid\":5}");
+                // Question text holding '#', '&' and '+' is escaped: a bare '#' cut the answers off.
+                var qti = JObject.Parse("{\"qid\":5,\"stem\":\"1 + 1 & 2 #\"}");
                 pads.StartAnswer(new StartAnswerCmdContent { id = 9, question_type = 2, qti_id = "q", contents = qti, users = new JArray() }, api.Prefix);
                 try
                 {
@@ -209,6 +210,13 @@ namespace Course.Tests.CourseTray
                     Assert.Equal("POST", upload.Request.HttpMethod);
                     Assert.Contains("name=\"userfile\"; filename=\"tray_pad_answer.png\"", upload.Body);
                     Assert.Contains("\"userid\": \"u1\"", upload.Url);
+
+                    // An answer signalled while the domain is empty is posted once it is back.
+                    pads.m_strDomain = "";
+                    pads.AddPostAnswer(new HWAnswer { Userid = "u2", Answer = "C", Timelength = "40", Type = TopicType.SingleChoice, QtiContent = qti, CommandId = 9 });
+                    Thread.Sleep(1500);
+                    pads.m_strDomain = api.Prefix;
+                    Assert.Equal("C", Answers(api.Next("datiqi/saveRecord").Url)["u2"]);
                 }
                 finally
                 {

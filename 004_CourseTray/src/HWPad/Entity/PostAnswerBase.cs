@@ -75,13 +75,16 @@ namespace CourseTray.HWPad.Entity
             {
                 //准备提交
                 m_bPostAnswer = true;
-                // The conditions are evaluated in order, so a slot in the four-way pool is only
-                // taken once a signal, queued data and a domain are all present; a slot is
-                // released by the posting task or by the branch below.
+                // A signal, or at most one second, starts each pass, so answers whose signal was
+                // spent while the domain was empty or the pool busy are still posted. The
+                // conditions are evaluated in order, so a slot in the four-way pool is only taken
+                // once queued data and a domain are present; a slot is released by the posting
+                // task or by the branch below.
                 while (m_bPostAnswer)
                 {
                     //收到提交学生应答通知，老师机域名信息不为空，线程池空闲
-                    if (AnswerDataEvent.WaitOne(1000) && m_cqAnswerList != null && m_cqAnswerList.Count() > 0 && !string.IsNullOrEmpty(m_strDomain) && m_postAnswerThreadPool.WaitOne(2000))
+                    AnswerDataEvent.WaitOne(1000);
+                    if (m_cqAnswerList != null && m_cqAnswerList.Count() > 0 && !string.IsNullOrEmpty(m_strDomain) && m_postAnswerThreadPool.WaitOne(2000))
                     {
                         HWAnswer answer;
                         // Another consumer may have emptied the queue between Count and
@@ -252,9 +255,9 @@ namespace CourseTray.HWPad.Entity
         /// <returns>返回选择判断提交url</returns>
         private string GetPostAnswerUrl(TopicType type, JArray userContent, JObject qtiContent, string domain)
         {
-            // %22 is the URL-encoded double quote; the JSON bodies are otherwise put into the
-            // query string without encoding.
-            string info = "{%22userContent%22:" + userContent.ToString() + ",%22qtiContent%22:" + qtiContent.ToString() + "}";
+            // %22 is the URL-encoded double quote; the JSON bodies are escaped into the query
+            // string as the receiver's saveRecord does.
+            string info = "{%22userContent%22:" + Uri.EscapeDataString(userContent.ToString()) + ",%22qtiContent%22:" + Uri.EscapeDataString(qtiContent.ToString()) + "}";
             string url = domain + "api_dist/?q=json/ebag/datiqi/saveRecord&info=" + info;
             if (type == TopicType.Subjective)
             {
