@@ -221,10 +221,10 @@ namespace GalvaTor.Common
             try
             {
                 url = HttpCommon.GetSendCommandString(type, "");
-                // Empty content becomes "{}"; null is left as is.
+                // Empty content becomes "[]", the array MSAction reads; null is left as is.
                 if (content == "")
                 {
-                    content = "{}";
+                    content = "[]";
                 }
                 url += ("{\"cmd_id\":" + cmdId + ",\"source\":" + 5 + ",\"content\":" + content + "}");
                 if (this.OnDebugLogger != null)

@@ -251,6 +251,9 @@ namespace Course.Tests.GalvaTor
                     Assert.Equal("{\"status\":1}", args.result);
                     Assert.Equal(53, args.action.cmd_id);
                     Assert.Equal("/sendopcmd?type=16&info={\"cmd_id\":53,\"source\":5,\"content\":[{\"type\":0}]}", Next(service, "sendopcmd"));
+                    manager.SendAction(53, "", MiniServerType.TeacherBrush);
+                    Assert.True(sent.TryTake(out args, 5000));
+                    Assert.Equal("{\"status\":1}", args.result);
                 }
                 finally
                 {
