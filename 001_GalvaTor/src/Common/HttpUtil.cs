@@ -257,10 +257,12 @@ namespace GalvaTor.Common
             string result = string.Empty;
             HttpWebRequest webReq = (HttpWebRequest)WebRequest.Create(url);
             webReq.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
-            HttpWebResponse httpWebResponse = (HttpWebResponse)webReq.GetResponse();
-            if (webReq.HaveResponse)
+            using (HttpWebResponse httpWebResponse = (HttpWebResponse)webReq.GetResponse())
             {
-                return httpWebResponse.GetResponseHeader(headerName);
+                if (webReq.HaveResponse)
+                {
+                    return httpWebResponse.GetResponseHeader(headerName);
+                }
             }
             return result;
         }  

@@ -182,8 +182,10 @@ namespace GalvaTor.Common.IPlug.Bases {
             // plug-in reads its own number. m_Version is
             // assigned only here. Version is abstract, so it reflects this value only if a
             // subclass returns it.
-            String version = GetType().Assembly.GetName().Version.ToString();
-            m_Version = Int32.Parse(version.Replace(".", ""));
+            // The parts are weighed as the digits of "1.2.3.4" were joined (1234), so a part of
+            // several digits (up to 65535 each) can no longer overflow the number.
+            Version version = GetType().Assembly.GetName().Version;
+            m_Version = version.Major * 1000 + version.Minor * 100 + version.Build * 10 + version.Revision;
         }
     }
 }

@@ -155,9 +155,9 @@ namespace GalvaTor.Common.Shape.SmartShape
                                 Vector vector = hotPoints[0] - hotPoints[1];
                                 Vector vector2 = hotPoints[3] - hotPoints[2];
                                 // The shape counts as a circle only when the two hot-point spans
-                                // are exactly equal in length. Otherwise it is drawn as an
+                                // are equal in length, up to rounding. Otherwise it is drawn as an
                                 // ellipse. Only circles get CircleDragable.
-                                if (vector.Length == vector2.Length)
+                                if (Math.Abs(vector.Length - vector2.Length) < 1e-6)
                                 {
                                     this.ShapeType = ShapeType.Circle;
                                     this.m_Draggable = new CircleDragable();
