@@ -402,18 +402,18 @@ namespace Ebook.Cacher
         /// </summary>
         public void Dispose()
         {
-            if (null != _dataBaseManager)
-            {
-                _dataBaseManager.Dispose();
-                _dataBaseManager = null;
-            }
-
             if (null != _downloadManager)
             {
                 _downloadManager.UpdateDataBase -= UpdateDBResource;
                 _downloadManager.MessageCallback -= DownloaderCallback;
                 _downloadManager.Dispose();
                 _downloadManager = null;   
+            }
+
+            if (null != _dataBaseManager)
+            {
+                _dataBaseManager.Dispose();
+                _dataBaseManager = null;
             }
         }
         #endregion
