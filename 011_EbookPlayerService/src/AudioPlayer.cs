@@ -937,8 +937,9 @@ namespace Ebook.Player.Service
                     _delayTimer = new Timer();
                     _delayTimer.Elapsed += _delayTimer_Elapsed;
                     // The repeat-aloud pause lasts as long as the clip just heard. For example, a
-                    // 3.5 s clip gives an Interval of 3500 ms before the next clip starts.
-                    _delayTimer.Interval = CurrentPlayItemTime.TotalMilliseconds;
+                    // 3.5 s clip gives an Interval of 3500 ms before the next clip starts. A stream
+                    // of unknown length (0) gives the shortest Interval the timer takes, 1 ms.
+                    _delayTimer.Interval = Math.Max(1, CurrentPlayItemTime.TotalMilliseconds);
                     _delayTimer.Start();
                 }
                 else
