@@ -66,8 +66,19 @@ namespace soltalio {
             Process[] processes = Process.GetProcessesByName(name);
             foreach (Process p in processes)
             {
+                string fileName;
+                try
+                {
+                    fileName = p.MainModule.FileName;
+                }
+                catch (Exception)
+                {
+                    // 需要管理员权限: an elevated process, or one of the other bitness, is skipped
+                    p.Close();
+                    continue;
+                }
                 // executable filename contains target keyword
-                if (p.MainModule.FileName.ToLower().Contains(target_dir))
+                if (fileName.ToLower().Contains(target_dir))
                 {
                     // not the current process
                     if (p.Id.Equals(currentId))
