@@ -63,7 +63,7 @@ namespace Ebook.Client
         /// <param name="e"></param>
         protected override void OnStartup(StartupEventArgs e)
         {
-            // A reader already running is brought to the front.
+            // A reader already running is brought to the front, and this start ends.
             new StartOneExe().StartUp();
             if (!StartupArgs.Load(Environment.GetCommandLineArgs()))
             {

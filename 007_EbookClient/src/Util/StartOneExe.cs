@@ -49,10 +49,17 @@ namespace Ebook.Client.Util
             foreach (var process in processes)
             {
                 //忽略当前进程  
-                if (process.Id != current.Id && Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == (process.MainModule.FileName))
+                try
                 {
-                    return process;
-                    // 返回另一个进程实例 
+                    if (process.Id != current.Id && Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == (process.MainModule.FileName))
+                    {
+                        return process;
+                        // 返回另一个进程实例 
+                    }
+                }
+                catch (Exception)
+                {
+                    // An elevated process, or one of the other bitness, can't be read and is skipped.
                 }
             }
             // Null means no other copy of this executable is running.
@@ -77,13 +84,14 @@ namespace Ebook.Client.Util
         /// </summary>
         public void StartUp()
         {
-            // This only brings an existing copy forward; it does not end the current process.
+            // An existing copy is brought forward, and this one ends.
             Process instance = RunningInstance();
             if (instance != null)
             {
                 // The window is first shown without being activated and then brought to the
                 // foreground.
                 HandleRunningInstance(instance);
+                Environment.Exit(0);
             }
         }
 
